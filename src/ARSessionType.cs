@@ -1,0 +1,6 @@
+public enum ARSessionType
+{
+    NoSession, 
+    ARSession, 
+    GyroSession
+}

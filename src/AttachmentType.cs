@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu( menuName = "Island/AttachmentType")]
+public class AttachmentType : ScriptableObject
+{
+}

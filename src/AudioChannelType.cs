@@ -1,0 +1,6 @@
+public enum AudioChannelType
+{
+	Default,
+	Music,
+	Ambience
+}

@@ -1,0 +1,5 @@
+public enum AudioSubItemType
+{
+	Clip,
+	Item
+}

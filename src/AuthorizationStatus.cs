@@ -1,0 +1,7 @@
+public enum AuthorizationStatus
+{
+    NotDetermined,
+    Restricted,
+    Denied,
+    Authorized
+}

@@ -1,0 +1,3 @@
+public class BadgeAlertIcon : AchievementAlertIcon<Badge>
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum ColorValues
+{
+	R, G, B, A, Hue, Saturation, Value
+}

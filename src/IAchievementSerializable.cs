@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IAchievementSerializable
+{
+	string GetID();
+	string Serialize();
+	void Deserialize(string serialized);
+}

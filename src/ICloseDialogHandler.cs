@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ICloseDialogHandler
+{
+	void OnCloseDialog(UIEventRaiseData data, UIHierarchyDirection direction);
+}

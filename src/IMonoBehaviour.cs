@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IMonoBehaviour
+{
+    Transform transform {get;}
+    GameObject gameObject { get; }
+}

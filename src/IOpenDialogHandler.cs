@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IOpenDialogHandler {
+
+	void OnOpenDialog(UIEventRaiseData data, UIHierarchyDirection direction);
+}

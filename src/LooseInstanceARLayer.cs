@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Loose Instance/ARLayer Instance")]
+public class LooseInstanceARLayer : LooseInstanceGeneric<ARLayer>
+{
+}

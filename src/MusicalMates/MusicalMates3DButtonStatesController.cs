@@ -1,0 +1,51 @@
+namespace MusicalMates {
+	using UnityEngine;
+
+	public class MusicalMates3DButtonStatesController : MonoBehaviour {
+		[SerializeField] private MusicalMatesFileSlotsController _fileSlotsController;
+		[Header("Buttons")]
+		[SerializeField] private MusicalMates3DButton _clearButton;
+		[SerializeField] private MusicalMates3DButton _saveButton;
+		[SerializeField] private MusicalMates3DButton _undoButton;
+		[SerializeField] private MusicalMates3DButton[] _fileSlotButtons;
+
+		private void Awake() {
+			_fileSlotsController.OnFileSlotSaved += _fileSlotsController_OnFileSlotSaved;
+			_fileSlotsController.OnFileSlotLoaded += _fileSlotsController_OnFileSlotLoaded;
+		}
+
+		private void Start() {
+			for (int i = 0; i < _fileSlotButtons.Length; i++) {
+				_fileSlotButtons[i].SetSelected(i == _fileSlotsController.SelectedFileSlot);
+			}
+			_saveButton.Interactable = false;
+			_undoButton.Interactable = false;
+		}
+
+		private void OnDestroy() {
+			_fileSlotsController = null;
+			_clearButton = null;
+			_saveButton = null;
+			_undoButton = null;
+			_fileSlotButtons = null;
+		}
+
+		private void _fileSlotsController_OnFileSlotSaved(int fileSlot) {
+			_saveButton.Interactable = false;
+			UpdateUndoButtonState();
+		}
+
+		private void _fileSlotsController_OnFileSlotLoaded(int fileSlot) {
+			_saveButton.Interactable = false;
+			UpdateUndoButtonState();
+		}
+
+		private void _fileSlotsController_NotesGrid_OnGridUpdated() {
+			_saveButton.Interactable = true;
+			UpdateUndoButtonState();
+		}
+
+		private void UpdateUndoButtonState() {
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace MusicalMates {
+	using UnityEngine;
+
+	public class MusicalMatesMusicSheetBackground : MusicalMatesInteractable {
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct MusicianStatusCondition
+{
+	public bool Performing;
+	public MusicianStatus[] Statuses;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct NPCStatusCondition
+{
+	public NPCStatus[] Statuses;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct RelaxSights
+{
+	public IslandActivitySettings Activity;
+	public float Chance;
+}

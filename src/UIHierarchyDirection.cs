@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum UIHierarchyDirection
+{
+	Down,
+	Up,
+	Side
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum UniWebViewTransitionEdge {
+    None,
+    Top,
+    Left,
+    Bottom,
+    Right
+}
