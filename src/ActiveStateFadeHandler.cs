@@ -1,9 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
-using DG.Tweening.Core.Easing;
-using DG.Tweening.Plugins;
 
 public class ActiveStateFadeHandler : MonoBehaviour
 {

@@ -75,7 +75,7 @@ public class ActivityAttachment : Attachment
 	}
 
 	//--------------------------------------------------------------------------
-	public virtual void DoAddSnapControl(Attachment otherAttachment, AttachmentPoint point, bool forceSnap)
+	public virtual void DoAddSnapControl(Attachment otherAttachment, AttachmentPoint point, bool forceSnap = true)
 	{
 		//No point matches feed
 		if(point != null && _connectedToMe.ContainsKey(point) == false)

@@ -274,7 +274,7 @@ public class AmigoGameFlow : MonoBehaviour
                     _UISelectingState.SetActive(true);
                 }
             }
-            _reticle.SetState(_controllingAmigo == null ? ReticleBehaviour.State.Visible : ReticleBehaviour.State.Holding);
+            _reticle.SetState(_controllingAmigo == null ? ReticleBehaviour.State.Active : ReticleBehaviour.State.Holding);
         }
         else if (_selectedAmigo == null && _editingAmigo != null)
         {
@@ -301,7 +301,7 @@ public class AmigoGameFlow : MonoBehaviour
             {
                 SetState(State.Nothing);
             }
-            _reticle.SetState(_selectedAmigo == null ? ReticleBehaviour.State.Visible : ReticleBehaviour.State.Holding);
+            _reticle.SetState(_selectedAmigo == null ? ReticleBehaviour.State.Active : ReticleBehaviour.State.Holding);
         }
     }
 

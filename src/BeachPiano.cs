@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using System.Collections.Generic;
-using Shapes;
 using Temple;
 using Temple.Extensions;
 

@@ -27,7 +27,7 @@ public class ButtonFan : MonoBehaviour
         }
     }
 
-    public void Show(bool instant)
+    public void Show(bool instant = false)
     {
         foreach(RectTransform button in _buttons)
         {
@@ -35,7 +35,7 @@ public class ButtonFan : MonoBehaviour
         }
     }
 
-    public void Hide(bool instant)
+    public void Hide(bool instant = false)
     {
         foreach(RectTransform button in _buttons)
         {

@@ -50,7 +50,7 @@ public class CampGuideMainDialog : MonoBehaviour
             if (loadStatistic) { loadStatistic.Value++; }
             if (_sceneLoadStatistic) { _sceneLoadStatistic.Value++; }
 
-            ARSessionHandler.RequestARSession(useAR ? ARSessionType.ARSession : ARSessionType.NonARSession, 
+            ARSessionHandler.RequestARSession(useAR ? ARSessionType.ARSession : ARSessionType.GyroSession, 
                 sceneLoader.LoadScenes);
         }
     }

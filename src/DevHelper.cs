@@ -21,11 +21,11 @@ public class DevHelper : MonoBehaviour
 		}
 		if (Input.GetKeyDown(KeyCode.V))
 		{
-			MonoSingleton<AppController>.Instance.ArLayer.ScreenTransition.CoverScreen(show: true);
+			MonoSingleton<AppController>.Instance.ArLayer.ScreenTransition.CoverScreen(true, 1f);
 		}
 		if (Input.GetKeyDown(KeyCode.B))
 		{
-			MonoSingleton<AppController>.Instance.ArLayer.ScreenTransition.CoverScreen(show: false);
+			MonoSingleton<AppController>.Instance.ArLayer.ScreenTransition.CoverScreen(false, 1f);
 		}
 	}
 }

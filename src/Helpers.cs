@@ -18,7 +18,7 @@ public static class Helpers
 	/// from the anchors; the as cast yields null for a plain Transform, which sends it to the
 	/// localPosition branch.
 	/// </summary>
-	public static void SetLocalPositionZero(Transform transform)
+	public static void SetLocalPositionZero(this Transform transform)
 	{
 		var rTransform = transform as RectTransform;
 		if (rTransform)

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using HoloToolkit.Unity.InputModule;
 using System.Collections;
 using System.Collections.Generic;
 using Temple;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Dispatch;
 using DG.Tweening;
 
 public class NPCLookAt : MonoBehaviour

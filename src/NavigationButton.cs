@@ -57,7 +57,7 @@ public class NavigationButton : MonoBehaviour
 
     private void OnCloseAction(UIEventRaiseData data, UIHierarchyDirection direction)
     {
-        if (direction == UIHierarchyDirection.Parent)
+        if (direction == UIHierarchyDirection.Down)
         {
             return;
         }

@@ -191,7 +191,7 @@ public class StandardButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 	/// Example: width 200, height 0 keeps the native height, sets width to 200 and preserves
 	/// aspect; both 0 leave the native size.
 	/// </summary>
-	public void SetBackground(Sprite background, float width = 0, float height = 0)
+	public void SetBackground(Sprite background, float width, float height = 0)
 	{
 		SetBackground(background, setNativeSize: true);
 

@@ -61,7 +61,7 @@ public class SusieShenanigans : MonoBehaviour
 		}
 
 		if (_susieNPC.CurrentState != IslandNPC.State.GoToActivity
-			&& _susieNPC.CurrentState != IslandNPC.State.AtActivity)
+			&& _susieNPC.CurrentState != IslandNPC.State.JoinedActivity)
 		{
 			return;
 		}
@@ -87,7 +87,7 @@ public class SusieShenanigans : MonoBehaviour
 			}
 
 			if (npc.CurrentState != IslandNPC.State.GoToActivity
-				&& npc.CurrentState != IslandNPC.State.AtActivity)
+				&& npc.CurrentState != IslandNPC.State.JoinedActivity)
 			{
 				continue;
 			}

@@ -4,5 +4,6 @@ public enum UIHierarchyDirection
 {
 	Down,
 	Up,
-	Side
+	Side,
+	Any
 }

@@ -1,0 +1,94 @@
+// Stand-in for the ARCore SDK for Unity (GoogleARCore): a session whose tracked planes the host or a test adds through StandIn, and the example DetectedPlaneVisualizer.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GoogleARCore
+{
+	public enum TrackingState { Tracking, Paused, Stopped }
+
+	public enum TrackableQueryFilter { All, New, Updated }
+
+	public abstract class Trackable
+	{
+		// A trackable shows up in the first frame that begins after it was added, and changes count as updates in the next frame.
+		internal int m_AddedFrame, m_UpdatedFrame;
+		internal TrackingState m_TrackingState = TrackingState.Tracking;
+
+		public TrackingState TrackingState { get { return m_TrackingState; } }
+
+		internal void MarkUpdated() { m_UpdatedFrame = Time.frameCount; }
+	}
+
+	public class TrackedPlane : Trackable
+	{
+		internal Pose m_CenterPose;
+		internal float m_ExtentX, m_ExtentZ;
+		internal TrackedPlane m_SubsumedBy;
+
+		public Pose CenterPose { get { return m_CenterPose; } }
+		public float ExtentX { get { return m_ExtentX; } }
+		public float ExtentZ { get { return m_ExtentZ; } }
+		public TrackedPlane SubsumedBy { get { return m_SubsumedBy; } }
+	}
+
+	public static class Session
+	{
+		internal static readonly List<Trackable> s_Trackables = new List<Trackable>();
+
+		static Session()
+		{
+			Engine.s_Reset += () => s_Trackables.Clear();
+		}
+
+		internal static void Add(Trackable trackable)
+		{
+			trackable.m_AddedFrame = trackable.m_UpdatedFrame = Time.frameCount;
+			s_Trackables.Add(trackable);
+		}
+
+		public static void GetTrackables<T>(List<T> trackables, TrackableQueryFilter filter = TrackableQueryFilter.All) where T : Trackable
+		{
+			trackables.Clear();
+			int frame = Time.frameCount;
+			foreach (Trackable t in s_Trackables)
+			{
+				if (!(t is T typed) || t.m_AddedFrame >= frame) continue;
+				if (filter == TrackableQueryFilter.New && t.m_AddedFrame != frame - 1) continue;
+				if (filter == TrackableQueryFilter.Updated && t.m_UpdatedFrame != frame - 1) continue;
+				trackables.Add(typed);
+			}
+		}
+	}
+}
+
+namespace GoogleARCore.Examples.Common
+{
+	// Keeps its plane, follows the plane's centre pose each frame, hides its renderer while the plane is not tracked, and goes away once the plane is subsumed.
+	public class DetectedPlaneVisualizer : MonoBehaviour
+	{
+		[NonSerialized] private TrackedPlane m_DetectedPlane;
+
+		public void Initialize(TrackedPlane plane)
+		{
+			m_DetectedPlane = plane;
+			Update();
+		}
+
+		private void Update()
+		{
+			if (m_DetectedPlane == null) return;
+			if (m_DetectedPlane.SubsumedBy != null)
+			{
+				Destroy(gameObject);
+				return;
+			}
+			bool tracking = m_DetectedPlane.TrackingState == TrackingState.Tracking;
+			Renderer r = GetComponent<Renderer>();
+			if (r) r.enabled = tracking;
+			if (!tracking) return;
+			transform.position = m_DetectedPlane.CenterPose.position;
+			transform.rotation = m_DetectedPlane.CenterPose.rotation;
+		}
+	}
+}

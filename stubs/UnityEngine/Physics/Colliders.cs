@@ -1,0 +1,377 @@
+// Stand-in for Unity's Collider, BoxCollider, SphereCollider, CapsuleCollider and MeshCollider: their shapes in world space and the ray, point and box tests the queries use.
+using System;
+
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		private bool m_Enabled = true;
+		private bool m_IsTrigger;
+
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
+
+		// In the physics scene: enabled, on an active object of a scene.
+		internal bool Live { get { return m_Enabled && !m_Destroyed && gameObject != null && gameObject.activeInHierarchy && !gameObject.IsRootAsset; } }
+
+		// The world axis-aligned box around the shape; empty when the collider is disabled or inactive.
+		public Bounds bounds { get { return Live ? ShapeBounds() : new Bounds(Vector3.zero, Vector3.zero); } }
+
+		// The point itself when it is inside the shape.
+		public Vector3 ClosestPoint(Vector3 position) { return ClosestPointOnShape(position); }
+
+		// Casts against this collider only.
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = default(RaycastHit);
+			return Live && ray.direction != Vector3.zero && Cast(ray.origin, ray.direction, maxDistance, out hitInfo);
+		}
+
+		// A ray that starts inside the shape does not hit it, as in Unity.
+		internal bool Cast(Vector3 origin, Vector3 unitDirection, float maxDistance, out RaycastHit hit)
+		{
+			hit = default(RaycastHit);
+			if (!RayShape(origin, unitDirection, out float t, out Vector3 normal, out Vector2 uv) || t > maxDistance) return false;
+			hit.m_Point = origin + unitDirection * t;
+			hit.m_Normal = normal;
+			hit.m_Distance = t;
+			hit.m_Collider = this;
+			hit.m_UV = uv;
+			return true;
+		}
+
+		internal virtual bool RayShape(Vector3 o, Vector3 d, out float t, out Vector3 normal, out Vector2 uv)
+		{
+			t = 0f; normal = Vector3.zero; uv = Vector2.zero;
+			return false;
+		}
+
+		internal virtual Vector3 ClosestPointOnShape(Vector3 p) { return transform.position; }
+		internal virtual bool OverlapsBox(Obb box) { return box.Contains(transform.position); }
+		internal virtual Bounds ShapeBounds() { return new Bounds(transform.position, Vector3.zero); }
+
+		internal static Vector3 Abs(Vector3 v) { return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z)); }
+	}
+
+	public class BoxCollider : Collider
+	{
+		private Vector3 m_Center;
+		private Vector3 m_Size = Vector3.one;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+
+		// The box with the transform's rotation and scale.
+		internal Obb Shape { get { return new Obb(transform.TransformPoint(m_Center), transform.rotation, Abs(Vector3.Scale(m_Size, transform.lossyScale)) * 0.5f); } }
+
+		internal override bool RayShape(Vector3 o, Vector3 d, out float t, out Vector3 normal, out Vector2 uv)
+		{
+			uv = Vector2.zero;
+			return Shape.Ray(o, d, out t, out normal, out Vector3 local);
+		}
+
+		internal override Vector3 ClosestPointOnShape(Vector3 p) { return Shape.ClosestPoint(p); }
+		internal override bool OverlapsBox(Obb box) { return Shape.Overlaps(box); }
+		internal override Bounds ShapeBounds() { return Shape.Bounds; }
+	}
+
+	public class SphereCollider : Collider
+	{
+		private Vector3 m_Center;
+		private float m_Radius = 0.5f;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public float radius { get { return m_Radius; } set { m_Radius = value; } }
+
+		private Vector3 WorldCenter { get { return transform.TransformPoint(m_Center); } }
+
+		// The radius scales with the largest scale axis.
+		private float WorldRadius
+		{
+			get
+			{
+				Vector3 s = Abs(transform.lossyScale);
+				return Mathf.Abs(m_Radius) * Mathf.Max(s.x, Mathf.Max(s.y, s.z));
+			}
+		}
+
+		internal override bool RayShape(Vector3 o, Vector3 d, out float t, out Vector3 normal, out Vector2 uv)
+		{
+			uv = Vector2.zero;
+			Vector3 c = WorldCenter;
+			float r = WorldRadius;
+			bool hit = Geometry.RaySphere(o, d, c, r, out t);
+			normal = hit ? (o + d * t - c).normalized : Vector3.zero;
+			return hit;
+		}
+
+		internal override Vector3 ClosestPointOnShape(Vector3 p) { return Geometry.ClosestOnBall(p, WorldCenter, WorldRadius); }
+		internal override bool OverlapsBox(Obb box) { return (box.ClosestPoint(WorldCenter) - WorldCenter).sqrMagnitude <= WorldRadius * WorldRadius; }
+
+		internal override Bounds ShapeBounds()
+		{
+			float r = WorldRadius;
+			return new Bounds(WorldCenter, new Vector3(r, r, r) * 2f);
+		}
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		private Vector3 m_Center;
+		private float m_Radius = 0.5f;
+		private float m_Height = 2f;
+		private int m_Direction = 1;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public float radius { get { return m_Radius; } set { m_Radius = value; } }
+		public float height { get { return m_Height; } set { m_Height = value; } }
+		// The axis: 0 X, 1 Y, 2 Z.
+		public int direction { get { return m_Direction; } set { m_Direction = value; } }
+
+		// The segment between the centers of the end spheres, and the radius around it: the height
+		// scales with the axis's scale, the radius with the larger of the other two.
+		private void Shape(out Vector3 a, out Vector3 b, out float r)
+		{
+			int axis = Mathf.Clamp(m_Direction, 0, 2);
+			Vector3 s = Abs(transform.lossyScale);
+			r = Mathf.Abs(m_Radius) * Mathf.Max(s[(axis + 1) % 3], s[(axis + 2) % 3]);
+			float half = Mathf.Max(Mathf.Abs(m_Height) * s[axis] * 0.5f - r, 0f);
+			Vector3 unit = Vector3.zero;
+			unit[axis] = 1f;
+			Vector3 c = transform.TransformPoint(m_Center);
+			Vector3 dir = transform.rotation * unit;
+			a = c - dir * half;
+			b = c + dir * half;
+		}
+
+		internal override bool RayShape(Vector3 o, Vector3 d, out float t, out Vector3 normal, out Vector2 uv)
+		{
+			uv = Vector2.zero;
+			Shape(out Vector3 a, out Vector3 b, out float r);
+			bool hit = Geometry.RayCapsule(o, d, a, b, r, out t);
+			Vector3 p = o + d * t;
+			normal = hit ? (p - Geometry.ClosestOnSegment(p, a, b)).normalized : Vector3.zero;
+			return hit;
+		}
+
+		internal override Vector3 ClosestPointOnShape(Vector3 p)
+		{
+			Shape(out Vector3 a, out Vector3 b, out float r);
+			return Geometry.ClosestOnBall(p, Geometry.ClosestOnSegment(p, a, b), r);
+		}
+
+		internal override bool OverlapsBox(Obb box)
+		{
+			Shape(out Vector3 a, out Vector3 b, out float r);
+			return box.SegmentDistance(a, b) <= r;
+		}
+
+		internal override Bounds ShapeBounds()
+		{
+			Shape(out Vector3 a, out Vector3 b, out float r);
+			Bounds bounds = new Bounds(a, Vector3.one * (2f * r));
+			bounds.Encapsulate(new Bounds(b, Vector3.one * (2f * r)));
+			return bounds;
+		}
+	}
+
+	// Queries use the box of the mesh's bounds, turned and scaled with the transform. A hit's
+	// textureCoord is where it lies on the hit face of that box, from 0 to 1 along the face's two
+	// other local axes (x then y then z), as the uv of a flat mesh such as a plane runs.
+	public class MeshCollider : Collider
+	{
+		private Mesh m_SharedMesh;
+		private bool m_Convex;
+
+		public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
+		public bool convex { get { return m_Convex; } set { m_Convex = value; } }
+
+		private Obb Shape
+		{
+			get
+			{
+				Bounds b = m_SharedMesh.bounds;
+				return new Obb(transform.TransformPoint(b.center), transform.rotation, Abs(Vector3.Scale(b.size, transform.lossyScale)) * 0.5f);
+			}
+		}
+
+		internal override bool RayShape(Vector3 o, Vector3 d, out float t, out Vector3 normal, out Vector2 uv)
+		{
+			uv = Vector2.zero;
+			if (m_SharedMesh == null) { t = 0f; normal = Vector3.zero; return false; }
+			Obb box = Shape;
+			if (!box.Ray(o, d, out t, out normal, out Vector3 local)) return false;
+			Vector3 n = Quaternion.Inverse(box.Rotation) * normal;
+			int face = Mathf.Abs(n.x) > 0.5f ? 0 : Mathf.Abs(n.y) > 0.5f ? 1 : 2;
+			int u = face == 0 ? 1 : 0, v = face == 2 ? 1 : 2;
+			uv = new Vector2(Fraction(local[u], box.Half[u]), Fraction(local[v], box.Half[v]));
+			return true;
+		}
+
+		private static float Fraction(float x, float half) { return half > 0f ? Mathf.Clamp01((x + half) / (2f * half)) : 0.5f; }
+
+		internal override Vector3 ClosestPointOnShape(Vector3 p) { return m_SharedMesh == null ? p + Vector3.one * float.PositiveInfinity : Shape.ClosestPoint(p); }
+		internal override bool OverlapsBox(Obb box) { return m_SharedMesh != null && Shape.Overlaps(box); }
+		internal override Bounds ShapeBounds() { return m_SharedMesh == null ? new Bounds(transform.position, Vector3.zero) : Shape.Bounds; }
+	}
+
+	// An oriented box: center, rotation and half extents, all in world units.
+	internal struct Obb
+	{
+		public Vector3 Center, Half;
+		public Quaternion Rotation;
+
+		public Obb(Vector3 center, Quaternion rotation, Vector3 half) { Center = center; Rotation = rotation; Half = half; }
+
+		public Vector3 Axis(int i)
+		{
+			Vector3 unit = Vector3.zero;
+			unit[i] = 1f;
+			return Rotation * unit;
+		}
+
+		public Vector3 ToLocal(Vector3 p) { return Quaternion.Inverse(Rotation) * (p - Center); }
+
+		public bool Contains(Vector3 p)
+		{
+			Vector3 l = ToLocal(p);
+			return Mathf.Abs(l.x) <= Half.x && Mathf.Abs(l.y) <= Half.y && Mathf.Abs(l.z) <= Half.z;
+		}
+
+		public Vector3 ClosestPoint(Vector3 p)
+		{
+			Vector3 l = ToLocal(p);
+			for (int i = 0; i < 3; i++) l[i] = Mathf.Clamp(l[i], -Half[i], Half[i]);
+			return Center + Rotation * l;
+		}
+
+		public Bounds Bounds
+		{
+			get
+			{
+				Vector3 e = Vector3.zero;
+				for (int i = 0; i < 3; i++) e += Collider.Abs(Axis(i)) * Half[i];
+				return new Bounds(Center, e * 2f);
+			}
+		}
+
+		// Slab test in the box's frame; local is the hit point there. No hit from inside.
+		public bool Ray(Vector3 origin, Vector3 direction, out float t, out Vector3 normal, out Vector3 local)
+		{
+			Quaternion inv = Quaternion.Inverse(Rotation);
+			Vector3 o = inv * (origin - Center), d = inv * direction;
+			double tMin = double.NegativeInfinity, tMax = double.PositiveInfinity;
+			int enterAxis = -1;
+			t = 0f; normal = Vector3.zero; local = Vector3.zero;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(d[i]) < 1e-9)
+				{
+					if (o[i] < -Half[i] || o[i] > Half[i]) return false;
+					continue;
+				}
+				double t1 = (-Half[i] - o[i]) / (double)d[i], t2 = (Half[i] - o[i]) / (double)d[i];
+				if (t1 > t2) { double s = t1; t1 = t2; t2 = s; }
+				if (t1 > tMin) { tMin = t1; enterAxis = i; }
+				if (t2 < tMax) tMax = t2;
+				if (tMin > tMax) return false;
+			}
+			if (enterAxis < 0 || tMin < 0.0) return false;
+			t = (float)tMin;
+			local = o + d * t;
+			Vector3 n = Vector3.zero;
+			n[enterAxis] = d[enterAxis] > 0f ? -1f : 1f;
+			normal = Rotation * n;
+			return true;
+		}
+
+		// Separating axis test.
+		public bool Overlaps(Obb other)
+		{
+			Vector3[] a = { Axis(0), Axis(1), Axis(2) }, b = { other.Axis(0), other.Axis(1), other.Axis(2) };
+			Vector3 between = other.Center - Center;
+			for (int i = 0; i < 15; i++)
+			{
+				Vector3 axis = i < 3 ? a[i] : i < 6 ? b[i - 3] : Vector3.Cross(a[(i - 6) / 3], b[(i - 6) % 3]);
+				if (axis.sqrMagnitude < 1e-10f) continue;
+				float ra = 0f, rb = 0f;
+				for (int k = 0; k < 3; k++)
+				{
+					ra += Half[k] * Mathf.Abs(Vector3.Dot(a[k], axis));
+					rb += other.Half[k] * Mathf.Abs(Vector3.Dot(b[k], axis));
+				}
+				if (Mathf.Abs(Vector3.Dot(between, axis)) > ra + rb) return false;
+			}
+			return true;
+		}
+
+		// The distance from a point to the box is convex along the segment: golden-section search.
+		public float SegmentDistance(Vector3 a, Vector3 b)
+		{
+			const float g = 0.618034f;
+			float lo = 0f, hi = 1f;
+			for (int i = 0; i < 40; i++)
+			{
+				float m1 = hi - g * (hi - lo), m2 = lo + g * (hi - lo);
+				if (Distance(Vector3.Lerp(a, b, m1)) <= Distance(Vector3.Lerp(a, b, m2))) hi = m2;
+				else lo = m1;
+			}
+			return Mathf.Min(Distance(Vector3.Lerp(a, b, (lo + hi) * 0.5f)), Mathf.Min(Distance(a), Distance(b)));
+		}
+
+		private float Distance(Vector3 p) { return (ClosestPoint(p) - p).magnitude; }
+	}
+
+	internal static class Geometry
+	{
+		public static Vector3 ClosestOnSegment(Vector3 p, Vector3 a, Vector3 b)
+		{
+			Vector3 ab = b - a;
+			float len2 = ab.sqrMagnitude;
+			if (len2 < 1e-12f) return a;
+			return a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / len2);
+		}
+
+		// The point itself inside the ball, else the nearest point of its surface.
+		public static Vector3 ClosestOnBall(Vector3 p, Vector3 c, float r)
+		{
+			Vector3 off = p - c;
+			return off.sqrMagnitude <= r * r ? p : c + off.normalized * r;
+		}
+
+		public static bool RaySphere(Vector3 o, Vector3 d, Vector3 c, float r, out float t)
+		{
+			t = 0f;
+			Vector3 oc = o - c;
+			float b = Vector3.Dot(oc, d), cc = oc.sqrMagnitude - r * r;
+			if (cc <= 0f) return false;
+			float disc = b * b - cc;
+			if (disc < 0f) return false;
+			t = -b - Mathf.Sqrt(disc);
+			return t >= 0f;
+		}
+
+		public static bool RayCapsule(Vector3 o, Vector3 d, Vector3 pa, Vector3 pb, float r, out float t)
+		{
+			t = 0f;
+			if ((o - ClosestOnSegment(o, pa, pb)).sqrMagnitude <= r * r) return false;
+			Vector3 ba = pb - pa, oa = o - pa;
+			float baba = Vector3.Dot(ba, ba), bard = Vector3.Dot(ba, d), baoa = Vector3.Dot(ba, oa);
+			float rdoa = Vector3.Dot(d, oa), oaoa = Vector3.Dot(oa, oa);
+			float qa = baba - bard * bard, qb = baba * rdoa - baoa * bard, qc = baba * oaoa - baoa * baoa - r * r * baba;
+			float h = qb * qb - qa * qc;
+			if (qa > 1e-9f && h >= 0f)
+			{
+				float tb = (-qb - Mathf.Sqrt(h)) / qa;
+				float y = baoa + tb * bard;
+				if (y > 0f && y < baba && tb >= 0f) { t = tb; return true; }
+			}
+			bool hit = false;
+			t = float.PositiveInfinity;
+			if (RaySphere(o, d, pa, r, out float ta)) { t = ta; hit = true; }
+			if (RaySphere(o, d, pb, r, out float tb2) && tb2 < t) { t = tb2; hit = true; }
+			if (!hit) t = 0f;
+			return hit;
+		}
+	}
+}

@@ -1,0 +1,346 @@
+// Stand-in for Unity's ParticleSystem: play state, emission (rate and bursts) and particle lifetimes in game time, playOnAwake and stopAction; particles are counted, not drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum ParticleSystemStopAction { None = 0, Disable = 1, Destroy = 2, Callback = 3 }
+	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+	public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
+	public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3 }
+
+	public sealed class ParticleSystem : Component
+	{
+		private static readonly List<ParticleSystem> s_Systems = new List<ParticleSystem>();
+		private static System.Random s_Random = new System.Random(0);
+
+		static ParticleSystem()
+		{
+			Engine.s_ModuleUpdate += Tick;
+			Engine.s_Reset += () => { s_Systems.Clear(); s_Random = new System.Random(0); };
+		}
+
+		// Settings, carried by prefab copies.
+		private float m_Duration = 5f;
+		private bool m_Loop = true;
+		private bool m_PlayOnAwake = true;
+		private MinMaxCurve m_StartLifetime = 5f;
+		private MinMaxCurve m_StartSpeed = 5f;
+		private MinMaxCurve m_StartSize = 1f;
+		private MinMaxGradient m_StartColor = Color.white;
+		private float m_SimulationSpeed = 1f;
+		private int m_MaxParticles = 1000;
+		private ParticleSystemStopAction m_StopAction;
+		private bool m_EmissionEnabled = true;
+		private MinMaxCurve m_RateOverTime = 10f;
+		private Burst[] m_Bursts = new Burst[0];
+
+		// Run state.
+		[NonSerialized] private bool m_Playing, m_Emitting, m_Paused, m_Active;
+		[NonSerialized] private float m_Time, m_EmitDebt;
+		// The remaining life of each live particle.
+		[NonSerialized] private List<float> m_Particles = new List<float>();
+
+		private ParticleSystem() { s_Systems.Add(this); }
+
+		public MainModule main { get { return new MainModule(this); } }
+		public EmissionModule emission { get { return new EmissionModule(this); } }
+
+		public bool isPlaying { get { Sync(); return m_Playing && !m_Paused; } }
+		public bool isEmitting { get { Sync(); return m_Playing && m_Emitting && !m_Paused; } }
+		public bool isStopped { get { Sync(); return !m_Playing && !m_Paused; } }
+		public bool isPaused { get { Sync(); return m_Paused; } }
+		public int particleCount { get { Sync(); return m_Particles.Count; } }
+		public float time { get { return m_Time; } set { m_Time = Mathf.Clamp(value, 0f, m_Duration); } }
+
+		private IEnumerable<ParticleSystem> Family(bool withChildren)
+		{
+			return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+		}
+
+		public void Play() { Play(true); }
+		public void Play(bool withChildren) { foreach (ParticleSystem ps in Family(withChildren)) ps.PlayOne(); }
+		public void Pause() { Pause(true); }
+		public void Pause(bool withChildren) { foreach (ParticleSystem ps in Family(withChildren)) ps.PauseOne(); }
+		public void Stop() { Stop(true); }
+		public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
+		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { foreach (ParticleSystem ps in Family(withChildren)) ps.StopOne(stopBehavior); }
+		public void Clear() { Clear(true); }
+		public void Clear(bool withChildren) { foreach (ParticleSystem ps in Family(withChildren)) { ps.Sync(); ps.m_Particles.Clear(); } }
+
+		// Emitted particles live out their lifetime even on a stopped system, as in Unity.
+		public void Emit(int count)
+		{
+			Sync();
+			for (int i = 0; i < count; i++) Spawn(m_StartLifetime.Value(m_Time / m_Duration, (float)s_Random.NextDouble()));
+		}
+
+		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color)
+		{
+			Sync();
+			Spawn(lifetime);
+		}
+
+		private void Spawn(float lifetime)
+		{
+			if (m_Active && m_Particles.Count < m_MaxParticles && lifetime > 0f) m_Particles.Add(lifetime);
+		}
+
+		private void PlayOne()
+		{
+			Sync();
+			if (!m_Active) return;
+			if (m_Paused)
+			{
+				m_Paused = false;
+				if (m_Playing) return;
+			}
+			if (m_Playing && m_Emitting) return;
+			m_Time = 0f;
+			m_EmitDebt = 0f;
+			m_Playing = m_Emitting = true;
+		}
+
+		private void PauseOne()
+		{
+			Sync();
+			if (m_Playing) m_Paused = true;
+		}
+
+		private void StopOne(ParticleSystemStopBehavior behavior)
+		{
+			Sync();
+			m_Paused = false;
+			if (behavior == ParticleSystemStopBehavior.StopEmittingAndClear) m_Particles.Clear();
+			if (!m_Playing) return;
+			m_Emitting = false;
+			if (m_Particles.Count == 0) Finish();
+		}
+
+		// Notices activation changes: an object becoming active plays a playOnAwake system, one becoming inactive stops and clears it.
+		private void Sync()
+		{
+			GameObject go = gameObject;
+			bool active = !m_Destroyed && go != null && !go.IsRootAsset && go.activeInHierarchy && Engine.s_Loading == 0;
+			if (active == m_Active) return;
+			m_Active = active;
+			if (active)
+			{
+				if (m_PlayOnAwake) PlayOne();
+				return;
+			}
+			m_Playing = m_Emitting = m_Paused = false;
+			m_Particles.Clear();
+			m_Time = 0f;
+		}
+
+		private static void Tick(float dt)
+		{
+			s_Systems.RemoveAll(ps => ps.m_Destroyed);
+			foreach (ParticleSystem ps in s_Systems.ToArray())
+			{
+				if (ps.m_Destroyed) continue;
+				ps.Sync();
+				if (ps.m_Active && !ps.m_Paused) ps.Step(dt * ps.m_SimulationSpeed);
+			}
+		}
+
+		private void Step(float dt)
+		{
+			for (int i = m_Particles.Count - 1; i >= 0; i--)
+			{
+				m_Particles[i] -= dt;
+				if (m_Particles[i] <= 0f) m_Particles.RemoveAt(i);
+			}
+			if (m_Playing && m_Emitting)
+			{
+				float t1 = m_Time + dt;
+				if (t1 < m_Duration)
+				{
+					EmitBetween(m_Time, t1);
+					m_Time = t1;
+				}
+				else if (!m_Loop)
+				{
+					EmitBetween(m_Time, m_Duration);
+					m_Time = m_Duration;
+					m_Emitting = false;
+				}
+				else
+				{
+					EmitBetween(m_Time, m_Duration);
+					for (t1 -= m_Duration; t1 >= m_Duration; t1 -= m_Duration) EmitBetween(0f, m_Duration);
+					EmitBetween(0f, t1);
+					m_Time = t1;
+				}
+			}
+			if (m_Playing && !m_Emitting && m_Particles.Count == 0) Finish();
+		}
+
+		// Emits what the rate and the bursts give in the part [from, to) of a cycle.
+		private void EmitBetween(float from, float to)
+		{
+			if (!m_EmissionEnabled) return;
+			float t = from / m_Duration;
+			m_EmitDebt += Mathf.Max(0f, m_RateOverTime.Value(t, (float)s_Random.NextDouble())) * (to - from);
+			int count = Mathf.FloorToInt(m_EmitDebt);
+			m_EmitDebt -= count;
+			foreach (Burst b in m_Bursts)
+			{
+				int cycles = b.repeatInterval <= 0f ? 1 : b.cycleCount <= 0 ? int.MaxValue : b.cycleCount;
+				int first = b.repeatInterval > 0f ? Math.Max(0, Mathf.CeilToInt((from - b.time) / b.repeatInterval)) : 0;
+				for (int k = first; k < cycles; k++)
+				{
+					float at = b.time + k * b.repeatInterval;
+					if (at >= to) break;
+					if (at >= from && s_Random.NextDouble() < b.probability) count += Mathf.RoundToInt(b.count.Value(t, (float)s_Random.NextDouble()));
+				}
+			}
+			for (int i = 0; i < count; i++) Spawn(m_StartLifetime.Value(t, (float)s_Random.NextDouble()));
+		}
+
+		private void Finish()
+		{
+			m_Playing = m_Emitting = m_Paused = false;
+			m_Time = 0f;
+			switch (m_StopAction)
+			{
+				case ParticleSystemStopAction.Disable: gameObject.SetActive(false); break;
+				case ParticleSystemStopAction.Destroy: Destroy(gameObject); break;
+				case ParticleSystemStopAction.Callback:
+					foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) Engine.Send(mb, "OnParticleSystemStopped", null);
+					break;
+			}
+		}
+
+		public struct MainModule
+		{
+			private readonly ParticleSystem m_System;
+			internal MainModule(ParticleSystem system) { m_System = system; }
+
+			public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = Mathf.Max(0.05f, value); } }
+			public bool loop { get { return m_System.m_Loop; } set { m_System.m_Loop = value; } }
+			public bool playOnAwake { get { return m_System.m_PlayOnAwake; } set { m_System.m_PlayOnAwake = value; } }
+			public MinMaxCurve startLifetime { get { return m_System.m_StartLifetime; } set { m_System.m_StartLifetime = value; } }
+			public MinMaxCurve startSpeed { get { return m_System.m_StartSpeed; } set { m_System.m_StartSpeed = value; } }
+			public MinMaxCurve startSize { get { return m_System.m_StartSize; } set { m_System.m_StartSize = value; } }
+			public MinMaxGradient startColor { get { return m_System.m_StartColor; } set { m_System.m_StartColor = value; } }
+			public float simulationSpeed { get { return m_System.m_SimulationSpeed; } set { m_System.m_SimulationSpeed = value; } }
+			public int maxParticles { get { return m_System.m_MaxParticles; } set { m_System.m_MaxParticles = Math.Max(0, value); } }
+			public ParticleSystemStopAction stopAction { get { return m_System.m_StopAction; } set { m_System.m_StopAction = value; } }
+		}
+
+		public struct EmissionModule
+		{
+			private readonly ParticleSystem m_System;
+			internal EmissionModule(ParticleSystem system) { m_System = system; }
+
+			public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
+			public MinMaxCurve rateOverTime { get { return m_System.m_RateOverTime; } set { m_System.m_RateOverTime = value; } }
+			public int burstCount { get { return m_System.m_Bursts.Length; } set { Array.Resize(ref m_System.m_Bursts, Math.Max(0, value)); } }
+
+			public Burst GetBurst(int index) { return m_System.m_Bursts[index]; }
+			public void SetBurst(int index, Burst burst) { m_System.m_Bursts[index] = burst; }
+			public void SetBursts(Burst[] bursts) { SetBursts(bursts, bursts.Length); }
+			public void SetBursts(Burst[] bursts, int size) { m_System.m_Bursts = bursts.Take(size).ToArray(); }
+		}
+
+		[Serializable]
+		public struct Burst
+		{
+			private float m_Time;
+			private MinMaxCurve m_Count;
+			// Stored off by one and inverted, so that a default Burst fires once, surely.
+			private int m_ExtraCycles;
+			private float m_RepeatInterval;
+			private float m_SkipChance;
+
+			public Burst(float _time, short _count) : this(_time, (MinMaxCurve)_count) { }
+			public Burst(float _time, MinMaxCurve _count) : this(_time, _count, 1, 0.01f) { }
+
+			public Burst(float _time, MinMaxCurve _count, int _cycleCount, float _repeatInterval)
+			{
+				m_Time = _time;
+				m_Count = _count;
+				m_ExtraCycles = _cycleCount - 1;
+				m_RepeatInterval = _repeatInterval;
+				m_SkipChance = 0f;
+			}
+
+			public float time { get { return m_Time; } set { m_Time = value; } }
+			public MinMaxCurve count { get { return m_Count; } set { m_Count = value; } }
+			public int cycleCount { get { return m_ExtraCycles + 1; } set { m_ExtraCycles = value - 1; } }
+			public float repeatInterval { get { return m_RepeatInterval; } set { m_RepeatInterval = value; } }
+			public float probability { get { return 1f - m_SkipChance; } set { m_SkipChance = 1f - Mathf.Clamp01(value); } }
+		}
+
+		[Serializable]
+		public struct MinMaxCurve
+		{
+			private ParticleSystemCurveMode m_Mode;
+			private float m_Min, m_Max, m_Multiplier;
+			private AnimationCurve m_CurveMin, m_CurveMax;
+
+			public MinMaxCurve(float constant) : this() { m_Max = constant; m_Multiplier = 1f; }
+			public MinMaxCurve(float min, float max) : this() { m_Mode = ParticleSystemCurveMode.TwoConstants; m_Min = min; m_Max = max; m_Multiplier = 1f; }
+			public MinMaxCurve(float multiplier, AnimationCurve curve) : this() { m_Mode = ParticleSystemCurveMode.Curve; m_Multiplier = multiplier; m_CurveMax = curve; }
+
+			public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max) : this()
+			{
+				m_Mode = ParticleSystemCurveMode.TwoCurves;
+				m_Multiplier = multiplier;
+				m_CurveMin = min;
+				m_CurveMax = max;
+			}
+
+			public ParticleSystemCurveMode mode { get { return m_Mode; } set { m_Mode = value; } }
+			public float constant { get { return m_Max; } set { m_Max = value; } }
+			public float constantMin { get { return m_Min; } set { m_Min = value; } }
+			public float constantMax { get { return m_Max; } set { m_Max = value; } }
+			public float curveMultiplier { get { return m_Multiplier; } set { m_Multiplier = value; } }
+			public AnimationCurve curve { get { return m_CurveMax; } set { m_CurveMax = value; } }
+			public AnimationCurve curveMin { get { return m_CurveMin; } set { m_CurveMin = value; } }
+			public AnimationCurve curveMax { get { return m_CurveMax; } set { m_CurveMax = value; } }
+
+			// The value at normalized time t; lerp picks between the two constants or curves.
+			internal float Value(float t, float lerp)
+			{
+				switch (m_Mode)
+				{
+					case ParticleSystemCurveMode.TwoConstants: return Mathf.Lerp(m_Min, m_Max, lerp);
+					case ParticleSystemCurveMode.Curve: return m_CurveMax == null ? 0f : m_CurveMax.Evaluate(t) * m_Multiplier;
+					case ParticleSystemCurveMode.TwoCurves:
+						return Mathf.Lerp(m_CurveMin == null ? 0f : m_CurveMin.Evaluate(t), m_CurveMax == null ? 0f : m_CurveMax.Evaluate(t), lerp) * m_Multiplier;
+					default: return m_Max;
+				}
+			}
+
+			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+		}
+
+		[Serializable]
+		public struct MinMaxGradient
+		{
+			private ParticleSystemGradientMode m_Mode;
+			private Color m_ColorMin, m_ColorMax;
+			private Gradient m_GradientMin, m_GradientMax;
+
+			public MinMaxGradient(Color color) : this() { m_ColorMax = color; }
+			public MinMaxGradient(Gradient gradient) : this() { m_Mode = ParticleSystemGradientMode.Gradient; m_GradientMax = gradient; }
+			public MinMaxGradient(Color min, Color max) : this() { m_Mode = ParticleSystemGradientMode.TwoColors; m_ColorMin = min; m_ColorMax = max; }
+			public MinMaxGradient(Gradient min, Gradient max) : this() { m_Mode = ParticleSystemGradientMode.TwoGradients; m_GradientMin = min; m_GradientMax = max; }
+
+			public ParticleSystemGradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
+			public Color color { get { return m_ColorMax; } set { m_ColorMax = value; } }
+			public Color colorMin { get { return m_ColorMin; } set { m_ColorMin = value; } }
+			public Color colorMax { get { return m_ColorMax; } set { m_ColorMax = value; } }
+			public Gradient gradient { get { return m_GradientMax; } set { m_GradientMax = value; } }
+			public Gradient gradientMin { get { return m_GradientMin; } set { m_GradientMin = value; } }
+			public Gradient gradientMax { get { return m_GradientMax; } set { m_GradientMax = value; } }
+
+			public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
+			public static implicit operator MinMaxGradient(Gradient gradient) { return new MinMaxGradient(gradient); }
+		}
+	}
+}
