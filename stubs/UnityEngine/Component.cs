@@ -99,7 +99,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-			Engine.RegisterAsset(so, true);
+			Engine.RegisterAsset(so);
 			return so;
 		}
 

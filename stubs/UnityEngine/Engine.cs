@@ -20,6 +20,7 @@ namespace UnityEngine
 		internal static int s_Loading;
 		internal static Scene s_LoadingScene;
 		private static readonly List<GameObject> s_Pending = new List<GameObject>();
+		private static readonly List<ScriptableObject> s_PendingAssets = new List<ScriptableObject>();
 		internal static Action<float, float> s_TweenUpdate = DG.Tweening.DOTween.StandInUpdate;
 		// Per-frame work of the engine's own components (agents, audio, particles), after Update.
 		internal static Action<float> s_ModuleUpdate;
@@ -43,10 +44,18 @@ namespace UnityEngine
 			if (s_Loading > 0) s_Pending.Add(go);
 		}
 
-		internal static void RegisterAsset(ScriptableObject so, bool awake)
+		// A new asset wakes at once, or, made during a build, when the build is done.
+		internal static void RegisterAsset(ScriptableObject so)
 		{
+			InitSerialized(so);
 			s_Assets.Add(so);
-			if (!awake) return;
+			if (s_Loading > 0) s_PendingAssets.Add(so);
+			else WakeAsset(so);
+		}
+
+		private static void WakeAsset(ScriptableObject so)
+		{
+			if (so.m_EnableSent || so.m_Destroyed) return;
 			Send(so, "Awake", null);
 			so.m_EnableSent = true;
 			Send(so, "OnEnable", null);
@@ -186,6 +195,9 @@ namespace UnityEngine
 				s_LoadingScene = outer;
 			}
 			if (s_Loading > 0) return;
+			List<ScriptableObject> assets = s_PendingAssets.ToList();
+			s_PendingAssets.Clear();
+			foreach (ScriptableObject so in assets) WakeAsset(so);
 			List<GameObject> made = s_Pending.ToList();
 			s_Pending.Clear();
 			foreach (GameObject go in made)
@@ -489,6 +501,7 @@ namespace UnityEngine
 			s_DestroyQueue.Clear();
 			s_Invokes.Clear();
 			s_Pending.Clear();
+			s_PendingAssets.Clear();
 			s_Loading = 0;
 			s_Reset?.Invoke();
 		}
@@ -503,7 +516,7 @@ namespace UnityEngine
 				ScriptableObject copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
 				CopyFields(so, copy, new Dictionary<Object, Object>());
 				copy.m_Name = so.m_Name + "(Clone)";
-				RegisterAsset(copy, true);
+				RegisterAsset(copy);
 				return copy;
 			}
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
@@ -583,6 +596,27 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (Serialized(f)) yield return f;
+				}
+			}
+		}
+
+		// Gives serialized fields the values a deserialized object has: "" for strings, empty arrays and lists, and instances of [Serializable] classes.
+		internal static void InitSerialized(object obj, int depth = 0)
+		{
+			if (depth > 7) return;
+			foreach (FieldInfo f in Fields(obj.GetType()))
+			{
+				if (f.DeclaringType.Assembly == typeof(Engine).Assembly || f.GetValue(obj) != null) continue;
+				Type t = f.FieldType;
+				if (t == typeof(string)) f.SetValue(obj, "");
+				else if (t.IsArray) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(t));
+				else if (t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+					&& t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				{
+					object value = Activator.CreateInstance(t, true);
+					InitSerialized(value, depth + 1);
+					f.SetValue(obj, value);
 				}
 			}
 		}

@@ -79,8 +79,14 @@ namespace UnityEngine
 					if (t != null && GetComponent(t) == null) AddComponent(t);
 				}
 			}
+			if (componentType == typeof(Transform) || componentType == typeof(RectTransform))
+			{
+				if (componentType == typeof(RectTransform) && !(m_Transform is RectTransform)) m_Transform.ReplaceWith((RectTransform)Activator.CreateInstance(componentType, true));
+				return m_Transform;
+			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this;
+			Engine.InitSerialized(c);
 			m_Components.Add(c);
 			Engine.OnComponentAdded(c);
 			return c;

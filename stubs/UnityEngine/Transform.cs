@@ -98,6 +98,22 @@ namespace UnityEngine
 			Engine.OnParentChanged(gameObject, wasActive);
 		}
 
+		// Adding a RectTransform to an object turns its Transform into one, keeping its place in the hierarchy.
+		internal void ReplaceWith(RectTransform rt)
+		{
+			GameObject go = m_GameObject;
+			rt.m_GameObject = go;
+			rt.m_LocalPosition = m_LocalPosition;
+			rt.m_LocalRotation = m_LocalRotation;
+			rt.m_LocalScale = m_LocalScale;
+			rt.m_Parent = m_Parent;
+			if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = rt;
+			foreach (Transform c in m_Children) { c.m_Parent = rt; rt.m_Children.Add(c); }
+			go.m_Components[go.m_Components.IndexOf(this)] = rt;
+			go.m_Transform = rt;
+			m_Destroyed = true;
+		}
+
 		private static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
 		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }

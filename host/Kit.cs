@@ -1,0 +1,59 @@
+// Small helpers the scene builders share: objects, components with their serialized fields, assets and blank placeholder art.
+using System;
+using UnityEngine;
+
+public static class Kit
+{
+	public static GameObject Go(string name, Transform parent = null, params Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		if (parent != null) go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	public static GameObject UI(string name, Transform parent, params Type[] components)
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		go.transform.SetParent(parent, false);
+		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	// Adds a component and sets its serialized fields, given as name, value pairs.
+	public static T Add<T>(GameObject go, params object[] fields) where T : Component
+	{
+		return Set(go.GetComponent<T>() ?? go.AddComponent<T>(), fields);
+	}
+
+	public static T Set<T>(T target, params object[] fields)
+	{
+		for (int i = 0; i < fields.Length; i += 2) StandIn.Set(target, (string)fields[i], fields[i + 1]);
+		return target;
+	}
+
+	public static T Asset<T>(string name, params object[] fields) where T : ScriptableObject
+	{
+		return Set(StandIn.Asset<T>(name), fields);
+	}
+
+	// Blank placeholder art.
+	public static Sprite Sprite(string name = "Blank", int size = 4)
+	{
+		Texture2D texture = new Texture2D(size, size);
+		Sprite sprite = UnityEngine.Sprite.Create(texture, new Rect(0, 0, size, size), new Vector2(0.5f, 0.5f));
+		sprite.name = name;
+		return sprite;
+	}
+
+	public static Material Material(string name = "Blank")
+	{
+		return new Material(Shader.Find("Standard")) { name = name };
+	}
+
+	public static Camera Camera(string name, Transform parent, bool main)
+	{
+		GameObject go = Go(name, parent, typeof(Camera));
+		if (main) go.tag = "MainCamera";
+		return go.GetComponent<Camera>();
+	}
+}
