@@ -32,6 +32,8 @@ public class UIDialog : MonoBehaviour
 
 	private void Listen(UIDialogEvent dialog)
 	{
+		if (dialog == _listenedDialog) return;
+
 		if (_listenedDialog)
 		{
 			_listenedDialog.OpenListeners.Remove(OnOpenDialog);

@@ -9,7 +9,7 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
-	private static readonly string s_Data = Path.Combine(Path.GetTempPath(), "IslandGameTests");
+	private static readonly string s_Data = Path.Combine(Path.GetTempPath(), "IslandGameTests" + Environment.ProcessId);
 
 	protected GameTest()
 	{

@@ -1,0 +1,116 @@
+// Photos and videos: the camera buttons with the photo permission, the picture and video takers, and the effects and alerts that show them.
+using System.Collections.Generic;
+using System.IO;
+using NatCorderU.Core;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SnapshotTests : GameTest
+{
+	private static string Album { get { return Path.Combine(StandIn.GalleryPath, "Summer Camp Island"); } }
+
+	private static Image Image(string name, GameObject parent) { return Kit.UI(name, parent.transform, typeof(Image)).GetComponent<Image>(); }
+
+	private static Text Text(GameObject parent) { return Kit.UI("Text", parent.transform, typeof(Text)).GetComponent<Text>(); }
+
+	private static Image Icon(CameraButton button) { return button.Button.transform.Find("Icon").GetComponent<Image>(); }
+
+	// A camera button as the scene holds one: its RuntimeStandardButton brings in the button prefab and the (inactive) info-dialog prefab.
+	private static T CameraButton<T>(params object[] fields) where T : CameraButton
+	{
+		GameObject button = StandIn.Prefab("Button", typeof(RectTransform), typeof(CanvasGroup), typeof(StandardButton));
+		Kit.Set(button.GetComponent<StandardButton>(), "_icon", Image("Icon", button), "_background", Image("Background", button),
+			"_canvasGroup", button.GetComponent<CanvasGroup>(), "_clickFeedbackImage", Image("Feedback", button), "_arrowImage", Image("Arrow", button));
+		GameObject info = StandIn.Prefab("Info", typeof(RectTransform), typeof(ButtonAlertDialog));
+		Kit.Set(info.GetComponent<ButtonAlertDialog>(), "_background", Image("Background", info), "_text", Text(info));
+		info.SetActive(false);
+		GameObject go = Kit.UI(typeof(T).Name, null, typeof(T));
+		Kit.Add<RuntimeStandardButton>(go, "_prefab", button.GetComponent<StandardButton>(), "_infoAlertDialog", info.GetComponent<ButtonAlertDialog>(),
+			"_dialogEvent", StandIn.Asset<UIDialogEvent>(typeof(T).Name + "Info"));
+		return Kit.Add<T>(go, fields);
+	}
+
+	// A notification dialog on its UIDialog; the test hides it once the build has woken it.
+	private static T Dialog<T>(params object[] fields) where T : AlertNotificationDialog
+	{
+		GameObject go = Kit.UI(typeof(T).Name, null, typeof(T));
+		Kit.Add<UIDialog>(go, "_dialog", StandIn.Asset<UIDialogEvent>(typeof(T).Name));
+		return Kit.Set(Kit.Add<T>(go, "_background", Image("Background", go), "_text", Text(go)), fields);
+	}
+
+	private static void BuildPictureTaker(GameEvent photo, GameEventSnapshot taken)
+	{
+		Kit.Camera("Camera", null, true).backgroundColor = Color.red;
+		Kit.Add<SnapshotPictureTaker>(Kit.Go("PictureTaker"), "_onTakeSnapshot", photo, "_raiseSnapshotTaken", taken);
+	}
+
+	[Fact]
+	public void APhotoTapAsksForThePermissionThenSavesTheThumbnailAndPutsThePictureInTheGallery()
+	{
+		GameEvent photo = null;
+		GameEventSnapshot taken = null;
+		PhotoButton button = null;
+		StandIn.Build(() =>
+		{
+			photo = StandIn.Asset<GameEvent>("OnPhotoTaken");
+			taken = StandIn.Asset<GameEventSnapshot>("OnSnapshotTaken");
+			button = CameraButton<PhotoButton>("_photoTaken", photo);
+			BuildPictureTaker(photo, taken);
+		});
+		List<SnapshotData> heard = new List<SnapshotData>();
+		taken.AddAction(button, (sender, data) => heard.Add(data));
+		StandIn.Frame();
+
+		StandIn.Click(button.Button.gameObject);
+		Assert.Equal(AuthorizationStatus.Authorized, NativePermissionChecks.GetPhotosAuthorizationStatus());
+		Assert.True(StandIn.RunUntil(() => heard.Count > 0, 1f));
+
+		string thumbnailPath = Assert.Single(heard).ThumbnailPath;
+		Assert.Equal(Application.persistentDataPath, Path.GetDirectoryName(thumbnailPath));
+		Texture2D thumbnail = new Texture2D(2, 2);
+		Assert.True(thumbnail.LoadImage(File.ReadAllBytes(thumbnailPath)));
+		Assert.Equal(new Vector2(400, 400), new Vector2(thumbnail.width, thumbnail.height));
+		Assert.Equal(Color.red, thumbnail.GetPixel(200, 200));
+		string saved = Assert.Single(Directory.GetFiles(Album));
+		Assert.Equal(Path.GetFileName(thumbnailPath).Replace("Thumbnail", "Snapshot"), Path.GetFileName(saved));
+		Texture2D picture = new Texture2D(2, 2);
+		Assert.True(picture.LoadImage(File.ReadAllBytes(saved)));
+		Assert.Equal(new Vector2(Screen.width, Screen.height), new Vector2(picture.width, picture.height));
+		Assert.Equal(new[] { thumbnailPath }, Directory.GetFiles(Application.persistentDataPath, "*.jpg"));
+	}
+
+	[Fact]
+	public void ARefusedPermissionShowsTheSettingsIconAndHintUntilThePlayerAllowsStorage()
+	{
+		Sprite photoSprite = Kit.Sprite("Photo"), settings = Kit.Sprite("Settings");
+		GameEvent photo = null;
+		PhotoButton button = null;
+		StandIn.Build(() =>
+		{
+			photo = StandIn.Asset<GameEvent>("OnPhotoTaken");
+			button = CameraButton<PhotoButton>("_photoTaken", photo, "_photoSprite", photoSprite, "_settingsSprite", settings);
+		});
+		int photos = 0;
+		photo.AddAction(button, sender => photos++);
+		StandIn.PermissionRequestAnswer = AuthorizationStatus.Denied;
+		StandIn.Frame();
+
+		StandIn.Click(button.Button.gameObject);
+		StandIn.Run(0.1f);
+		Assert.Same(settings, Icon(button).sprite);
+		Assert.True(button.InfoDialog.IsOpen);
+		Assert.Contains("SNAP PHOTOS", button.InfoDialog.GetComponentInChildren<Text>().text);
+
+		// Still refused: the tap asks again and takes the hint away.
+		StandIn.Click(button.Button.gameObject);
+		StandIn.Run(1f);
+		Assert.False(button.InfoDialog.IsOpen);
+		Assert.Same(settings, Icon(button).sprite);
+
+		StandIn.SetPermission("Photos", AuthorizationStatus.Authorized);
+		StandIn.Click(button.Button.gameObject);
+		Assert.Same(photoSprite, Icon(button).sprite);
+		Assert.Equal(1, photos);
+	}
+}
