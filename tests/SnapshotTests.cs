@@ -113,4 +113,47 @@ public class SnapshotTests : GameTest
 		Assert.Same(photoSprite, Icon(button).sprite);
 		Assert.Equal(1, photos);
 	}
+
+	[Fact]
+	public void ThePhotoFlashesPopsUpAsAPolaroidAndGoesAwayWhileTheAlertOpens()
+	{
+		GameEvent photo = null;
+		Transform effects = null;
+		PhotoTakenAlertDialog alert = null;
+		StandIn.Build(() =>
+		{
+			photo = StandIn.Asset<GameEvent>("OnPhotoTaken");
+			GameEventSnapshot taken = StandIn.Asset<GameEventSnapshot>("OnSnapshotTaken");
+			BuildPictureTaker(photo, taken);
+			GameObject prefab = StandIn.Prefab("ShowSnapshot", typeof(RectTransform), typeof(ShowSnapshotEffect));
+			GameObject frame = Kit.UI("Frame", prefab.transform);
+			Kit.Set(prefab.GetComponent<ShowSnapshotEffect>(), "_frame", frame.transform, "_image", Kit.UI("Photo", frame.transform, typeof(RawImage)).GetComponent<RawImage>());
+			Kit.UI("Flash", prefab.transform, typeof(SnapshotClickEffect));
+			effects = Kit.UI("Effects", null).transform;
+			Kit.Add<InstantiateShowSnapshotEffect>(effects.gameObject, "_onInstantiate", taken, "_prefab", prefab.GetComponent<ShowSnapshotEffect>(),
+				"_parent", effects, "_localPositionZero", true);
+			alert = Dialog<PhotoTakenAlertDialog>("_onPhotoTaken", photo);
+		});
+		alert.gameObject.SetActive(false);
+		StandIn.Frame();
+
+		photo.Raise(null);
+		Assert.True(alert.IsOpen);
+		Assert.True(StandIn.RunUntil(() => effects.childCount > 0, 1f));
+		Transform shown = effects.GetChild(0), frame = shown.Find("Frame");
+		CanvasGroup flash = shown.Find("Flash").GetComponent<CanvasGroup>();
+		StandIn.Run(0.1f);
+		Assert.InRange(flash.alpha, 0.01f, 0.99f);
+		Assert.False(frame.gameObject.activeSelf);
+
+		StandIn.Run(0.6f);
+		Assert.True(flash == null);
+		Assert.True(frame.gameObject.activeSelf);
+		Assert.Equal(400, frame.GetComponentInChildren<RawImage>().texture.width);
+		Assert.Equal(Vector2.zero, ((RectTransform)shown).anchoredPosition);
+
+		StandIn.Run(2f);
+		Assert.True(shown == null);
+		Assert.True(StandIn.RunUntil(() => !alert.IsOpen, 2f));
+	}
 }
