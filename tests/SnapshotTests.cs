@@ -156,4 +156,77 @@ public class SnapshotTests : GameTest
 		Assert.True(shown == null);
 		Assert.True(StandIn.RunUntil(() => !alert.IsOpen, 2f));
 	}
+
+	private GameEvent _start, _stop;
+	private VideoButton _videoButton;
+	private Sprite _record, _stopSprite;
+	private VideoRecordingAlertDialog _recording;
+	private VideoRecordedAlertDialog _recorded;
+	private readonly List<string> _videos = new List<string>();
+
+	private void BuildVideo()
+	{
+		_record = Kit.Sprite("Record");
+		_stopSprite = Kit.Sprite("Stop");
+		GameEventVideoSnapshot videoRecorded = null;
+		StandIn.SetPermission("Photos", AuthorizationStatus.Authorized);
+		StandIn.Build(() =>
+		{
+			Kit.Camera("Camera", null, true);
+			_start = StandIn.Asset<GameEvent>("OnStartRecording");
+			_stop = StandIn.Asset<GameEvent>("OnStopRecording");
+			videoRecorded = StandIn.Asset<GameEventVideoSnapshot>("OnVideoRecorded");
+			_videoButton = CameraButton<VideoButton>("_recordSprite", _record, "_stopSprite", _stopSprite, "_onStartRecording", _start, "_onStopRecording", _stop);
+			Kit.Add<SnapshotVideoTaker>(Kit.Go("VideoTaker"), "_onStartRecording", _start, "_onStopRecording", _stop, "_raiseVideoRecorded", videoRecorded);
+			_recording = Dialog<VideoRecordingAlertDialog>("_onVideoRecordStart", _start, "_onVideoRecordStop", _stop, "_onvideoRecorded", videoRecorded, "_autoClose", false);
+			Kit.Set(_recording, "_recPulse1", Image("Pulse1", _recording.gameObject), "_recPulse2", Image("Pulse2", _recording.gameObject));
+			_recorded = Dialog<VideoRecordedAlertDialog>("_onVideoRecorded", _stop);
+		});
+		_recording.gameObject.SetActive(false);
+		_recorded.gameObject.SetActive(false);
+		videoRecorded.AddAction(_videoButton, (sender, data) => _videos.Add(data.VideoPath));
+		StandIn.Frame();
+	}
+
+	[Fact]
+	public void TwoVideoTapsRecordWithACountdownAndPutTheVideoInTheGallery()
+	{
+		BuildVideo();
+
+		StandIn.Click(_videoButton.Button.gameObject);
+		Assert.True(Replay.IsRecording);
+		Assert.Same(_stopSprite, Icon(_videoButton).sprite);
+		StandIn.Run(1.5f);
+		Assert.True(_recording.IsOpen);
+		Assert.Contains("00:13", _recording.GetComponentInChildren<Text>().text);
+
+		StandIn.Click(_videoButton.Button.gameObject);
+		Assert.False(Replay.IsRecording);
+		Assert.Same(_record, Icon(_videoButton).sprite);
+		Assert.True(_recorded.IsOpen);
+		Assert.True(StandIn.RunUntil(() => _videos.Count > 0, 1f));
+		string saved = Assert.Single(Directory.GetFiles(Album));
+		Assert.Equal(Path.GetFileName(Assert.Single(_videos)), Path.GetFileName(saved));
+		Assert.Contains("height=720", File.ReadAllText(saved));
+		Assert.False(File.Exists(_videos[0]));
+		StandIn.Run(1f);
+		Assert.False(_recording.IsOpen);
+	}
+
+	[Fact]
+	public void ARecordingStopsByItselfAfterItsTimeoutAndTheNextTapRecordsAgain()
+	{
+		BuildVideo();
+
+		StandIn.Click(_videoButton.Button.gameObject);
+		StandIn.Run(16f);
+
+		Assert.False(Replay.IsRecording);
+		Assert.Single(_videos);
+		Assert.Same(_record, Icon(_videoButton).sprite);
+		Assert.False(_recording.IsOpen);
+		Assert.True(_recorded.IsOpen);
+		StandIn.Click(_videoButton.Button.gameObject);
+		Assert.True(Replay.IsRecording);
+	}
 }
