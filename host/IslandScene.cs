@@ -24,7 +24,7 @@ public static class IslandScene
 		GameEventFloat positionProgress = Kit.Asset<GameEventFloat>("ARPositionProgress");
 		SceneLoader sceneLoader = Kit.Asset<SceneLoader>("Island SceneLoader", "_scenes", new[] { Name });
 
-		ARLayer arLayer = BuildARLayer();
+		ARLayer arLayer = Kit.GyroARLayer();
 		GameObject app = Kit.Go("AppController");
 		Kit.Add<AppController>(app, "_arController", arInstance);
 		Kit.Add<CreateDeviceBindingARLayer>(app, "_bindType", 2 /* UseSceneInstance */);
@@ -63,29 +63,6 @@ public static class IslandScene
 		Kit.Add<ARPlacementConfirmButton>(confirm, "_progressBar", Kit.UI("ProgressBar", confirm.transform, typeof(Image)).GetComponent<Image>(),
 			"_fillTime", 1.5f, "_onARValidPositionFound", positionFound, "_onARValidPositionLost", positionLost,
 			"_onARPositionConfirm", positionConfirm, "_onARPositionProgress", positionProgress);
-	}
-
-	// The gyro-session AR layer: the island hangs under the anchor transforms, the user camera looks down at it.
-	private static ARLayer BuildARLayer()
-	{
-		GameObject root = Kit.Go("ARLayer (Gyro)");
-		Transform orientation = Kit.Go("OrientationControl", root.transform).transform;
-		Transform arTransform = Kit.Go("ARTransform", orientation).transform;
-		Transform anchorRotation = Kit.Go("AnchorRotation", arTransform).transform;
-		Transform rotationControl = Kit.Go("RotationControl", anchorRotation).transform;
-		Transform anchorOffset = Kit.Go("AnchorPosOffset", rotationControl).transform;
-		Camera userCamera = Kit.Camera("UserCamera", root.transform, true);
-		userCamera.transform.localRotation = Quaternion.Euler(35f, 0f, 0f);
-		Camera selectionCamera = Kit.Camera("SelectionCamera", userCamera.transform, false);
-		CameraScaledMovement scaledMovement = Kit.Add<CameraScaledMovement>(Kit.Go("CameraScaledMovement", anchorOffset));
-		ARDetectionPlaneHandler planeHandler = Kit.Add<ARDetectionPlaneHandler>(Kit.Go("PlaneHandler", root.transform));
-		GameObject fade = Kit.Go("ScreenFade", userCamera.transform, typeof(MeshFilter), typeof(MeshRenderer));
-		fade.GetComponent<MeshRenderer>().sharedMaterial = Kit.Material("ScreenFade");
-		ScreenFadeTransition transition = Kit.Add<ScreenFadeTransition>(fade, "_renderer", fade.GetComponent<MeshRenderer>(),
-			"_meshFilter", fade.GetComponent<MeshFilter>(), "_rotationControl", rotationControl, "_cam", userCamera);
-		return Kit.Add<ARLayer>(root, "_anchorRotation", anchorRotation, "_rotationControl", rotationControl, "_anchorPosOffSetControl", anchorOffset,
-			"_orientationControl", orientation, "_arTransform", arTransform, "_userCam", userCamera, "_selectionCamera", selectionCamera,
-			"_cameraScaledMovement", scaledMovement, "_planeHandler", planeHandler, "_screenTransition", transition);
 	}
 
 	public static GameObject BuildCanvas(string name)

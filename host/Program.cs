@@ -10,6 +10,7 @@ public static class Program
 	public static void RegisterScenes()
 	{
 		StandIn.RegisterScene(IslandScene.Name, IslandScene.Build);
+		StandIn.RegisterScene(AmigosScene.Name, AmigosScene.Build);
 	}
 
 	public static int Main(string[] args)
@@ -38,7 +39,7 @@ public static class Program
 	}
 }
 
-// Does what a player does where the game waits on one: confirms the placement once the button turns interactable.
+// Does what a player does where the game waits on one: confirms the placement once the button turns interactable, and the first Amigo's spawn.
 public static class Player
 {
 	public static void Act()
@@ -50,6 +51,13 @@ public static class Player
 		{
 			Debug.Log("[Player] Pressing " + confirm.name);
 			StandIn.Click(button.gameObject);
+		}
+		AmigoGameFlow amigos = UnityEngine.Object.FindObjectOfType<AmigoGameFlow>();
+		GameObject spawn = amigos && amigos.transform.childCount == 0 ? GameObject.Find("ConfirmButton") : null;
+		if (spawn && spawn.GetComponent<CanvasGroup>().interactable)
+		{
+			Debug.Log("[Player] Pressing " + spawn.name);
+			StandIn.Click(spawn);
 		}
 	}
 }
