@@ -128,7 +128,7 @@ public static class AmigosScene
 			return button.GetComponent<Button>();
 		}
 		return Kit.Add<Amigo>(amigo, "_animator", amigo.GetComponent<Animator>(), "_root", root, "_resizeFrame", Part("ResizeFrame", root),
-			"_faceUserButton", AmigoButton("FaceUserButton", -120f), "_deleteButton", AmigoButton("DeleteButton", 0f), "_adjustButton", AmigoButton("AdjustButton", 120f),
+			"_faceUserButton", AmigoButton("AmigoFaceUserButton", -120f), "_deleteButton", AmigoButton("AmigoDeleteButton", 0f), "_adjustButton", AmigoButton("AmigoAdjustButton", 120f),
 			"_canvas", canvas.GetComponent<Canvas>(), "_hoveredOutline", Kit.Go("HoveredOutline", root), "_grabbedOutline", Kit.Go("GrabbedOutline", root),
 			"_cube", Kit.Go("Cube", root), "_hitBox", Kit.Go("HitBox", root, typeof(BoxCollider)).GetComponent<BoxCollider>()).gameObject;
 	}

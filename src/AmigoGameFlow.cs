@@ -190,9 +190,8 @@ public class AmigoGameFlow : MonoBehaviour
     bool _controlSelectedAmigo;
     void Update()
     {
-        _controlSelectedAmigo = false;
-
         CheckHoverOver();
+        _controlSelectedAmigo = false;
         UpdateUI();
         UpdateAmigoOutlines();
         HandleUserInput();

@@ -59,4 +59,90 @@ public class AmigosTests : GameTest
 		StandIn.Frame();
 		Assert.True(GameObject.Find("NothingState") && !GameObject.Find("SpawningState"));
 	}
+
+	// A short tap with the mouse (a finger as the device passes it on) on a screen point.
+	private static void Tap(Vector2 screen)
+	{
+		StandIn.MousePosition(screen);
+		StandIn.Press(KeyCode.Mouse0);
+		StandIn.Frame();
+		StandIn.Release(KeyCode.Mouse0);
+		StandIn.Frame();
+		StandIn.Frame();
+	}
+
+	// A finger held on a screen point for half a second, then dragged by a step a frame.
+	private static void LongPressDrag(Vector2 screen, Vector2 step, int frames)
+	{
+		for (int i = 0; i < 15 + frames; i++)
+		{
+			Vector2 delta = i < 15 ? Vector2.zero : step;
+			screen += delta;
+			StandIn.Touches(StandIn.MakeTouch(0, screen, i == 0 ? TouchPhase.Began : TouchPhase.Moved, delta));
+			StandIn.Frame();
+		}
+		StandIn.Frame();
+		StandIn.Frame();
+	}
+
+	[Fact]
+	public void TapsSelectLongPressesResizeTheMoveEventsCarryAndDeleteDestroys()
+	{
+		Load(AmigosScene.Name);
+		AchievementStatistic placed = Resources.FindObjectsOfTypeAll<AchievementStatistic>().Single();
+		Amigo amigo = Spawn(0f);
+		GameObject hovered = amigo.transform.Find("Root/HoveredOutline").gameObject, grabbed = amigo.transform.Find("Root/GrabbedOutline").gameObject;
+		ReticleBehaviour reticle = Object.FindObjectOfType<ReticleBehaviour>();
+		Vector2 centre = AppController.Instance.ArLayer.UserCamera.WorldToScreenPoint(amigo.Root.position);
+
+		Tap(centre);
+		Assert.True(GameObject.Find("HoveringState") && GameObject.Find("SelectingState"));
+		Assert.True(hovered.activeSelf && grabbed.activeSelf && amigo.ResizeFrame.enabled);
+		Assert.Equal(ReticleBehaviour.State.Active, reticle.CurrentState);
+		Tap(centre);
+		Assert.False(hovered.activeSelf || GameObject.Find("HoveringState"));
+
+		Tap(centre);
+		Vector2 frame = amigo.ResizeFrame.size;
+		LongPressDrag(centre + new Vector2(50f, 0f), new Vector2(40f, 0f), 10);
+		Assert.Equal(Vector3.one * 0.4f, amigo.Root.localScale);
+		Assert.True(amigo.ResizeFrame.size.x > frame.x);
+		LongPressDrag(centre + new Vector2(450f, 0f), new Vector2(-40f, 0f), 10);
+		Assert.Equal(Vector3.one * 0.05f, amigo.Root.localScale);
+
+		Vector3 offset = Cam.InverseTransformPoint(amigo.transform.position);
+		var grab = StandIn.PointerDown(GameObject.Find("GrabButton"));
+		StandIn.Frame();
+		Assert.Same(Cam, amigo.transform.parent);
+		Assert.Equal(ReticleBehaviour.State.Holding, reticle.CurrentState);
+		Assert.False(amigo.ResizeFrame.enabled);
+		Cam.Rotate(0f, 60f, 0f, Space.World);
+		StandIn.Frame();
+		Assert.Equal(Cam.TransformPoint(offset), amigo.transform.position);
+		Assert.Same(Cam, LookTarget(amigo));
+		StandIn.PointerUp(grab);
+		StandIn.Frame();
+		Assert.Same(Flow.transform, amigo.transform.parent);
+		Assert.Null(LookTarget(amigo));
+
+		GameObject faceUser = amigo.transform.Find("Canvas/AmigoFaceUserButton").gameObject, adjust = amigo.transform.Find("Canvas/AmigoAdjustButton").gameObject;
+		amigo.transform.rotation = Quaternion.identity;
+		StandIn.Click(faceUser);
+		Assert.Equal((Cam.position - amigo.transform.position).normalized, amigo.transform.forward);
+		StandIn.Click(adjust);
+		Assert.Same(amigo, Flow.ControllingAmigo);
+		StandIn.Click(adjust);
+		Assert.Null(Flow.ControllingAmigo);
+		StandIn.Click(amigo.transform.Find("Canvas/AmigoDeleteButton").gameObject);
+		StandIn.Frame();
+		Assert.False(amigo);
+		Assert.Equal(0, placed.Value);
+
+		Amigo other = Spawn(0f);
+		Tap(centre);
+		Press("DeleteButton");
+		StandIn.Frame();
+		Assert.False(other);
+		Assert.Equal(0, placed.Value);
+	}
 }

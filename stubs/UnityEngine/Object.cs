@@ -34,7 +34,7 @@ namespace UnityEngine
 		public override bool Equals(object other)
 		{
 			Object o = other as Object;
-			if (other != null && o == null) return false;
+			if (other != null && !(other is Object)) return false;
 			return this == o;
 		}
 
