@@ -49,6 +49,7 @@ public class MicrophoneListener : MonoBehaviour
         {
             _microphoneListener = RecordingHandler();
             _currentlyRecording = true;
+            StartCoroutine(_microphoneListener);
         }
     }
 

@@ -32,6 +32,9 @@ public class UIDialog : MonoBehaviour
 
 	private void Listen(UIDialogEvent dialog)
 	{
+		// Already listening (SetDialog before Awake): the listeners stay as they are, even while the dialog raises them.
+		if (dialog == _listenedDialog) return;
+
 		if (_listenedDialog)
 		{
 			_listenedDialog.OpenListeners.Remove(OnOpenDialog);

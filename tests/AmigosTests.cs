@@ -145,4 +145,76 @@ public class AmigosTests : GameTest
 		Assert.False(other);
 		Assert.Equal(0, placed.Value);
 	}
+
+	private static void Feed(float amplitude) { StandIn.FeedMicrophone(null, Enumerable.Repeat(amplitude, 1024).ToArray()); }
+
+	[Fact]
+	public void AVoiceAboveTheSensitivityMakesAnAmigoNoiseAtTheCameraOncePerLockoutAndTheOthersAnswer()
+	{
+		Load(AmigosScene.Name);
+		Amigo first = Spawn(0f);
+		StandIn.Run(8f);
+		Assert.True(Microphone.IsRecording("Built-in Microphone"));
+		Assert.Same(Cam, MicController.Instance.transform.parent);
+
+		Feed(0.05f);
+		StandIn.Run(2f);
+		Assert.Equal(50f, MicController.level, 3);
+		Assert.Equal(1, Count(first, "tMakeNoise"));
+		Feed(0.2f);
+		Assert.True(StandIn.RunUntil(() => Count(first, "tMakeNoise") == 2, 1.6f));
+		Assert.Same(Cam, LookTarget(first));
+		StandIn.Run(3f);
+		Assert.Equal(2, Count(first, "tMakeNoise"));
+
+		Feed(0f);
+		Amigo[] amigos = { first, Spawn(40f), Spawn(-80f) };
+		StandIn.Run(8f);
+		int[] noises = amigos.Select(a => Count(a, "tMakeNoise")).ToArray();
+		Feed(0.2f);
+		StandIn.Run(5f);
+		Amigo noisy = amigos.Single(a => Count(a, "tMakeNoise") == noises[System.Array.IndexOf(amigos, a)] + 1);
+		Assert.Contains(amigos, a => a != noisy && Count(a, "tLaugh") + Count(a, "tTalk") > 0);
+	}
+
+	[Fact]
+	public void ARefusedMicrophoneShowsTheSettingsHintUntilTheButtonFindsItAllowed()
+	{
+		StandIn.PermissionRequestAnswer = AuthorizationStatus.Denied;
+		Load(AmigosScene.Name);
+		MicStartButton button = Resources.FindObjectsOfTypeAll<MicStartButton>().Single();
+		Assert.False(button.gameObject.activeSelf);
+		StandIn.Run(2.1f);
+		Assert.True(button.gameObject.activeSelf);
+		Assert.True(button.GetComponentInChildren<ButtonAlertDialog>().gameObject.activeSelf);
+		Assert.False(MicController.isRecording);
+
+		StandIn.SetPermission("Microphone", AuthorizationStatus.Authorized);
+		StandIn.Click(button.GetComponentInChildren<StandardButton>().gameObject);
+		StandIn.Run(0.1f);
+		Assert.False(button.gameObject.activeSelf);
+		Assert.True(MicController.isRecording);
+	}
+
+	[Fact]
+	public void TheRecordButtonDrivesTheRecordingStateAndTheListenerRecordsFromTheDeviceItPicked()
+	{
+		StandIn.Microphones("Headset", "Built-in Microphone");
+		Load(AmigosScene.Name);
+		MicrophoneListener listener = Object.FindObjectOfType<MicrophoneListener>();
+		Assert.Same(Cam, listener.transform.parent);
+		Press("CancelButton");
+		StandIn.Frame();
+		var record = StandIn.PointerDown(GameObject.Find("RecordButton"));
+		StandIn.PointerUp(record);
+		Assert.Equal(new[] { "Recording State: Start", "Recording State: Start" }, StandIn.Logs.Where(l => l.StartsWith("Recording State")));
+
+		listener.StartRecording();
+		StandIn.Frame();
+		Assert.True(Microphone.IsRecording("Headset"));
+		StandIn.FeedMicrophone("Headset", new float[30000]);
+		StandIn.Run(1f);
+		listener.StopRecording();
+		Assert.False(Microphone.IsRecording("Headset"));
+	}
 }
