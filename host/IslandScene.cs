@@ -66,7 +66,7 @@ public static class IslandScene
 	}
 
 	// The gyro-session AR layer: the island hangs under the anchor transforms, the user camera looks down at it.
-	private static ARLayer BuildARLayer()
+	public static ARLayer BuildARLayer()
 	{
 		GameObject root = Kit.Go("ARLayer (Gyro)");
 		Transform orientation = Kit.Go("OrientationControl", root.transform).transform;

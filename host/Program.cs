@@ -10,6 +10,7 @@ public static class Program
 	public static void RegisterScenes()
 	{
 		StandIn.RegisterScene(IslandScene.Name, IslandScene.Build);
+		StandIn.RegisterScene(MusicalMatesScene.Name, MusicalMatesScene.Build);
 	}
 
 	public static int Main(string[] args)

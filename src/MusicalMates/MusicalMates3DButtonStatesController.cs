@@ -12,6 +12,9 @@ namespace MusicalMates {
 		private void Awake() {
 			_fileSlotsController.OnFileSlotSaved += _fileSlotsController_OnFileSlotSaved;
 			_fileSlotsController.OnFileSlotLoaded += _fileSlotsController_OnFileSlotLoaded;
+			for (int i = 0; i < _fileSlotsController.NotesPlayer.NoteGrids.Length; i++) {
+				_fileSlotsController.NotesPlayer.NoteGrids[i].OnGridUpdated += _fileSlotsController_NotesGrid_OnGridUpdated;
+			}
 		}
 
 		private void Start() {
@@ -46,6 +49,11 @@ namespace MusicalMates {
 		}
 
 		private void UpdateUndoButtonState() {
+			bool canUndo = false;
+			for (int i = 0; i < _fileSlotsController.NotesPlayer.NoteGrids.Length; i++) {
+				canUndo |= _fileSlotsController.NotesPlayer.NoteGrids[i].CanUndo();
+			}
+			_undoButton.Interactable = canUndo;
 		}
 	}
 }

@@ -15,6 +15,7 @@ namespace MusicalMates {
 		public event FileSlotDelegate OnFileSlotSaved;
 		public event FileSlotDelegate OnFileSlotLoaded;
 		public int SelectedFileSlot => _selectedFileSlot;
+		public MusicalMatesNotesPlayer NotesPlayer => _notesPlayer;
 
 		private void Awake() {
 			_selectedFileSlot = -1;

@@ -18,6 +18,7 @@ namespace MusicalMates {
 		}
 
 		private void musicSheetCell_OnPlayNote() {
+			_particles.Play();
 		}
 	}
 }

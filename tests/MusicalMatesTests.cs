@@ -1,0 +1,89 @@
+// The MusicalMates mode, played as a player does: the device turned so the reticle rests on a cell or a 3D button, the action button tapped.
+using System.Collections.Generic;
+using System.Linq;
+using MusicalMates;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MusicalMatesTests : GameTest
+{
+	public MusicalMatesTests() { Load(MusicalMatesScene.Name); }
+
+	private static Transform UserCamera { get { return AppController.Instance.ArLayer.UserCamera.transform; } }
+
+	// Turns the device so the reticle, the middle of the camera, rests on the target, and runs a frame for the raycaster to see it.
+	private static void Point(Component target)
+	{
+		UserCamera.rotation = Quaternion.LookRotation(target.transform.position - UserCamera.position);
+		StandIn.Frame();
+	}
+
+	private static void PointAtTheSky()
+	{
+		UserCamera.rotation = Quaternion.Euler(-60f, 0f, 0f);
+		StandIn.Frame();
+	}
+
+	private static StandardButton ActionButton { get { return Object.FindObjectOfType<MusicalMatesActionButton>().GetComponentInChildren<StandardButton>(); } }
+
+	private static void Tap() { StandIn.Click(ActionButton.gameObject); }
+
+	private static void TapOn(Component target)
+	{
+		Point(target);
+		Tap();
+	}
+
+	private static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
+	private static MusicalMatesMusicSheetCell Cell(int grid, int column, int row)
+	{
+		return Object.FindObjectsOfType<MusicalMatesMusicSheetCell>().Single(c => c.NotesGridIndex == grid && c.ColumnIndex == column && c.RowIndex == row);
+	}
+
+	private static MusicalMatesNotesGrid Grid(int index) { return Object.FindObjectOfType<MusicalMatesNotesPlayer>().NoteGrids[index]; }
+
+	// The names of the given events, in the order they are raised.
+	private static List<string> Record(params string[] events)
+	{
+		List<string> raised = new List<string>();
+		foreach (GameEvent e in Resources.FindObjectsOfTypeAll<GameEvent>().Where(e => events.Contains(e.name)))
+		{
+			e.AddAction(UserCamera, sender => raised.Add(e.name));
+		}
+		return raised;
+	}
+
+	private static string Sprite(Component image) { return image.GetComponent<Image>().sprite.name; }
+
+	[Fact]
+	public void PointingAtASheetOpensTheInstrumentMenuAndAClickSelectsTheInstrumentTheActionButtonShows()
+	{
+		StandardButton glass = Object.FindObjectOfType<MusicalMatesRadialMenu>().GetComponentsInChildren<StandardButton>(true).Single(b => b.name == "Glass");
+		List<string> raised = Record("OnGlassSelected");
+		Assert.False(glass.gameObject.activeSelf);
+
+		Point(Cell(1, 4, 5));
+		Assert.True(glass.gameObject.activeSelf);
+		Assert.Equal("BassActionIcon", Sprite(ActionButton.transform.Find("Icon")));
+		Assert.Equal("editModeActiveBackground", Sprite(ActionButton));
+
+		StandIn.Click(glass.gameObject);
+		Assert.Equal(new[] { "OnGlassSelected" }, raised);
+		Assert.Same(glass, Object.FindObjectOfType<MusicalMatesRadialMenu>().Selected.StandardButton);
+		Assert.True(glass.transform.Find("Arrow").gameObject.activeSelf);
+		Assert.Equal("GlassActionIcon", Sprite(ActionButton.transform.Find("Icon")));
+		Tap();
+		Assert.Equal(MusicalMatesInstrumentTypes.Glass, Grid(1).GetNote(4, 5));
+
+		Point(Find<MusicalMates3DButton>("Clear"));
+		StandIn.Run(0.5f);
+		Assert.False(glass.gameObject.activeSelf);
+		Assert.Equal("activeIcon", Sprite(ActionButton.transform.Find("Icon")));
+		Assert.Equal("activeBackground", Sprite(ActionButton));
+		PointAtTheSky();
+		Assert.Equal("inactiveIcon", Sprite(ActionButton.transform.Find("Icon")));
+		Assert.Equal("inactiveBackground", Sprite(ActionButton));
+	}
+}
