@@ -86,4 +86,44 @@ public class MusicalMatesTests : GameTest
 		Assert.Equal("inactiveIcon", Sprite(ActionButton.transform.Find("Icon")));
 		Assert.Equal("inactiveBackground", Sprite(ActionButton));
 	}
+
+	[Fact]
+	public void ATapSetsOrClearsTheSelectedInstrumentsNoteWhichTheSheetShowsAndClearAndUndoWorkOnAllGrids()
+	{
+		MusicalMatesMusicSheetCell first = Cell(0, 2, 3), second = Cell(2, 15, 10);
+		List<string> raised = Record("OnEditModeStart", "OnEditModeStop");
+
+		Point(first);
+		Assert.Equal("ReticleActive", Sprite(Object.FindObjectOfType<MusicalMatesReticleBehaviour>()));
+		Assert.True(first.Highlighted);
+		Assert.True(first.transform.Find("Highlight").GetComponent<Image>().enabled);
+		Assert.Equal(new[] { "OnEditModeStart" }, raised);
+		Tap();
+		Assert.Equal(MusicalMatesInstrumentTypes.Bass, Grid(0).GetNote(2, 3));
+		Assert.Equal(Color.red, first.GetComponent<Image>().color);
+
+		TapOn(second);
+		Assert.False(first.transform.Find("Highlight").GetComponent<Image>().enabled);
+		Tap();
+		Assert.Equal(MusicalMatesInstrumentTypes.None, Grid(2).GetNote(15, 10));
+		Assert.Equal(Color.gray, second.GetComponent<Image>().color);
+		Tap();
+		Assert.Equal(Color.red, second.GetComponent<Image>().color);
+
+		TapOn(Find<MusicalMates3DButton>("Clear"));
+		Assert.Equal(new[] { "OnEditModeStart", "OnEditModeStop" }, raised);
+		Assert.All(new[] { first, second }, c => Assert.Equal(MusicalMatesInstrumentTypes.None, c.Instrument));
+		Assert.All(Enumerable.Range(0, MusicalMatesScene.Grids), g => Assert.DoesNotMatch("[1-9]", Grid(g).Serialize()));
+
+		TapOn(Find<MusicalMates3DButton>("Undo"));
+		Assert.Equal(MusicalMatesInstrumentTypes.Bass, Grid(0).GetNote(2, 3));
+		Assert.Equal(MusicalMatesInstrumentTypes.Bass, Grid(2).GetNote(15, 10));
+		Tap();
+		Assert.Equal(MusicalMatesInstrumentTypes.Bass, Grid(0).GetNote(2, 3));
+		Assert.Equal(MusicalMatesInstrumentTypes.None, Grid(2).GetNote(15, 10));
+		Assert.Equal(Color.gray, second.GetComponent<Image>().color);
+
+		PointAtTheSky();
+		Assert.Equal("ReticleInactive", Sprite(Object.FindObjectOfType<MusicalMatesReticleBehaviour>()));
+	}
 }
