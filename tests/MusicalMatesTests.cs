@@ -126,4 +126,35 @@ public class MusicalMatesTests : GameTest
 		PointAtTheSky();
 		Assert.Equal("ReticleInactive", Sprite(Object.FindObjectOfType<MusicalMatesReticleBehaviour>()));
 	}
+
+	[Fact]
+	public void TheFileSlotsLoadAndSaveTheSheetsInThePrefsAndTheSaveAndUndoButtonsFollowWhatThereIsToSaveOrUndo()
+	{
+		MusicalMates3DButton save = Find<MusicalMates3DButton>("Save"), undo = Find<MusicalMates3DButton>("Undo");
+		Assert.False(save.Interactable || undo.Interactable);
+		TapOn(Cell(0, 0, 0));
+		Assert.True(save.Interactable && undo.Interactable);
+		TapOn(save);
+		Assert.StartsWith("1,", PlayerPrefs.GetString("musicalmates:musicsheet_0"));
+		Assert.False(save.Interactable);
+		Assert.True(undo.Interactable);
+
+		TapOn(Find<MusicalMates3DButton>("FileSlot2"));
+		Assert.Equal(1, PlayerPrefs.GetInt("musicalmates:selectedfileslot"));
+		Assert.Equal(MusicalMatesInstrumentTypes.None, Grid(0).GetNote(0, 0));
+		Assert.False(save.Interactable || undo.Interactable);
+
+		StandIn.Set(Object.FindObjectOfType<MusicalMatesFileSlotsController>(), "_autoSaveEnabled", true);
+		TapOn(Cell(1, 0, 0));
+		Assert.Contains("|1,", PlayerPrefs.GetString("musicalmates:musicsheet_1"));
+		Assert.False(save.Interactable);
+		Assert.True(undo.Interactable);
+
+		TapOn(Find<MusicalMates3DButton>("FileSlot1"));
+		Assert.Equal(MusicalMatesInstrumentTypes.Bass, Grid(0).GetNote(0, 0));
+		Assert.Equal(MusicalMatesInstrumentTypes.None, Grid(1).GetNote(0, 0));
+		UnityEngine.SceneManagement.SceneManager.LoadScene(MusicalMatesScene.Name);
+		StandIn.Frame();
+		Assert.Equal(MusicalMatesInstrumentTypes.Bass, Grid(0).GetNote(0, 0));
+	}
 }
