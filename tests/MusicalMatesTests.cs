@@ -157,4 +157,41 @@ public class MusicalMatesTests : GameTest
 		StandIn.Frame();
 		Assert.Equal(MusicalMatesInstrumentTypes.Bass, Grid(0).GetNote(0, 0));
 	}
+
+	private static string[] Played(string source) { return StandIn.PlayedClips(Find<AudioSource>(source)).Select(c => c.name).ToArray(); }
+
+	[Fact]
+	public void APerformancePlaysEachBeatsNotesOnTheirMusiciansInTheAccordMovesTheBarTicksAndTurnsTheAudienceUntilStopped()
+	{
+		TapOn(Cell(0, 0, 2));
+		Point(Cell(0, 9, 4));
+		StandIn.Click(Object.FindObjectOfType<MusicalMatesRadialMenu>().GetComponentsInChildren<StandardButton>().Single(b => b.name == "Piano").gameObject);
+		Tap();
+		MusicalMatesMetronome metronome = Object.FindObjectOfType<MusicalMatesMetronome>();
+		Transform audience = GameObject.Find("RotatePivot").transform;
+		Assert.False(metronome.IsPlaying);
+
+		TapOn(Find<MusicalMatesPerformanceStartButton>("Perform"));
+		Assert.True(MusicalMatesMusiciansManager.Instance.MusiciansArePerforming);
+		Assert.Equal(5, MusicalMatesMusiciansManager.Instance.Musicians.Count);
+		StandIn.Run(5.1f);
+		Assert.Equal(new[] { "Bass C 2" }, Played("Bass Musician"));
+		Assert.Equal(new[] { "Piano F 4" }, Played("Piano Musician"));
+		Assert.Empty(Played("Glass Musician"));
+		Assert.Equal(new[] { "MetronomeTick", "MetronomeTick", "MetronomeTick" }, Played("NotesPlayer"));
+		Assert.True(Cell(0, 0, 2).GetComponent<ParticleSystem>().isPlaying);
+		Assert.False(Cell(0, 9, 2).GetComponent<ParticleSystem>().isPlaying);
+		MusicalMatesBeatBar[] bars = Resources.FindObjectsOfTypeAll<MusicalMatesBeatBar>();
+		Transform bar = bars.Single(b => b.gameObject.activeSelf).transform;
+		Assert.Same(Cell(0, 0, 2).transform.parent.parent, bar.parent);
+		Assert.Equal(-750f, bar.localPosition.x, 3);
+		Assert.True(Quaternion.Angle(Quaternion.identity, audience.localRotation) < 0.1f);
+
+		Tap();
+		Assert.False(MusicalMatesMusiciansManager.Instance.MusiciansArePerforming);
+		Assert.False(metronome.IsPlaying);
+		StandIn.Run(1f);
+		Assert.Single(Played("Bass Musician"));
+		Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 180f, 0f), audience.localRotation) < 0.1f);
+	}
 }
