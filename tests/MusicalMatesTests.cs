@@ -194,4 +194,33 @@ public class MusicalMatesTests : GameTest
 		Assert.Single(Played("Bass Musician"));
 		Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 180f, 0f), audience.localRotation) < 0.1f);
 	}
+
+	[Fact]
+	public void TheHovered3DButtonIsHighlightedATapRaisesItsEventAndItsGroupKeepsOneSelected()
+	{
+		MusicalMates3DButton[] slots = { Find<MusicalMates3DButton>("FileSlot1"), Find<MusicalMates3DButton>("FileSlot2"), Find<MusicalMates3DButton>("FileSlot3") };
+		CanvasGroup action = ActionButton.GetComponent<CanvasGroup>();
+		List<string> raised = Record("OnSelectFileSlot3");
+		Assert.Equal(new[] { true, false, false }, slots.Select(s => s.IsSelected));
+
+		Point(slots[2]);
+		Assert.True(slots[2].Highlighted);
+		Assert.Equal(Vector3.one * 1.1f, slots[2].transform.localScale);
+		Assert.True(action.interactable);
+		Tap();
+		Assert.Equal(new[] { "OnSelectFileSlot3" }, raised);
+		Assert.Equal(new[] { false, false, true }, slots.Select(s => s.IsSelected));
+		Assert.Equal(1f, slots[2].GetComponent<Image>().color.a);
+		Assert.Equal(0.5f, slots[0].GetComponent<Image>().color.a);
+
+		Point(slots[1]);
+		Assert.False(slots[2].Highlighted);
+		Assert.Equal(Vector3.one, slots[2].transform.localScale);
+		Assert.True(slots[1].Highlighted);
+		PointAtTheSky();
+		Assert.False(slots[1].Highlighted);
+		Assert.False(action.interactable);
+		Tap();
+		Assert.Equal(new[] { false, false, true }, slots.Select(s => s.IsSelected));
+	}
 }
