@@ -223,4 +223,21 @@ public class MusicalMatesTests : GameTest
 		Tap();
 		Assert.Equal(new[] { false, false, true }, slots.Select(s => s.IsSelected));
 	}
+
+	[Fact]
+	public void TheTuningPanelsButtonsSetTheSheetsScaleHeightAngleAndDistance()
+	{
+		Assert.Contains("scale: 01.00", StandIn.GuiText);
+		Transform sheet = GameObject.Find("MusicSheet 1").transform, stand = sheet.GetChild(0);
+
+		for (int i = 0; i < 4; i++) StandIn.ClickGUIButton("+");
+		StandIn.Frame();
+		StandIn.Frame();
+
+		Assert.Equal(new[] { "scale: 01.05", "height: 01.25", "angle: 26", "distance: 02.60" }, StandIn.GuiText.Where(t => t.Contains(":")));
+		Assert.Equal(1.05f, sheet.localScale.x, 4);
+		Assert.Equal(2.6f, sheet.localPosition.z, 4);
+		Assert.Equal(26f, stand.localEulerAngles.z, 3);
+		Assert.Equal(1.25f, stand.localScale.y, 4);
+	}
 }
