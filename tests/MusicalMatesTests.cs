@@ -132,6 +132,8 @@ public class MusicalMatesTests : GameTest
 	{
 		MusicalMates3DButton save = Find<MusicalMates3DButton>("Save"), undo = Find<MusicalMates3DButton>("Undo");
 		Assert.False(save.Interactable || undo.Interactable);
+		TapOn(save);
+		Assert.False(PlayerPrefs.HasKey("musicalmates:musicsheet_0"));
 		TapOn(Cell(0, 0, 0));
 		Assert.True(save.Interactable && undo.Interactable);
 		TapOn(save);
