@@ -11,6 +11,7 @@ public static class Program
 	{
 		StandIn.RegisterScene(IslandScene.Name, IslandScene.Build);
 		StandIn.RegisterScene(AmigosScene.Name, AmigosScene.Build);
+		StandIn.RegisterScene(MusicalMatesScene.Name, MusicalMatesScene.Build);
 	}
 
 	public static int Main(string[] args)
