@@ -1,0 +1,81 @@
+// Statistics, achievements and their persistence; the badges and the scrapbook with their dialogs, alerts and icons.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class AchievementTests : GameTest
+{
+	private static GameEvent Event(string name) { return System.Array.Find(Resources.FindObjectsOfTypeAll<GameEvent>(), e => e.name == name); }
+
+	// A UIHierarchyRoot with one node for the dialog event, as the UI scene routes a raised dialog event to its dialog's open listeners.
+	private static UIDialogEvent DialogEvent(string name)
+	{
+		UIDialogEvent dialog = StandIn.Asset<UIDialogEvent>(name);
+		GameObject root = Kit.UI(name + "Hierarchy", null, typeof(UIHierarchyRoot));
+		Kit.Add<UIHierarchyNode>(Kit.UI("Node", root.transform), "_dialogEvent", dialog);
+		return dialog;
+	}
+
+	[Fact]
+	public void ModeChoicesConnectionsTapsAndDialogOpensCountAndTheToggleSwitchesAtItsThreshold()
+	{
+		AchievementStatistic island = StandIn.Asset<AchievementStatistic>("IslandLoads"), scenes = StandIn.Asset<AchievementStatistic>("SceneLoads");
+		AchievementStatistic count = StandIn.Asset<AchievementStatistic>("Count");
+		Program.RegisterScenes();
+		SceneLoader loader = Kit.Asset<SceneLoader>("Island SceneLoader", "_scenes", new[] { IslandScene.Name });
+		Kit.Add<CampGuideMainDialog>(Kit.Go("CampGuide"), "_islandLoader", loader, "_islandLoadStatistic", island, "_sceneLoadStatistic", scenes)
+			.OnIslandButtonClicked(false);
+		StandIn.Frame();
+		Assert.Equal(new[] { 1, 1 }, new[] { island.Value, scenes.Value });
+		Assert.NotNull(GameController.Instance);
+
+		Interactable prop = null;
+		UIDialogEvent dialog = null;
+		GameObject shown = null, fixedAtStart = null;
+		StandIn.Build(() =>
+		{
+			Transform container = GameController.Instance.GameContainer.transform;
+			GameObject rack = Kit.Go("Rack", container), hat = Kit.Go("Hat", container);
+			AttachmentPoint point = Kit.Add<AttachmentPoint>(Kit.Go("Point", rack.transform));
+			Kit.Add<WearableAttachment>(rack, "_topTranform", rack.transform, "_attachPointsForOthers", new List<AttachmentPoint> { point });
+			AttachmentPointSelf self = Kit.Add<AttachmentPointSelf>(Kit.Go("Self", hat.transform));
+			WearableAttachment wearable = Kit.Add<WearableAttachment>(hat, "_topTranform", hat.transform, "_attachPointsSelf", self);
+			Kit.Add<AchievementStatOnAttachment>(hat, "_attachment", wearable, "_achievementStatistic", count);
+			Kit.Add<AttachPreConnector>(Kit.Go("PreConnector"), "_attachmentPointChild", self, "_attachmentPointParent", point);
+
+			GameObject model = Kit.Go("Model", null, typeof(MeshRenderer));
+			prop = Kit.Add<Interactable>(model, "_clickable", true, "_model", model);
+			Kit.Add<AchievementStatOnInteractableClick>(model, "_interactable", prop, "_achievementStatistic", count);
+
+			dialog = DialogEvent("Guide");
+			GameObject guide = Kit.UI("Guide", null);
+			Kit.Add<UIDialog>(guide, "_dialog", dialog);
+			Kit.Add<AchievementStatOnDialogOpen>(guide, "_statistic", count);
+
+			shown = Kit.Go("ShownAtThree");
+			Kit.Add<ToggleActiveOnAchievementStatistic>(shown, "_statistic", count, "_threshold", 3, "_activeOnThresholdReached", true, "_listenToUpdateCallback", true);
+			fixedAtStart = Kit.Go("NotListening");
+			Kit.Add<ToggleActiveOnAchievementStatistic>(fixedAtStart, "_statistic", count, "_threshold", 3);
+		});
+		Assert.False(shown.activeSelf);
+		Assert.True(fixedAtStart.activeSelf);
+
+		// The island's start connects the hat to its rack.
+		PlaceIsland();
+		Assert.Equal(1, count.Value);
+
+		// The reticle tap on the selected prop.
+		Transform eye = AppController.Instance.ArLayer.SelectionCamera.transform;
+		prop.transform.position = eye.position + eye.forward * 5f;
+		StandIn.Run(0.3f);
+		Event("OnReticleTap").Raise(null);
+		Assert.Equal(2, count.Value);
+		Assert.False(shown.activeSelf);
+
+		dialog.Raise(null);
+		Assert.Equal(3, count.Value);
+		Assert.True(shown.activeSelf);
+		Assert.True(fixedAtStart.activeSelf);
+	}
+}
