@@ -78,4 +78,49 @@ public class AchievementTests : GameTest
 		Assert.True(shown.activeSelf);
 		Assert.True(fixedAtStart.activeSelf);
 	}
+
+	private static AchievementStatisticCondition Condition(AchievementStatistic statistic, int target)
+	{
+		return new AchievementStatisticCondition { Statistic = statistic, TargetValue = target };
+	}
+
+	[Fact]
+	public void AnAchievementIsAchievedOnceWhenAllItsConditionsAreMetAndMarkAsOldClearsNew()
+	{
+		AchievementStatistic photos = null, rides = null;
+		Achievement both = null, plain = null;
+		StandIn.Build(() =>
+		{
+			photos = StandIn.Asset<AchievementStatistic>("Photos");
+			rides = StandIn.Asset<AchievementStatistic>("Rides");
+			both = Kit.Asset<Achievement>("Both", "_statisticConditions", new[] { Condition(photos, 2), Condition(rides, 1) });
+			plain = StandIn.Asset<Achievement>("Plain");
+		});
+		List<string> heard = new List<string>();
+		both.OnAchieved += a => heard.Add("achieved " + a.name);
+		both.OnUpdated += a => heard.Add("updated " + a.name);
+
+		photos.Value = 5;
+		both.Achieve();
+		Assert.False(both.IsAchieved);
+		Assert.Equal(0.5f, both.PercentCompleted);
+
+		System.DateTime before = System.DateTime.UtcNow;
+		rides.Value = 1;
+		Assert.True(both.IsAchieved);
+		Assert.True(both.IsNew);
+		Assert.InRange(both.AchievedDateTime, before, System.DateTime.UtcNow);
+		rides.Value = 2;
+		Assert.Equal(new[] { "updated Both", "achieved Both" }, heard);
+
+		both.MarkAsOld();
+		both.MarkAsOld();
+		Assert.False(both.IsNew);
+		Assert.True(both.IsAchieved);
+		Assert.Equal(3, heard.Count);
+
+		// Without conditions only Achieve achieves.
+		plain.Achieve();
+		Assert.True(plain.IsAchieved && plain.IsNew);
+	}
 }
