@@ -123,4 +123,46 @@ public class AchievementTests : GameTest
 		plain.Achieve();
 		Assert.True(plain.IsAchieved && plain.IsNew);
 	}
+
+	private static AchievementsManager Manager(Achievement[] achievements, params AchievementStatistic[] statistics)
+	{
+		return Kit.Add<AchievementsManager>(Kit.Go("AchievementsManager"), "_achievements", achievements, "_statistics", statistics);
+	}
+
+	[Fact]
+	public void TheManagerSavesEachChangeTheGameFindsItAfterARestartAndResetClearsIt()
+	{
+		AchievementStatistic taps = null, session = null;
+		Achievement tapper = null, later = null;
+		AchievementsManager manager = null;
+		System.Action start = () => StandIn.Build(() =>
+		{
+			taps = StandIn.Asset<AchievementStatistic>("Taps");
+			session = Kit.Asset<AchievementStatistic>("Session", "_isPersistent", false);
+			tapper = Kit.Asset<Achievement>("Tapper", "_statisticConditions", new[] { Condition(taps, 2) });
+			later = Kit.Asset<Achievement>("Later", "_statisticConditions", new[] { Condition(taps, 10) });
+			manager = Manager(new[] { tapper, later }, taps, session);
+		});
+		start();
+		taps.Value = 3;
+		session.Value = 4;
+		string achievedAt = tapper.AchievedDateTime.ToString();
+		tapper.MarkAsOld();
+
+		StandIn.Reset();
+		start();
+		Assert.Equal(new[] { 3, 0 }, new[] { taps.Value, session.Value });
+		Assert.True(tapper.IsAchieved);
+		Assert.False(tapper.IsNew);
+		Assert.Equal(achievedAt, tapper.AchievedDateTime.ToString());
+		Assert.False(later.IsAchieved);
+
+		manager.ResetAchievements();
+		Assert.Equal(0, taps.Value);
+		Assert.False(tapper.IsAchieved);
+		StandIn.Reset();
+		start();
+		Assert.Equal(0, taps.Value);
+		Assert.False(tapper.IsAchieved);
+	}
 }
