@@ -165,4 +165,100 @@ public class AchievementTests : GameTest
 		Assert.Equal(0, taps.Value);
 		Assert.False(tapper.IsAchieved);
 	}
+
+	private static Image Image(string name, Transform parent) { return Kit.UI(name, parent, typeof(Image)).GetComponent<Image>(); }
+
+	private static Text Text(string name, Transform parent) { return Kit.UI(name, parent, typeof(Text)).GetComponent<Text>(); }
+
+	// A book dialog with two entry slots on its UIDialog, opened by its DefaultDialogOpener when its hierarchy node hears the event.
+	private static T Dialog<T>(UIDialogEvent dialog, string slotsField, params object[] fields) where T : Component
+	{
+		GameObject go = Kit.UI(typeof(T).Name, null);
+		Kit.Add<UIDialog>(go, "_dialog", dialog);
+		Kit.Add<DefaultDialogOpener>(go);
+		Transform slots = Kit.UI("Slots", go.transform).transform;
+		Kit.UI("Slot0", slots);
+		Kit.UI("Slot1", slots);
+		return Kit.Set(Kit.Add<T>(go, fields), slotsField, slots);
+	}
+
+	// A banner alert on its UIDialog, alone in a sequential group of the queue controller.
+	private static T Banner<T>(params object[] fields) where T : AlertBannerDialog
+	{
+		GameObject go = Kit.UI(typeof(T).Name, null);
+		Kit.Add<UIDialog>(go, "_dialog", StandIn.Asset<UIDialogEvent>(typeof(T).Name));
+		T alert = Kit.Add<T>(go, "_background", Image("Background", go.transform), "_border", Image("Border", go.transform), "_text", Text("Text", go.transform));
+		AlertDialogQueueController.AlertDialogGroup group = new AlertDialogQueueController.AlertDialogGroup { Dialogs = new AlertDialog[] { alert } };
+		Kit.Add<AlertDialogQueueController>(Kit.Go("AlertQueue"), "_dialogGroups", new[] { group });
+		return Kit.Set(alert, fields);
+	}
+
+	private static BadgeEntry BadgeEntryPrefab()
+	{
+		GameObject prefab = StandIn.Prefab("BadgeEntry", typeof(RectTransform));
+		Image hint = Image("Hint", prefab.transform);
+		Kit.UI("Button", prefab.transform, typeof(Button));
+		return Kit.Add<BadgeEntry>(prefab, "_emptyBadge", Image("Empty", prefab.transform), "_fullBadge", Image("Full", prefab.transform),
+			"_hint", hint, "_hintText", Text("HintText", hint.transform), "_fillFeedback", Image("Fill", prefab.transform));
+	}
+
+	[Fact]
+	public void EarnedBadgesShowTheirBannerInTurnAndTheIconThenTheBadgesDialogRevealsThemAndATapShowsAHint()
+	{
+		AchievementStatistic hats = null;
+		Badge hat = null, slide = null;
+		UIDialogEvent open = null;
+		BadgesDialog dialog = null;
+		BadgeAlertDialog alert = null;
+		Image badge = null;
+		GameObject icon = null;
+		StandIn.Build(() =>
+		{
+			hats = StandIn.Asset<AchievementStatistic>("Hats");
+			hat = Kit.Asset<Badge>("Hat Badge", "_name", "Hat", "_hint", "Place a hat", "_fullSprite", Kit.Sprite("HatFull"), "_emptySprite", Kit.Sprite("HatEmpty"),
+				"_statisticConditions", new[] { Condition(hats, 1) });
+			slide = Kit.Asset<Badge>("Slide Badge", "_hint", "Ride the slide", "_fullSprite", Kit.Sprite("SlideFull"), "_emptySprite", Kit.Sprite("SlideEmpty"));
+			Manager(new Achievement[] { hat, StandIn.Asset<ScrapbookPhoto>("Photo"), slide }, hats);
+			open = DialogEvent("Badges");
+			dialog = Dialog<BadgesDialog>(open, "_badgeLocations", "_badgeEntryPrefab", BadgeEntryPrefab());
+			badge = Image("Badge", null);
+			alert = Banner<BadgeAlertDialog>("_badgeImage", badge, "_linesCircleImage", Image("Lines", null));
+			icon = Kit.UI("BadgeIcon", null, typeof(BadgeAlertIcon));
+		});
+		dialog.gameObject.SetActive(false);
+		alert.gameObject.SetActive(false);
+		StandIn.Frame();
+		Assert.False(icon.activeSelf);
+
+		hats.Value = 1;
+		slide.Achieve();
+		Assert.True(alert.IsOpen);
+		Assert.True(icon.activeSelf);
+		Text text = alert.GetComponentInChildren<Text>();
+		Assert.Equal("YOU GOT THE <COLOR=#EDA6D8>HAT</COLOR> BADGE!", text.text);
+		Assert.Equal("HatFull", badge.sprite.name);
+		Assert.True(StandIn.RunUntil(() => text.text.Contains("SLIDE BADGE"), 5f));
+		Assert.True(alert.IsOpen);
+		Assert.Equal("SlideFull", badge.sprite.name);
+		Assert.True(StandIn.RunUntil(() => !alert.IsOpen, 5f));
+
+		open.Raise(null);
+		BadgeEntry[] entries = dialog.GetComponentsInChildren<BadgeEntry>();
+		Assert.Equal(new[] { slide, hat }, System.Array.ConvertAll(entries, e => e.Badge));
+		Assert.Equal(new[] { "HatEmpty", "HatFull" }, new[] { Child(entries[1], "Empty").sprite.name, Child(entries[1], "Full").sprite.name });
+		Assert.False(Child(entries[1], "Full").gameObject.activeSelf);
+		Assert.True(StandIn.RunUntil(() => !hat.IsNew && !slide.IsNew, 3f));
+		Assert.True(Child(entries[1], "Full").gameObject.activeSelf);
+		Assert.False(icon.activeSelf);
+
+		StandIn.Click(entries[1].transform.Find("Button").gameObject);
+		Assert.True(entries[1].IsHintShown);
+		Assert.Equal("PLACE A HAT", entries[1].GetComponentInChildren<Text>().text);
+		StandIn.Click(entries[0].transform.Find("Button").gameObject);
+		StandIn.Run(0.3f);
+		Assert.False(Child(entries[1], "Hint").gameObject.activeSelf);
+		Assert.True(Child(entries[0], "Hint").gameObject.activeSelf);
+	}
+
+	private static Image Child(Component entry, string name) { return entry.transform.Find(name).GetComponent<Image>(); }
 }
