@@ -261,4 +261,75 @@ public class AchievementTests : GameTest
 	}
 
 	private static Image Child(Component entry, string name) { return entry.transform.Find(name).GetComponent<Image>(); }
+
+	private static ScrapbookPhotoEntry ScrapbookEntryPrefab()
+	{
+		GameObject prefab = StandIn.Prefab("ScrapbookEntry", typeof(RectTransform));
+		GameObject empty = Kit.UI("Empty", prefab.transform), full = Kit.UI("Full", prefab.transform);
+		Kit.UI("Button", prefab.transform, typeof(Button));
+		return Kit.Add<ScrapbookPhotoEntry>(prefab, "_photoImage", Kit.UI("Photo", full.transform, typeof(RawImage)).GetComponent<RawImage>(),
+			"_emptyPhoto", empty, "_fullPhoto", full, "_emptyPhotoText", Text("EmptyText", empty.transform), "_fullPhotoText", Text("FullText", full.transform));
+	}
+
+	[Fact]
+	public void AnEarnedPhotoShowsItsBannerAndIconThenTheScrapbookRevealsItAndItsTapOpensThePhotoViewThatLocksThePage()
+	{
+		AchievementStatistic whales = null;
+		Texture2D thumbnail = new Texture2D(4, 4);
+		ScrapbookPhoto whale = null, moon = null;
+		UIDialogEvent open = null, view = null;
+		ScrapbookDialog dialog = null;
+		ScrapbookPhotoAlertDialog alert = null;
+		RawImage polaroid = null;
+		GameObject icon = null;
+		UIDialog viewDialog = null;
+		ScrapbookBookPage page = null;
+		StandIn.Build(() =>
+		{
+			whales = StandIn.Asset<AchievementStatistic>("Whales");
+			whale = Kit.Asset<ScrapbookPhoto>("Whale Photo", "_hint", "the whale", "_thumbnail", thumbnail, "_statisticConditions", new[] { Condition(whales, 1) });
+			moon = Kit.Asset<ScrapbookPhoto>("Moon Photo", "_hint", "the moon");
+			Manager(new Achievement[] { whale, moon }, whales);
+			open = DialogEvent("Scrapbook");
+			view = DialogEvent("PhotoView");
+			dialog = Dialog<ScrapbookDialog>(open, "_scrapbookLocations", "_scrapbookEntryPrefab", ScrapbookEntryPrefab(), "_viewPhotoEvent", view);
+			viewDialog = Kit.Add<UIDialog>(Kit.UI("PhotoView", null, typeof(DefaultDialogOpener)), "_dialog", view);
+			page = Kit.Add<ScrapbookBookPage>(Kit.UI("ScrapbookPage", null), "_photoViewDialog", viewDialog);
+			polaroid = Kit.UI("Polaroid", null, typeof(RawImage)).GetComponent<RawImage>();
+			alert = Banner<ScrapbookPhotoAlertDialog>("_polaroid", polaroid.transform, "_photo", polaroid);
+			icon = Kit.UI("PhotoIcon", null, typeof(ScrapbookPhotoAlertIcon));
+		});
+		dialog.gameObject.SetActive(false);
+		alert.gameObject.SetActive(false);
+		viewDialog.gameObject.SetActive(false);
+		StandIn.Frame();
+		Assert.False(icon.activeSelf);
+
+		whales.Value = 1;
+		Assert.True(alert.IsOpen);
+		Assert.Equal("WHAT A BEAUTIFUL SNAP OF <COLOR=#EDA6D8>THE WHALE!</COLOR>", alert.GetComponentInChildren<Text>().text);
+		Assert.Same(thumbnail, polaroid.texture);
+		Assert.True(icon.activeSelf);
+		Assert.True(StandIn.RunUntil(() => !alert.IsOpen, 5f));
+
+		open.Raise(null);
+		ScrapbookPhotoEntry[] entries = dialog.GetComponentsInChildren<ScrapbookPhotoEntry>();
+		Assert.Equal(new[] { whale, moon }, System.Array.ConvertAll(entries, e => e.ScrapbookPhoto));
+		Transform earned = entries[0].transform;
+		Assert.Equal("the whale", earned.Find("Empty").GetComponentInChildren<Text>().text);
+		Assert.Same(thumbnail, earned.GetComponentInChildren<RawImage>(true).texture);
+		Assert.False(earned.Find("Full").gameObject.activeSelf);
+		Assert.True(StandIn.RunUntil(() => !whale.IsNew, 3f));
+		Assert.True(earned.Find("Full").gameObject.activeSelf);
+		Assert.False(earned.Find("Empty").gameObject.activeSelf);
+		Assert.False(icon.activeSelf);
+
+		List<ScrapbookPhoto> viewed = new List<ScrapbookPhoto>();
+		view.AddAction(data => viewed.Add(((ScrapbookPhotoRaiseData)data.data).ScrapbookPhoto), dialog);
+		StandIn.Click(entries[1].transform.Find("Button").gameObject);
+		Assert.False(page.IsPageLocked());
+		StandIn.Click(earned.Find("Button").gameObject);
+		Assert.Equal(new[] { whale }, viewed);
+		Assert.True(page.IsPageLocked());
+	}
 }
