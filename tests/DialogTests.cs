@@ -86,4 +86,105 @@ public class DialogTests : GameTest
 		Assert.False(sideDialog.activeSelf);
 		Assert.Equal(new[] { "UIEnabled", "UIDisabled" }, heard);
 	}
+
+	[Fact]
+	public void ActiveStatesCombineInAGroupAndFadeOrMoveTheirObjects()
+	{
+		GameEvent show = null, hide = null;
+		UIEvent moveIn = null, moveOut = null;
+		UIDialogEvent dialog = null;
+		GameObject faded = null;
+		RectTransform moved = null;
+		StandIn.Build(() =>
+		{
+			show = Kit.Asset<GameEvent>("Show");
+			hide = Kit.Asset<GameEvent>("Hide");
+			moveIn = Kit.Asset<UIEvent>("MoveIn");
+			moveOut = Kit.Asset<UIEvent>("MoveOut");
+			dialog = Kit.Asset<UIDialogEvent>("Dialog");
+			GameObject states = Kit.Go("States");
+			ActiveStateBase shown = Kit.Add<ActiveStateGameEvent>(states, "_onSetActive", show, "_onSetInactive", hide);
+			ActiveStateBase closed = Kit.Add<ActiveStateUIDialogEvent>(states, "_dialogEvent", dialog);
+			ActiveStateBase moving = Kit.Add<ActiveStateUIEvent>(states, "_onSetActive", moveIn, "_onSetInactive", moveOut);
+			faded = Kit.UI("Faded", null);
+			Kit.Add<ActiveStateFadeHandler>(faded, "_activeState", Kit.Add<ActiveStateGroup>(states, "_items", Items(shown, true, closed, true)));
+			moved = (RectTransform)Kit.UI("Moved", null).transform;
+			moved.anchoredPosition = new Vector2(50f, 0f);
+			Kit.Add<ActiveStateMoveHandler>(moved.gameObject, "_activeState", moving, "_rect", moved, "_yMovement", true, "_inactivePos", new Vector2(0f, -300f));
+		});
+		show.Raise(null);
+		StandIn.Run(0.3f);
+		Assert.False(faded.activeSelf);
+		dialog.CloseListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Up);
+		StandIn.Run(0.3f);
+		Assert.True(faded.activeSelf);
+		Assert.Equal(1f, faded.GetComponent<CanvasGroup>().alpha);
+		Assert.True(faded.GetComponent<CanvasGroup>().interactable);
+
+		dialog.OpenListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Down);
+		Assert.False(faded.GetComponent<CanvasGroup>().interactable);
+		StandIn.Run(0.3f);
+		Assert.False(faded.activeSelf);
+
+		moveOut.Raise(null);
+		StandIn.Run(0.3f);
+		Assert.Equal(new Vector2(50f, -300f), moved.anchoredPosition);
+		moveIn.Raise(null);
+		StandIn.Run(0.3f);
+		Assert.Equal(new Vector2(50f, 0f), moved.anchoredPosition);
+	}
+
+	[Fact]
+	public void SwitchesShowAndHideTheirObjectsOnTheirEvents()
+	{
+		GameEvent show = null, hide = null;
+		UIEvent on = null, off = null;
+		UIDialogEvent dialog = null;
+		GameObject[] switched = null;
+		List<string> heard = new List<string>();
+		StandIn.Build(() =>
+		{
+			show = Kit.Asset<GameEvent>("Show");
+			hide = Kit.Asset<GameEvent>("Hide");
+			on = Kit.Asset<UIEvent>("On");
+			off = Kit.Asset<UIEvent>("Off");
+			dialog = Kit.Asset<UIDialogEvent>("Dialog");
+			switched = new[]
+			{
+				Kit.Add<ActiveSwitchFadeOnDialogEvent>(Kit.UI("OnDialog", null), "_dialogEvent", dialog, "_activeOnOpen", true).gameObject,
+				Kit.Add<ActiveSwitchFadeOnEvent>(Kit.UI("OnEvent", null), "_onSetActive", on, "_onSetInactive", off).gameObject,
+				Kit.Add<ActiveSwitchFadeOnGameEvent>(Kit.UI("OnGameEvent", null), "_onSetActive", show, "_onSetInactive", hide).gameObject,
+				Kit.Add<ActiveSwitchOnEvent>(Kit.Go("Switch"), "_onSetActive", on, "_onSetInactive", off).gameObject,
+				Kit.Add<UIHide>(Kit.Add<UIShow>(Kit.Go("ShowHide"), "_events", new[] { on }).gameObject, "_events", new[] { off }).gameObject
+			};
+			UIEventListener listener = Kit.Add<UIEventListener>(Kit.Go("Listener"), "_events", new[] { on, off });
+			((UnityEngine.Events.UnityEvent<UIEventRaiseData>)typeof(UIEventListener).GetField("_response", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.GetValue(listener)).AddListener(data => heard.Add(data.uiEvent.name));
+		});
+		StandIn.Frame();
+
+		off.Raise(null);
+		hide.Raise(null);
+		dialog.CloseListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Up);
+		StandIn.Run(0.3f);
+		Assert.All(switched, go => Assert.False(go.activeSelf));
+
+		on.Raise(null);
+		show.Raise(null);
+		dialog.OpenListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Down);
+		StandIn.Run(0.3f);
+		Assert.All(switched, go => Assert.True(go.activeSelf));
+		Assert.All(switched, go => Assert.True(!go.GetComponent<CanvasGroup>() || go.GetComponent<CanvasGroup>().alpha == 1f && go.GetComponent<CanvasGroup>().interactable));
+		Assert.Equal(new[] { "Off", "On" }, heard);
+	}
+
+	// ActiveStateGroup's items, given as state, required state pairs.
+	private static Array Items(params object[] pairs)
+	{
+		Type item = typeof(ActiveStateGroup).GetNestedType("GroupItem", System.Reflection.BindingFlags.NonPublic);
+		Array items = Array.CreateInstance(item, pairs.Length / 2);
+		for (int i = 0; i < items.Length; i++)
+			items.SetValue(Kit.Set(Activator.CreateInstance(item), "ActiveState", pairs[2 * i], "RequiredState", pairs[2 * i + 1]), i);
+		return items;
+	}
 }
