@@ -27,6 +27,7 @@ public class ARPlacementAlertDialog : AlertBannerDialog
         
         SceneManager.sceneLoaded += SceneManager_sceneLoaded;
 
+        _arPlacementStart.AddAction(OnARPlacementStart, this);
         _arPlacementStop.AddAction(OnARPlacementStop, this);
         _arValidPositionFound.AddAction(OnARValidPositionFound, this);
         _arValidPositionLost.AddAction(OnARValidPositionLost, this);

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class DialogTests : GameTest
@@ -176,6 +177,149 @@ public class DialogTests : GameTest
 		Assert.All(switched, go => Assert.True(go.activeSelf));
 		Assert.All(switched, go => Assert.True(!go.GetComponent<CanvasGroup>() || go.GetComponent<CanvasGroup>().alpha == 1f && go.GetComponent<CanvasGroup>().interactable));
 		Assert.Equal(new[] { "Off", "On" }, heard);
+	}
+
+	public static Image Img(string name = "Image") { return Kit.UI(name, null, typeof(Image)).GetComponent<Image>(); }
+
+	public static Text Txt(Transform parent = null) { return Kit.UI("Text", parent, typeof(Text)).GetComponent<Text>(); }
+
+	// An alert dialog built inside a scene build; it starts hidden, as its hierarchy keeps it until opened.
+	public static T Alert<T>(UIDialogEvent dialog, params object[] fields) where T : AlertDialog
+	{
+		GameObject go = Kit.UI(typeof(T).Name, null);
+		Kit.Add<UIDialog>(go, "_dialog", dialog);
+		StandIn.Set(go.AddComponent<T>(), "_text", Txt(go.transform));
+		return Kit.Add<T>(go, fields);
+	}
+
+	public static T Banner<T>(UIDialogEvent dialog, params object[] fields) where T : AlertBannerDialog
+	{
+		return Kit.Set(Alert<T>(dialog, fields), "_background", Img("Background"), "_border", Img("Border"));
+	}
+
+	[Fact]
+	public void AnAlertOpensAutoClosesClosesOnATapAndColoursItsMarks()
+	{
+		UIEvent clicked = null;
+		AlertBannerDialog banner = null;
+		StandIn.Build(() =>
+		{
+			clicked = Kit.Asset<UIEvent>("Clicked");
+			banner = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("Banner"), "_clickEvent", clicked);
+		});
+		banner.gameObject.SetActive(false);
+		List<string> heard = Heard(clicked);
+
+		banner.OpenSelf();
+		Assert.True(banner.IsOpen);
+		StandIn.Run(2.9f);
+		Assert.True(banner.IsOpen);
+		StandIn.Run(0.5f);
+		Assert.False(banner.IsOpen);
+
+		banner.OpenSelf();
+		StandIn.Click(banner.gameObject);
+		Assert.True(banner.IsOpen);
+		StandIn.Run(0.4f);
+		StandIn.Click(banner.gameObject);
+		StandIn.Run(0.3f);
+		Assert.False(banner.IsOpen);
+		Assert.Equal(new[] { "Clicked" }, heard);
+
+		banner.SetText("tap <b>here</b> or <i>there</i>", AlertDialog.BoldColor.Dark);
+		Assert.Equal("TAP <COLOR=#FF00C6FF>HERE</COLOR> OR <COLOR=#76A5D9FF>THERE</COLOR>", banner.GetComponentInChildren<Text>(true).text);
+	}
+
+	[Fact]
+	public void TheQueueOpensOneDialogOfAGroupAtATimeAndAnOverrideGroupClosesTheOpenOne()
+	{
+		AlertBannerDialog first = null, second = null;
+		ButtonAlertDialog hint = null, other = null;
+		StandIn.Build(() =>
+		{
+			first = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("First"));
+			second = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("Second"));
+			hint = Alert<ButtonAlertDialog>(Kit.Asset<UIDialogEvent>("Hint"), "_background", Img());
+			other = Alert<ButtonAlertDialog>(Kit.Asset<UIDialogEvent>("Other"), "_background", Img());
+			Kit.Add<AlertDialogQueueController>(Kit.Go("Queue"), "_dialogGroups", new[]
+			{
+				new AlertDialogQueueController.AlertDialogGroup { Dialogs = new AlertDialog[] { first, second } },
+				new AlertDialogQueueController.AlertDialogGroup { Behaviour = AlertDialogQueueController.AlertDialogGroup.Behaviours.Override, Dialogs = new AlertDialog[] { hint, other } }
+			});
+		});
+		foreach (AlertDialog dialog in new AlertDialog[] { first, second, hint, other }) dialog.gameObject.SetActive(false);
+
+		first.OpenSelf();
+		second.OpenSelf();
+		Assert.True(first.IsOpen);
+		Assert.False(second.IsOpen);
+		StandIn.Run(0.4f);
+		StandIn.Click(first.gameObject);
+		StandIn.Run(0.4f);
+		Assert.False(first.IsOpen);
+		Assert.True(second.IsOpen);
+
+		hint.OpenSelf("one");
+		Assert.Equal("ONE", hint.GetComponentInChildren<Text>().text);
+		other.OpenSelf("two");
+		StandIn.Run(0.4f);
+		Assert.True(hint.IsOpen);
+		Assert.False(other.IsOpen);
+		StandIn.Run(0.4f);
+		Assert.False(hint.IsOpen);
+		Assert.True(other.IsOpen);
+		Assert.Equal("TWO", other.GetComponentInChildren<Text>().text);
+	}
+
+	[Fact]
+	public void TheTutorialAndPlacementAlertsFollowTheirEvents()
+	{
+		UIEvent tutorialStart = null, placementStart = null, found = null, lost = null, bookOpen = null, bookClose = null;
+		DeviceTutorialAlertDialog tutorial = null;
+		ARPlacementAlertDialog placement = null;
+		StandIn.Build(() =>
+		{
+			tutorialStart = Kit.Asset<UIEvent>("DeviceTutorialStart");
+			placementStart = Kit.Asset<UIEvent>("ARPlacementStart");
+			found = Kit.Asset<UIEvent>("ARValidPositionFound");
+			lost = Kit.Asset<UIEvent>("ARValidPositionLost");
+			bookOpen = Kit.Asset<UIEvent>("BookOpen");
+			bookClose = Kit.Asset<UIEvent>("BookClose");
+			GameObject confirm = Kit.UI("Confirm", null);
+			tutorial = Alert<DeviceTutorialAlertDialog>(Kit.Asset<UIDialogEvent>("Tutorial"), "_bottomText", Txt(), "_deviceTutorialStart", tutorialStart,
+				"_deviceTutorialStop", Kit.Asset<UIEvent>("DeviceTutorialStop"), "_confirmButton", Kit.Add<RuntimeStandardButton>(confirm, "_prefab", IslandScene.StandardButtonPrefab()));
+			confirm.transform.SetParent(tutorial.transform, false);
+			placement = Banner<ARPlacementAlertDialog>(Kit.Asset<UIDialogEvent>("Placement"), "_autoClose", false, "_arPlacementStart", placementStart,
+				"_arPlacementStop", Kit.Asset<UIEvent>("ARPlacementStop"), "_arValidPositionFound", found, "_arValidPositionLost", lost, "_bookOpen", bookOpen, "_bookClose", bookClose);
+		});
+		tutorial.gameObject.SetActive(false);
+		placement.gameObject.SetActive(false);
+
+		tutorialStart.Raise(null);
+		StandIn.Run(0.5f);
+		Assert.True(tutorial.IsOpen);
+		Assert.Equal("HOLD YOUR DEVICE <COLOR=#FF00C6FF>LIKE THIS</COLOR>", tutorial.GetComponentInChildren<Text>().text);
+		StandIn.Click(tutorial.GetComponentInChildren<StandardButton>().gameObject);
+		StandIn.Run(0.3f);
+		Assert.False(tutorial.IsOpen);
+
+		placementStart.Raise(null);
+		Assert.True(placement.IsOpen);
+		Assert.Equal("FIND A FLAT, TEXTURED AND WELL LIT SURFACE", placement.GetComponentInChildren<Text>().text);
+		StandIn.Run(0.5f);
+		found.Raise(null);
+		StandIn.Run(0.5f);
+		Assert.False(placement.IsOpen);
+		lost.Raise(null);
+		Assert.True(placement.IsOpen);
+		bookOpen.Raise(null);
+		StandIn.Run(0.3f);
+		Assert.Equal(0f, placement.GetComponent<CanvasGroup>().alpha);
+		Assert.False(placement.GetComponent<CanvasGroup>().blocksRaycasts);
+		bookClose.Raise(null);
+		StandIn.Run(0.3f);
+		Assert.Equal(1f, placement.GetComponent<CanvasGroup>().alpha);
+		Assert.True(placement.GetComponent<CanvasGroup>().blocksRaycasts);
 	}
 
 	// ActiveStateGroup's items, given as state, required state pairs.
