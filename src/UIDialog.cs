@@ -32,6 +32,10 @@ public class UIDialog : MonoBehaviour
 
 	private void Listen(UIDialogEvent dialog)
 	{
+		// A dialog set before Awake (on an inactive object) is already heard; Awake then runs from inside its Raise.
+		if (dialog == _listenedDialog)
+			return;
+
 		if (_listenedDialog)
 		{
 			_listenedDialog.OpenListeners.Remove(OnOpenDialog);
