@@ -10,6 +10,7 @@ public static class Program
 	public static void RegisterScenes()
 	{
 		StandIn.RegisterScene(IslandScene.Name, IslandScene.Build);
+		StandIn.RegisterScene(MenuScene.Name, MenuScene.Build);
 	}
 
 	public static int Main(string[] args)
@@ -38,11 +39,17 @@ public static class Program
 	}
 }
 
-// Does what a player does where the game waits on one: confirms the placement once the button turns interactable.
+// Does what a player does where the game waits on one: chooses the island in the camp guide once its dialog is open, confirms the placement once the button turns interactable.
 public static class Player
 {
 	public static void Act()
 	{
+		CampGuideMainDialog main = UnityEngine.Object.FindObjectOfType<CampGuideMainDialog>();
+		if (main && main.GetComponent<CanvasGroup>().interactable && !UnityEngine.Object.FindObjectOfType<SceneTransitionBase>())
+		{
+			Debug.Log("[Player] Choosing " + IslandScene.Name);
+			StandIn.Click(main.transform.Find(IslandScene.Name + "Button").gameObject);
+		}
 		ARPlacementConfirmButton confirm = UnityEngine.Object.FindObjectOfType<ARPlacementConfirmButton>();
 		StandardButton button = confirm ? confirm.GetComponentInChildren<StandardButton>() : null;
 		CanvasGroup group = button ? button.GetComponent<CanvasGroup>() : null;

@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 public class CampGuideTests : GameTest
@@ -85,5 +87,85 @@ public class CampGuideTests : GameTest
 		StandIn.Run(0.3f);
 		Assert.True(book.activeSelf);
 		Assert.Equal(new[] { "OnAutoOpen" }, heard);
+	}
+
+	private static AchievementStatistic Statistic(string name)
+	{
+		return Array.Find(Resources.FindObjectsOfTypeAll<AchievementStatistic>(), a => a.name == name);
+	}
+
+	[Fact]
+	public void TheMenuLoadsTheChosenModeBehindItsTransitionAndOnlyClosesWhenItRunsAlready()
+	{
+		Load(MenuScene.Name);
+		StandIn.Run(0.6f);
+		GameObject island = GameObject.Find("IslandButton");
+		StandIn.Click(island);
+		Assert.Equal(1, Statistic("IslandLoads").Value);
+		Assert.Equal(1, Statistic("SceneLoads").Value);
+		Assert.NotNull(Object.FindObjectOfType<CanvasSceneTransition>());
+		StandIn.Run(0.4f);
+		Assert.NotNull(GameObject.Find("CampGuideMainDialog"));
+		Assert.True(StandIn.RunUntil(() => !Object.FindObjectOfType<CanvasSceneTransition>(), 1f));
+		Assert.Equal(IslandScene.Name, SceneManager.GetActiveScene().name);
+		GameController game = GameController.Instance;
+
+		SceneManager.LoadScene(MenuScene.Name, LoadSceneMode.Additive);
+		StandIn.Run(0.6f);
+		StandIn.Click(GameObject.Find("IslandButton"));
+		StandIn.Run(0.6f);
+		Assert.False(GameObject.Find("CampGuideMainDialog"));
+		Assert.Equal(1, Statistic("IslandLoads").Value);
+		Assert.Same(game, GameController.Instance);
+	}
+
+	private static GameObject LabelledButton(string name)
+	{
+		GameObject button = Kit.UI(name, null, typeof(Image), typeof(Button));
+		Kit.UI("Label", button.transform, typeof(Text));
+		return button;
+	}
+
+	[Fact]
+	public void TheLevelSelectQuickButtonsAndTheLoaderSceneLoadScenesAndQuitAppQuits()
+	{
+		Program.RegisterScenes();
+		StandIn.RegisterScene("Loader", () => Kit.Add<IntermediateLoaderScene>(Kit.Go("Loader")));
+		int scenes = SceneManager.sceneCountInBuildSettings, menu = SceneUtility.GetBuildIndexByScenePath(MenuScene.Name);
+		GameObject[] select = new GameObject[scenes + 1];
+		StandIn.Build(() =>
+		{
+			GameObject container = Kit.Go("Levels");
+			for (int i = 0; i <= scenes; i++) (select[i] = LabelledButton("Level" + i)).transform.SetParent(container.transform);
+			Kit.Add<MainLevelSelect>(container, "_container", container.transform);
+		});
+		StandIn.Frame();
+		Assert.Equal(MenuScene.Name, select[menu].GetComponentInChildren<Text>().text);
+		Assert.False(select[scenes].activeSelf);
+		StandIn.Click(select[menu]);
+		StandIn.Frame();
+		Assert.Equal(MenuScene.Name, SceneManager.GetActiveScene().name);
+
+		GameObject quick = null;
+		StandIn.Build(() => quick = Kit.Add<QuickSceneLoadSettingsButton>(LabelledButton("Quick"), "_arMode", ARSessionType.ARSession, "_sceneLoader",
+			Kit.Asset<SceneLoader>("Island via Loader", "_scenes", new[] { IslandScene.Name }, "_useLoaderScene", true, "_loaderScene", "Loader")).gameObject);
+		StandIn.Frame();
+		Assert.Equal("Island via Loader", quick.GetComponentInChildren<Text>().text);
+		StandIn.Click(quick);
+		Assert.Equal(ARSessionType.ARSession, ARSessionHandler.CurrentSession);
+		StandIn.Frame();
+		Assert.Equal("Loader", SceneManager.GetActiveScene().name);
+		StandIn.Run(0.2f);
+		Assert.Equal(IslandScene.Name, SceneManager.GetActiveScene().name);
+
+		StandIn.Build(() => quick = Kit.Add<QuickSceneLoadButton>(LabelledButton("Quick"), "_sceneLoader",
+			Kit.Asset<SceneLoader>("Menu", "_scenes", new[] { MenuScene.Name })).gameObject);
+		StandIn.Frame();
+		StandIn.Click(quick);
+		StandIn.Frame();
+		Assert.Equal(MenuScene.Name, SceneManager.GetActiveScene().name);
+
+		Kit.Add<QuitApp>(Kit.Go("Quit")).QuitTheApp();
+		Assert.True(StandIn.QuitRequested);
 	}
 }
