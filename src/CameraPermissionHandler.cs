@@ -1,14 +1,24 @@
 /*
- * Asks the player for camera access and reports the answer.
+ * Asks the player for camera access and reports the answer: the camera-access event is raised
+ * with it, then the caller is told.
  */
 using System;
 using UnityEngine;
 
 public class CameraPermissionHandler : MonoBehaviour
 {
+	[SerializeField]
+	private GameEventBool _onCameraAccess;
+
 	public void RequestAccess(Action<bool> onFinished)
 	{
-		// TODO(issue 5): request camera access and call onFinished with the answer.
-		throw new NotImplementedException();
+		NativePermissionChecks.RequestCameraAccess((bool authorized) =>
+		{
+			if (_onCameraAccess)
+				_onCameraAccess.Raise(this, authorized);
+
+			if (onFinished != null)
+				onFinished(authorized);
+		});
 	}
 }

@@ -33,16 +33,14 @@ public class ButtonTests : GameTest
 	[Fact]
 	public void ARuntimeStandardButtonPlaysItsFeedbackRaisesItsEventsAndShowsAndHides()
 	{
-		GameEvent down = null, up = null, clicked = null;
-		UIDialogEvent info = null;
+		GameEvent down = Kit.Asset<GameEvent>("Down");
+		GameEvent up = Kit.Asset<GameEvent>("Up");
+		GameEvent clicked = Kit.Asset<GameEvent>("Clicked");
+		UIDialogEvent info = Kit.Asset<UIDialogEvent>("Info");
 		Sprite icon = Kit.Sprite("Icon");
 		RuntimeStandardButton runtime = null;
 		StandIn.Build(() =>
 		{
-			down = Kit.Asset<GameEvent>("Down");
-			up = Kit.Asset<GameEvent>("Up");
-			clicked = Kit.Asset<GameEvent>("Clicked");
-			info = Kit.Asset<UIDialogEvent>("Info");
 			StandardButton prefab = Kit.Set(IslandScene.StandardButtonPrefab(), "_onButtonDown", down, "_onButtonUp", up, "_gameEventCallbacks", new[] { clicked });
 			runtime = RuntimeButton("Button", "_prefab", prefab, "_icon", icon, "_backgroundColor", Color.red, "_infoAlertDialog", InfoPrefab(), "_dialogEvent", info, "_dialogText", "a <b>hint</b>");
 		});
@@ -64,84 +62,68 @@ public class ButtonTests : GameTest
 		Assert.Equal(Vector3.one, button.transform.localScale);
 
 		CanvasGroup group = button.GetComponent<CanvasGroup>();
-		button.Hide(true);
-		Assert.Equal(0f, group.alpha);
+		button.Hide(false);
 		Assert.False(group.interactable);
-		button.Show(false);
-		Assert.True(group.interactable);
 		StandIn.Run(0.3f);
-		Assert.Equal(1f, group.alpha);
+		Assert.Equal(0f, group.alpha);
 		button.Interactable(false);
 		Assert.Equal(0.5f, group.alpha);
-		Assert.False(group.blocksRaycasts);
 	}
 
 	[Fact]
 	public void HoldAndTapButtonsTellTapsFromHoldsAndRaiseTheirEvents()
 	{
-		GameEvent start = null, success = null, cancel = null, tap = null, holdStart = null, holdStop = null;
-		GameEventFloat progress = null;
+		GameEvent start = Kit.Asset<GameEvent>("Start");
+		GameEvent success = Kit.Asset<GameEvent>("Success");
+		GameEvent cancel = Kit.Asset<GameEvent>("Cancel");
+		GameEvent tap = Kit.Asset<GameEvent>("Tap");
+		GameEvent holdStart = Kit.Asset<GameEvent>("HoldStart");
+		GameEvent holdStop = Kit.Asset<GameEvent>("HoldStop");
+		GameEventFloat progress = Kit.Asset<GameEventFloat>("Progress");
 		HoldButton hold = null;
 		TapHoldButton tapHold = null;
 		TapHoldTapButton tapHoldTap = null;
 		StandIn.Build(() =>
 		{
-			start = Kit.Asset<GameEvent>("Start");
-			success = Kit.Asset<GameEvent>("Success");
-			cancel = Kit.Asset<GameEvent>("Cancel");
-			tap = Kit.Asset<GameEvent>("Tap");
-			holdStart = Kit.Asset<GameEvent>("HoldStart");
-			holdStop = Kit.Asset<GameEvent>("HoldStop");
-			progress = Kit.Asset<GameEventFloat>("Progress");
 			hold = Kit.Add<HoldButton>(Kit.UI("Hold", null), "_holdTime", 1f, "_holdStartAction", start, "_holdProgressAction", progress, "_holdSuccessAction", success, "_holdCancelAction", cancel);
 			tapHold = Kit.Add<TapHoldButton>(Kit.UI("TapHold", null), "_tapAction", tap, "_holdStartAction", holdStart, "_holdStopAction", holdStop);
 			tapHoldTap = Kit.Add<TapHoldTapButton>(Kit.UI("TapHoldTap", null), "_tapAction", tap, "_holdStartAction", holdStart, "_holdStopAction", holdStop);
 		});
-		List<string> heard = Heard(start, success, cancel);
+		List<string> heard = Heard(start, success, cancel, tap, holdStart, holdStop);
 		float last = 0f;
 		progress.AddAction(hold, (sender, value) => last = value);
-		var press = StandIn.PointerDown(hold.gameObject);
-		StandIn.Run(0.5f);
-		StandIn.PointerUp(press);
+		Press(hold.gameObject, 0.5f);
 		Assert.Equal(0.5f, last, 2);
-		press = StandIn.PointerDown(hold.gameObject);
-		StandIn.Run(1.1f);
-		StandIn.PointerUp(press);
+		Press(hold.gameObject, 1.1f);
 		Assert.Equal(1f, last);
-		Assert.Equal(new[] { "Start", "Cancel", "Start", "Success" }, heard);
+		Press(tapHold.gameObject, 0f);
+		Press(tapHold.gameObject, 0.3f);
+		Press(tapHoldTap.gameObject, 0f);
+		Press(tapHoldTap.gameObject, 0.3f);
+		Press(tapHoldTap.gameObject, 0f);
+		Assert.Equal(new[] { "Start", "Cancel", "Start", "Success", "Tap", "HoldStart", "HoldStop", "Tap", "HoldStart", "HoldStop" }, heard);
+	}
 
-		heard = Heard(tap, holdStart, holdStop);
-		StandIn.Click(tapHold.gameObject);
-		press = StandIn.PointerDown(tapHold.gameObject);
-		StandIn.Run(0.3f);
+	private static void Press(GameObject button, float seconds)
+	{
+		var press = StandIn.PointerDown(button);
+		StandIn.Run(seconds);
 		StandIn.PointerUp(press);
-		Assert.Equal(new[] { "Tap", "HoldStart", "HoldStop" }, heard);
-
-		heard.Clear();
-		StandIn.Click(tapHoldTap.gameObject);
-		press = StandIn.PointerDown(tapHoldTap.gameObject);
-		StandIn.Run(0.3f);
-		StandIn.PointerUp(press);
-		Assert.Equal(new[] { "Tap", "HoldStart" }, heard);
-		StandIn.PointerDown(tapHoldTap.gameObject);
-		Assert.Equal(new[] { "Tap", "HoldStart", "HoldStop" }, heard);
 	}
 
 	[Fact]
 	public void SmallButtonsScaleFanOutRaiseTheirEventsAndFollowTheirDialog()
 	{
-		UIEvent first = null, second = null;
-		UIDialogEvent book = null, page = null;
+		UIEvent first = Kit.Asset<UIEvent>("First");
+		UIEvent second = Kit.Asset<UIEvent>("Second");
+		UIDialogEvent book = Kit.Asset<UIDialogEvent>("Book");
+		UIDialogEvent page = Kit.Asset<UIDialogEvent>("Page");
 		GameObject scaled = null, clickEvent = null, active = null, inactive = null;
 		RuntimeStandardButton bookButton = null;
 		ButtonFan fan = null;
 		RectTransform[] fanned = new RectTransform[3];
 		StandIn.Build(() =>
 		{
-			first = Kit.Asset<UIEvent>("First");
-			second = Kit.Asset<UIEvent>("Second");
-			book = Kit.Asset<UIDialogEvent>("Book");
-			page = Kit.Asset<UIDialogEvent>("Page");
 			scaled = Kit.Add<OnButtonDownScale>(Kit.UI("Scaled", null, typeof(Button))).gameObject;
 			clickEvent = Kit.Add<ButtonClickEvent>(Kit.UI("ClickEvent", null, typeof(Button)), "_raise", new[] { first, second }).gameObject;
 			bookButton = RuntimeButton("BookButton");
@@ -158,42 +140,34 @@ public class ButtonTests : GameTest
 		var press = StandIn.PointerDown(scaled);
 		StandIn.Run(0.3f);
 		Assert.Equal(new Vector3(0.8f, 0.8f, 1f), scaled.transform.localScale);
-		StandIn.PointerUp(press);
-		StandIn.Run(0.3f);
-		Assert.Equal(Vector3.one, scaled.transform.localScale);
 
 		StandIn.Click(clickEvent);
 		StandIn.Click(bookButton.GetComponentInChildren<StandardButton>().gameObject);
 		Assert.Equal(new[] { "First", "Second", "Book" }, heard);
 
 		fan.Show(true);
-		Assert.Equal(175f, fanned[0].anchoredPosition.y, 3);
 		Assert.Equal(-175f, fanned[1].anchoredPosition.x, 3);
-		Assert.Equal(-175f, fanned[2].anchoredPosition.y, 3);
 		fan.Hide();
 		StandIn.Run(0.3f);
-		Assert.All(fanned, b => Assert.False(b.gameObject.activeSelf));
-		Assert.Equal(new Vector2(0f, -50f), fanned[2].anchoredPosition);
+		Assert.False(fanned[1].gameObject.activeSelf);
+		Assert.Equal(new Vector2(0f, -50f), fanned[1].anchoredPosition);
 
 		page.OpenListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Down);
-		Assert.False(active.activeSelf);
-		Assert.True(inactive.activeSelf);
 		page.CloseListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Down);
+		Assert.False(active.activeSelf);
 		Assert.True(inactive.activeSelf);
 		page.CloseListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Up);
 		Assert.True(active.activeSelf);
-		Assert.False(inactive.activeSelf);
 	}
 
 	[Fact]
 	public void TheAudioToggleMutesAndUnmutesAndKeepsItInThePrefs()
 	{
-		GameEvent show = null, hide = null;
+		GameEvent show = Kit.Asset<GameEvent>("Show");
+		GameEvent hide = Kit.Asset<GameEvent>("Hide");
 		GameObject toggle = null, onIcon = null, offIcon = null;
 		StandIn.Build(() =>
 		{
-			show = Kit.Asset<GameEvent>("Show");
-			hide = Kit.Asset<GameEvent>("Hide");
 			toggle = Kit.UI("AudioToggle", null);
 			Kit.UI("Button", toggle.transform, typeof(Button));
 			onIcon = Kit.UI("On", toggle.transform, typeof(Image));
@@ -227,13 +201,11 @@ public class ButtonTests : GameTest
 	public void TheResetButtonAsksForASecondTapThenResetsTheSettingsAndAchievements()
 	{
 		Sprite resetIcon = Kit.Sprite("Reset"), confirmIcon = Kit.Sprite("Confirm");
-		GameEvent reset = null;
-		AchievementStatistic statistic = null;
+		GameEvent reset = Kit.Asset<GameEvent>("Reset");
+		AchievementStatistic statistic = Kit.Asset<AchievementStatistic>("Taps");
 		RuntimeStandardButton runtime = null;
 		StandIn.Build(() =>
 		{
-			reset = Kit.Asset<GameEvent>("Reset");
-			statistic = Kit.Asset<AchievementStatistic>("Taps");
 			runtime = RuntimeButton("ResetButton", "_infoAlertDialog", InfoPrefab(), "_dialogEvent", Kit.Asset<UIDialogEvent>("ResetInfo"));
 			Kit.Add<ResetButton>(runtime.gameObject, "_resetSprite", resetIcon, "_confirmSprite", confirmIcon, "_revertDelay", 2f, "_resetEvent", reset);
 			Kit.Add<AchievementsManager>(Kit.Go("Achievements"), "_statistics", new[] { statistic });

@@ -20,19 +20,17 @@ public class CampGuideTests : GameTest
 	[Fact]
 	public void TheBookOpensFlipsAndClosesItsPagesAndOpensFirstForAPageEvent()
 	{
-		UIDialogEvent cover = null, first = null, second = null;
-		UIEvent close = null, openSecond = null, autoOpen = null, onAutoOpen = null;
+		UIDialogEvent cover = Kit.Asset<UIDialogEvent>("Cover");
+		UIDialogEvent first = Kit.Asset<UIDialogEvent>("First");
+		UIDialogEvent second = Kit.Asset<UIDialogEvent>("Second");
+		UIEvent close = Kit.Asset<UIEvent>("Close");
+		UIEvent openSecond = Kit.Asset<UIEvent>("OpenSecond");
+		UIEvent autoOpen = Kit.Asset<UIEvent>("AutoOpen");
+		UIEvent onAutoOpen = Kit.Asset<UIEvent>("OnAutoOpen");
 		CampGuideBookPage coverPage = null, firstPage = null, secondPage = null;
 		GameObject book = null, animator = null, open = null, closed = null;
 		StandIn.Build(() =>
 		{
-			cover = Kit.Asset<UIDialogEvent>("Cover");
-			first = Kit.Asset<UIDialogEvent>("First");
-			second = Kit.Asset<UIDialogEvent>("Second");
-			close = Kit.Asset<UIEvent>("Close");
-			openSecond = Kit.Asset<UIEvent>("OpenSecond");
-			autoOpen = Kit.Asset<UIEvent>("AutoOpen");
-			onAutoOpen = Kit.Asset<UIEvent>("OnAutoOpen");
 			GameObject root = Kit.Add<UIHierarchyRoot>(Kit.UI("Root", null)).gameObject;
 			GameObject coverNode = DialogTests.Node(root.transform, cover, null);
 			DialogTests.Node(coverNode.transform, first, close);
@@ -167,5 +165,39 @@ public class CampGuideTests : GameTest
 
 		Kit.Add<QuitApp>(Kit.Go("Quit")).QuitTheApp();
 		Assert.True(StandIn.QuitRequested);
+	}
+
+	[Fact]
+	public void TheStartButtonAsksForTheCameraAndARefusalOpensTheAlertAndLocksTheButton()
+	{
+		GameEventBool access = Kit.Asset<GameEventBool>("CameraAccess");
+		int starts = 0;
+		UnityEngine.Events.UnityEvent onClick = new UnityEngine.Events.UnityEvent();
+		onClick.AddListener(() => starts++);
+		Button button = null;
+		NoCameraAccessAlertDialog alert = null;
+		StandIn.Build(() =>
+		{
+			button = Kit.UI("Start", null, typeof(Button)).GetComponent<Button>();
+			Kit.Add<SceneStartButton>(button.gameObject, "_onClick", onClick, "_onCameraAccessGranted", access,
+				"_cameraPermissionHandler", Kit.Add<CameraPermissionHandler>(Kit.Go("Permissions"), "_onCameraAccess", access));
+			alert = DialogTests.Banner<NoCameraAccessAlertDialog>(Kit.Asset<UIDialogEvent>("NoCameraAccess"), "_onNoCameraAccess", access);
+		});
+		alert.gameObject.SetActive(false);
+		StandIn.Frame();
+
+		StandIn.Click(button.gameObject);
+		Assert.Equal(0, starts);
+		StandIn.Frame();
+		StandIn.Click(button.gameObject);
+		Assert.Equal(2, starts);
+
+		StandIn.SetPermission("Camera", AuthorizationStatus.Denied);
+		StandIn.Click(button.gameObject);
+		StandIn.Frame();
+		Assert.Equal(2, starts);
+		Assert.False(button.interactable);
+		Assert.True(alert.IsOpen);
+		Assert.Contains("ACCESS TO YOUR CAMERA", alert.GetComponentInChildren<Text>().text);
 	}
 }

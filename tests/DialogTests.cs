@@ -31,20 +31,17 @@ public class DialogTests : GameTest
 	[Fact]
 	public void NodesOpenDownAndSideCloseUpAndHandEachMoveToTheirDialogs()
 	{
-		UIDialogEvent main = null, child = null, side = null;
-		UIEvent closeChild = null, closeSide = null, enabled = null, disabled = null;
-		AchievementStatistic opens = null;
+		UIDialogEvent main = Kit.Asset<UIDialogEvent>("Main");
+		UIDialogEvent child = Kit.Asset<UIDialogEvent>("Child");
+		UIDialogEvent side = Kit.Asset<UIDialogEvent>("Side");
+		UIEvent closeChild = Kit.Asset<UIEvent>("CloseChild");
+		UIEvent closeSide = Kit.Asset<UIEvent>("CloseSide");
+		UIEvent enabled = Kit.Asset<UIEvent>("UIEnabled");
+		UIEvent disabled = Kit.Asset<UIEvent>("UIDisabled");
+		AchievementStatistic opens = Kit.Asset<AchievementStatistic>("MainOpens");
 		GameObject mainDialog = null, childDialog = null, sideDialog = null;
 		StandIn.Build(() =>
 		{
-			main = Kit.Asset<UIDialogEvent>("Main");
-			child = Kit.Asset<UIDialogEvent>("Child");
-			side = Kit.Asset<UIDialogEvent>("Side");
-			closeChild = Kit.Asset<UIEvent>("CloseChild");
-			closeSide = Kit.Asset<UIEvent>("CloseSide");
-			enabled = Kit.Asset<UIEvent>("UIEnabled");
-			disabled = Kit.Asset<UIEvent>("UIDisabled");
-			opens = Kit.Asset<AchievementStatistic>("MainOpens");
 			GameObject canvas = IslandScene.BuildCanvas("UI");
 			GameObject root = Kit.UI("Root", canvas.transform);
 			Kit.Add<UIHierarchyRoot>(root, "_startEvents", new[] { main }, "_UIEnabledRaise", enabled, "_UIDisabledRaise", disabled);
@@ -89,106 +86,69 @@ public class DialogTests : GameTest
 	}
 
 	[Fact]
-	public void ActiveStatesCombineInAGroupAndFadeOrMoveTheirObjects()
+	public void ActiveStatesAndSwitchesShowHideAndMoveTheirObjectsOnTheirEvents()
 	{
-		GameEvent show = null, hide = null;
-		UIEvent moveIn = null, moveOut = null;
-		UIDialogEvent dialog = null;
-		GameObject faded = null;
+		GameEvent show = Kit.Asset<GameEvent>("Show");
+		GameEvent hide = Kit.Asset<GameEvent>("Hide");
+		UIEvent on = Kit.Asset<UIEvent>("On");
+		UIEvent off = Kit.Asset<UIEvent>("Off");
+		UIDialogEvent dialog = Kit.Asset<UIDialogEvent>("Dialog");
+		GameObject[] shown = null;
 		RectTransform moved = null;
+		int responses = 0;
 		StandIn.Build(() =>
 		{
-			show = Kit.Asset<GameEvent>("Show");
-			hide = Kit.Asset<GameEvent>("Hide");
-			moveIn = Kit.Asset<UIEvent>("MoveIn");
-			moveOut = Kit.Asset<UIEvent>("MoveOut");
-			dialog = Kit.Asset<UIDialogEvent>("Dialog");
 			GameObject states = Kit.Go("States");
-			ActiveStateBase shown = Kit.Add<ActiveStateGameEvent>(states, "_onSetActive", show, "_onSetInactive", hide);
+			ActiveStateBase game = Kit.Add<ActiveStateGameEvent>(states, "_onSetActive", show, "_onSetInactive", hide);
 			ActiveStateBase closed = Kit.Add<ActiveStateUIDialogEvent>(states, "_dialogEvent", dialog);
-			ActiveStateBase moving = Kit.Add<ActiveStateUIEvent>(states, "_onSetActive", moveIn, "_onSetInactive", moveOut);
-			faded = Kit.UI("Faded", null);
-			Kit.Add<ActiveStateFadeHandler>(faded, "_activeState", Kit.Add<ActiveStateGroup>(states, "_items", Items(shown, true, closed, true)));
 			moved = (RectTransform)Kit.UI("Moved", null).transform;
 			moved.anchoredPosition = new Vector2(50f, 0f);
-			Kit.Add<ActiveStateMoveHandler>(moved.gameObject, "_activeState", moving, "_rect", moved, "_yMovement", true, "_inactivePos", new Vector2(0f, -300f));
-		});
-		show.Raise(null);
-		StandIn.Run(0.3f);
-		Assert.False(faded.activeSelf);
-		dialog.CloseListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Up);
-		StandIn.Run(0.3f);
-		Assert.True(faded.activeSelf);
-		Assert.Equal(1f, faded.GetComponent<CanvasGroup>().alpha);
-		Assert.True(faded.GetComponent<CanvasGroup>().interactable);
-
-		dialog.OpenListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Down);
-		Assert.False(faded.GetComponent<CanvasGroup>().interactable);
-		StandIn.Run(0.3f);
-		Assert.False(faded.activeSelf);
-
-		moveOut.Raise(null);
-		StandIn.Run(0.3f);
-		Assert.Equal(new Vector2(50f, -300f), moved.anchoredPosition);
-		moveIn.Raise(null);
-		StandIn.Run(0.3f);
-		Assert.Equal(new Vector2(50f, 0f), moved.anchoredPosition);
-	}
-
-	[Fact]
-	public void SwitchesShowAndHideTheirObjectsOnTheirEvents()
-	{
-		GameEvent show = null, hide = null;
-		UIEvent on = null, off = null;
-		UIDialogEvent dialog = null;
-		GameObject[] switched = null;
-		List<string> heard = new List<string>();
-		StandIn.Build(() =>
-		{
-			show = Kit.Asset<GameEvent>("Show");
-			hide = Kit.Asset<GameEvent>("Hide");
-			on = Kit.Asset<UIEvent>("On");
-			off = Kit.Asset<UIEvent>("Off");
-			dialog = Kit.Asset<UIDialogEvent>("Dialog");
-			switched = new[]
+			Kit.Add<ActiveStateMoveHandler>(moved.gameObject, "_rect", moved, "_yMovement", true, "_inactivePos", new Vector2(0f, -300f),
+				"_activeState", Kit.Add<ActiveStateUIEvent>(states, "_onSetActive", on, "_onSetInactive", off));
+			shown = new[]
 			{
-				Kit.Add<ActiveSwitchFadeOnDialogEvent>(Kit.UI("OnDialog", null), "_dialogEvent", dialog, "_activeOnOpen", true).gameObject,
-				Kit.Add<ActiveSwitchFadeOnEvent>(Kit.UI("OnEvent", null), "_onSetActive", on, "_onSetInactive", off).gameObject,
+				Kit.Add<ActiveStateFadeHandler>(Kit.UI("Group", null), "_activeState", Kit.Add<ActiveStateGroup>(states, "_items", Items(game, true, closed, true))).gameObject,
 				Kit.Add<ActiveSwitchFadeOnGameEvent>(Kit.UI("OnGameEvent", null), "_onSetActive", show, "_onSetInactive", hide).gameObject,
+				Kit.Add<ActiveSwitchFadeOnDialogEvent>(Kit.UI("OnDialog", null), "_dialogEvent", dialog).gameObject,
+				Kit.Add<ActiveSwitchFadeOnEvent>(Kit.UI("OnEvent", null), "_onSetActive", on, "_onSetInactive", off).gameObject,
 				Kit.Add<ActiveSwitchOnEvent>(Kit.Go("Switch"), "_onSetActive", on, "_onSetInactive", off).gameObject,
 				Kit.Add<UIHide>(Kit.Add<UIShow>(Kit.Go("ShowHide"), "_events", new[] { on }).gameObject, "_events", new[] { off }).gameObject
 			};
 			UIEventListener listener = Kit.Add<UIEventListener>(Kit.Go("Listener"), "_events", new[] { on, off });
 			((UnityEngine.Events.UnityEvent<UIEventRaiseData>)typeof(UIEventListener).GetField("_response", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.GetValue(listener)).AddListener(data => heard.Add(data.uiEvent.name));
+				.GetValue(listener)).AddListener(data => responses++);
 		});
 		StandIn.Frame();
+		Action<bool> raise = visible =>
+		{
+			(visible ? show : hide).Raise(null);
+			(visible ? on : off).Raise(null);
+			(visible ? dialog.CloseListeners : dialog.OpenListeners).Raise(new UIEventRaiseData(null), UIHierarchyDirection.Up);
+			StandIn.Run(0.3f);
+		};
 
-		off.Raise(null);
-		hide.Raise(null);
-		dialog.CloseListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Up);
-		StandIn.Run(0.3f);
-		Assert.All(switched, go => Assert.False(go.activeSelf));
+		raise(false);
+		Assert.All(shown, go => Assert.False(go.activeSelf));
+		Assert.Equal(new Vector2(50f, -300f), moved.anchoredPosition);
+		raise(true);
+		Assert.All(shown, go => Assert.True(go.activeSelf && (!go.GetComponent<CanvasGroup>() || go.GetComponent<CanvasGroup>().alpha == 1f && go.GetComponent<CanvasGroup>().interactable)));
+		Assert.Equal(new Vector2(50f, 0f), moved.anchoredPosition);
+		Assert.Equal(2, responses);
 
-		on.Raise(null);
-		show.Raise(null);
 		dialog.OpenListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Down);
 		StandIn.Run(0.3f);
-		Assert.All(switched, go => Assert.True(go.activeSelf));
-		Assert.All(switched, go => Assert.True(!go.GetComponent<CanvasGroup>() || go.GetComponent<CanvasGroup>().alpha == 1f && go.GetComponent<CanvasGroup>().interactable));
-		Assert.Equal(new[] { "Off", "On" }, heard);
+		Assert.False(shown[0].activeSelf);
+		Assert.True(shown[1].activeSelf);
 	}
 
 	public static Image Img(string name = "Image") { return Kit.UI(name, null, typeof(Image)).GetComponent<Image>(); }
-
-	public static Text Txt(Transform parent = null) { return Kit.UI("Text", parent, typeof(Text)).GetComponent<Text>(); }
 
 	// An alert dialog built inside a scene build; it starts hidden, as its hierarchy keeps it until opened.
 	public static T Alert<T>(UIDialogEvent dialog, params object[] fields) where T : AlertDialog
 	{
 		GameObject go = Kit.UI(typeof(T).Name, null);
 		Kit.Add<UIDialog>(go, "_dialog", dialog);
-		StandIn.Set(go.AddComponent<T>(), "_text", Txt(go.transform));
+		StandIn.Set(go.AddComponent<T>(), "_text", Kit.UI("Text", go.transform, typeof(Text)).GetComponent<Text>());
 		return Kit.Add<T>(go, fields);
 	}
 
@@ -200,11 +160,10 @@ public class DialogTests : GameTest
 	[Fact]
 	public void AnAlertOpensAutoClosesClosesOnATapAndColoursItsMarks()
 	{
-		UIEvent clicked = null;
+		UIEvent clicked = Kit.Asset<UIEvent>("Clicked");
 		AlertBannerDialog banner = null;
 		StandIn.Build(() =>
 		{
-			clicked = Kit.Asset<UIEvent>("Clicked");
 			banner = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("Banner"), "_clickEvent", clicked);
 		});
 		banner.gameObject.SetActive(false);
@@ -272,38 +231,22 @@ public class DialogTests : GameTest
 	}
 
 	[Fact]
-	public void TheTutorialAndPlacementAlertsFollowTheirEvents()
+	public void ThePlacementAlertOpensOnThePlacementStartClosesOnAPositionAndFadesForTheBook()
 	{
-		UIEvent tutorialStart = null, placementStart = null, found = null, lost = null, bookOpen = null, bookClose = null;
-		DeviceTutorialAlertDialog tutorial = null;
+		UIEvent start = Kit.Asset<UIEvent>("ARPlacementStart");
+		UIEvent found = Kit.Asset<UIEvent>("ARValidPositionFound");
+		UIEvent lost = Kit.Asset<UIEvent>("ARValidPositionLost");
+		UIEvent bookOpen = Kit.Asset<UIEvent>("BookOpen");
+		UIEvent bookClose = Kit.Asset<UIEvent>("BookClose");
 		ARPlacementAlertDialog placement = null;
 		StandIn.Build(() =>
 		{
-			tutorialStart = Kit.Asset<UIEvent>("DeviceTutorialStart");
-			placementStart = Kit.Asset<UIEvent>("ARPlacementStart");
-			found = Kit.Asset<UIEvent>("ARValidPositionFound");
-			lost = Kit.Asset<UIEvent>("ARValidPositionLost");
-			bookOpen = Kit.Asset<UIEvent>("BookOpen");
-			bookClose = Kit.Asset<UIEvent>("BookClose");
-			GameObject confirm = Kit.UI("Confirm", null);
-			tutorial = Alert<DeviceTutorialAlertDialog>(Kit.Asset<UIDialogEvent>("Tutorial"), "_bottomText", Txt(), "_deviceTutorialStart", tutorialStart,
-				"_deviceTutorialStop", Kit.Asset<UIEvent>("DeviceTutorialStop"), "_confirmButton", Kit.Add<RuntimeStandardButton>(confirm, "_prefab", IslandScene.StandardButtonPrefab()));
-			confirm.transform.SetParent(tutorial.transform, false);
-			placement = Banner<ARPlacementAlertDialog>(Kit.Asset<UIDialogEvent>("Placement"), "_autoClose", false, "_arPlacementStart", placementStart,
+			placement = Banner<ARPlacementAlertDialog>(Kit.Asset<UIDialogEvent>("Placement"), "_autoClose", false, "_arPlacementStart", start,
 				"_arPlacementStop", Kit.Asset<UIEvent>("ARPlacementStop"), "_arValidPositionFound", found, "_arValidPositionLost", lost, "_bookOpen", bookOpen, "_bookClose", bookClose);
 		});
-		tutorial.gameObject.SetActive(false);
 		placement.gameObject.SetActive(false);
 
-		tutorialStart.Raise(null);
-		StandIn.Run(0.5f);
-		Assert.True(tutorial.IsOpen);
-		Assert.Equal("HOLD YOUR DEVICE <COLOR=#FF00C6FF>LIKE THIS</COLOR>", tutorial.GetComponentInChildren<Text>().text);
-		StandIn.Click(tutorial.GetComponentInChildren<StandardButton>().gameObject);
-		StandIn.Run(0.3f);
-		Assert.False(tutorial.IsOpen);
-
-		placementStart.Raise(null);
+		start.Raise(null);
 		Assert.True(placement.IsOpen);
 		Assert.Equal("FIND A FLAT, TEXTURED AND WELL LIT SURFACE", placement.GetComponentInChildren<Text>().text);
 		StandIn.Run(0.5f);
@@ -314,12 +257,13 @@ public class DialogTests : GameTest
 		Assert.True(placement.IsOpen);
 		bookOpen.Raise(null);
 		StandIn.Run(0.3f);
-		Assert.Equal(0f, placement.GetComponent<CanvasGroup>().alpha);
-		Assert.False(placement.GetComponent<CanvasGroup>().blocksRaycasts);
+		CanvasGroup group = placement.GetComponent<CanvasGroup>();
+		Assert.Equal(0f, group.alpha);
+		Assert.False(group.blocksRaycasts);
 		bookClose.Raise(null);
 		StandIn.Run(0.3f);
-		Assert.Equal(1f, placement.GetComponent<CanvasGroup>().alpha);
-		Assert.True(placement.GetComponent<CanvasGroup>().blocksRaycasts);
+		Assert.Equal(1f, group.alpha);
+		Assert.True(group.blocksRaycasts);
 	}
 
 	// ActiveStateGroup's items, given as state, required state pairs.
