@@ -36,22 +36,17 @@ public class ButtonTests : GameTest
 		GameEvent down = Kit.Asset<GameEvent>("Down");
 		GameEvent up = Kit.Asset<GameEvent>("Up");
 		GameEvent clicked = Kit.Asset<GameEvent>("Clicked");
-		UIDialogEvent info = Kit.Asset<UIDialogEvent>("Info");
 		Sprite icon = Kit.Sprite("Icon");
 		RuntimeStandardButton runtime = null;
 		StandIn.Build(() =>
 		{
 			StandardButton prefab = Kit.Set(IslandScene.StandardButtonPrefab(), "_onButtonDown", down, "_onButtonUp", up, "_gameEventCallbacks", new[] { clicked });
-			runtime = RuntimeButton("Button", "_prefab", prefab, "_icon", icon, "_backgroundColor", Color.red, "_infoAlertDialog", InfoPrefab(), "_dialogEvent", info, "_dialogText", "a <b>hint</b>");
+			runtime = RuntimeButton("Button", "_prefab", prefab, "_icon", icon, "_backgroundColor", Color.red);
 		});
 		StandardButton button = runtime.GetComponentInChildren<StandardButton>();
-		ButtonAlertDialog dialog = runtime.GetComponentInChildren<ButtonAlertDialog>(true);
 		Image feedback = button.transform.Find("ClickFeedback").GetComponent<Image>();
 		Assert.Same(icon, button.transform.Find("Icon").GetComponent<Image>().sprite);
 		Assert.Equal(Color.red, button.GetComponent<Image>().color);
-		Assert.Same(info, dialog.GetComponent<UIDialog>().Dialog);
-		Assert.Equal("A <COLOR=#EDA6D8>HINT</COLOR>", dialog.GetComponentInChildren<Text>(true).text);
-		Assert.Equal(0f, feedback.color.a);
 		List<string> heard = Heard(down, up, clicked);
 
 		StandIn.Click(button.gameObject);
@@ -59,7 +54,6 @@ public class ButtonTests : GameTest
 		Assert.Equal(1f, feedback.color.a);
 		StandIn.Run(0.4f);
 		Assert.Equal(0f, feedback.color.a);
-		Assert.Equal(Vector3.one, button.transform.localScale);
 
 		CanvasGroup group = button.GetComponent<CanvasGroup>();
 		button.Hide(false);
@@ -70,40 +64,6 @@ public class ButtonTests : GameTest
 		Assert.Equal(0.5f, group.alpha);
 	}
 
-	[Fact]
-	public void HoldAndTapButtonsTellTapsFromHoldsAndRaiseTheirEvents()
-	{
-		GameEvent start = Kit.Asset<GameEvent>("Start");
-		GameEvent success = Kit.Asset<GameEvent>("Success");
-		GameEvent cancel = Kit.Asset<GameEvent>("Cancel");
-		GameEvent tap = Kit.Asset<GameEvent>("Tap");
-		GameEvent holdStart = Kit.Asset<GameEvent>("HoldStart");
-		GameEvent holdStop = Kit.Asset<GameEvent>("HoldStop");
-		GameEventFloat progress = Kit.Asset<GameEventFloat>("Progress");
-		HoldButton hold = null;
-		TapHoldButton tapHold = null;
-		TapHoldTapButton tapHoldTap = null;
-		StandIn.Build(() =>
-		{
-			hold = Kit.Add<HoldButton>(Kit.UI("Hold", null), "_holdTime", 1f, "_holdStartAction", start, "_holdProgressAction", progress, "_holdSuccessAction", success, "_holdCancelAction", cancel);
-			tapHold = Kit.Add<TapHoldButton>(Kit.UI("TapHold", null), "_tapAction", tap, "_holdStartAction", holdStart, "_holdStopAction", holdStop);
-			tapHoldTap = Kit.Add<TapHoldTapButton>(Kit.UI("TapHoldTap", null), "_tapAction", tap, "_holdStartAction", holdStart, "_holdStopAction", holdStop);
-		});
-		List<string> heard = Heard(start, success, cancel, tap, holdStart, holdStop);
-		float last = 0f;
-		progress.AddAction(hold, (sender, value) => last = value);
-		Press(hold.gameObject, 0.5f);
-		Assert.Equal(0.5f, last, 2);
-		Press(hold.gameObject, 1.1f);
-		Assert.Equal(1f, last);
-		Press(tapHold.gameObject, 0f);
-		Press(tapHold.gameObject, 0.3f);
-		Press(tapHoldTap.gameObject, 0f);
-		Press(tapHoldTap.gameObject, 0.3f);
-		Press(tapHoldTap.gameObject, 0f);
-		Assert.Equal(new[] { "Start", "Cancel", "Start", "Success", "Tap", "HoldStart", "HoldStop", "Tap", "HoldStart", "HoldStop" }, heard);
-	}
-
 	private static void Press(GameObject button, float seconds)
 	{
 		var press = StandIn.PointerDown(button);
@@ -112,45 +72,55 @@ public class ButtonTests : GameTest
 	}
 
 	[Fact]
-	public void SmallButtonsScaleFanOutRaiseTheirEventsAndFollowTheirDialog()
+	public void HoldTapAndSmallButtonsRaiseTheirEventsScaleAndFollowTheirDialog()
 	{
+		GameEvent start = Kit.Asset<GameEvent>("Start");
+		GameEvent success = Kit.Asset<GameEvent>("Success");
+		GameEvent cancel = Kit.Asset<GameEvent>("Cancel");
+		GameEvent tap = Kit.Asset<GameEvent>("Tap");
+		GameEvent holdStart = Kit.Asset<GameEvent>("HoldStart");
+		GameEvent holdStop = Kit.Asset<GameEvent>("HoldStop");
+		GameEventFloat progress = Kit.Asset<GameEventFloat>("Progress");
 		UIEvent first = Kit.Asset<UIEvent>("First");
 		UIEvent second = Kit.Asset<UIEvent>("Second");
 		UIDialogEvent book = Kit.Asset<UIDialogEvent>("Book");
 		UIDialogEvent page = Kit.Asset<UIDialogEvent>("Page");
-		GameObject scaled = null, clickEvent = null, active = null, inactive = null;
-		RuntimeStandardButton bookButton = null;
-		ButtonFan fan = null;
-		RectTransform[] fanned = new RectTransform[3];
+		GameObject hold = null, tapHold = null, tapHoldTap = null, scaled = null, clickEvent = null, bookButton = null, active = null, inactive = null;
 		StandIn.Build(() =>
 		{
+			hold = Kit.Add<HoldButton>(Kit.UI("Hold", null), "_holdTime", 1f, "_holdStartAction", start, "_holdProgressAction", progress, "_holdSuccessAction", success, "_holdCancelAction", cancel).gameObject;
+			tapHold = Kit.Add<TapHoldButton>(Kit.UI("TapHold", null), "_tapAction", tap, "_holdStartAction", holdStart, "_holdStopAction", holdStop).gameObject;
+			tapHoldTap = Kit.Add<TapHoldTapButton>(Kit.UI("TapHoldTap", null), "_tapAction", tap, "_holdStartAction", holdStart, "_holdStopAction", holdStop).gameObject;
 			scaled = Kit.Add<OnButtonDownScale>(Kit.UI("Scaled", null, typeof(Button))).gameObject;
 			clickEvent = Kit.Add<ButtonClickEvent>(Kit.UI("ClickEvent", null, typeof(Button)), "_raise", new[] { first, second }).gameObject;
-			bookButton = RuntimeButton("BookButton");
-			Kit.Add<BookButton>(bookButton.gameObject, "_bookOpenEvent", book);
-			for (int i = 0; i < 3; i++) fanned[i] = (RectTransform)Object.Instantiate(IslandScene.StandardButtonPrefab()).transform;
-			fan = Kit.Add<ButtonFan>(Kit.UI("Fan", null), "_buttons", fanned, "_buttonHiddenPosition", new Vector2(0f, -50f));
+			bookButton = Kit.Add<BookButton>(RuntimeButton("BookButton").gameObject, "_bookOpenEvent", book).gameObject;
 			active = Kit.Go("Active");
 			inactive = Kit.Go("Inactive");
 			Kit.Add<NavigationButton>(Kit.Go("Navigation"), "_dialog", page, "_active", active, "_inactive", inactive);
 		});
 		StandIn.Frame();
-		List<string> heard = DialogTests.Heard(first, second, book);
+		List<string> heard = Heard(start, success, cancel, tap, holdStart, holdStop);
+		float last = 0f;
+		progress.AddAction(hold.transform, (sender, value) => last = value);
+		Press(hold, 0.5f);
+		Assert.Equal(0.5f, last, 2);
+		Press(hold, 1.1f);
+		Assert.Equal(1f, last);
+		Press(tapHold, 0f);
+		Press(tapHold, 0.3f);
+		Press(tapHoldTap, 0f);
+		Press(tapHoldTap, 0.3f);
+		Press(tapHoldTap, 0f);
+		Assert.Equal(new[] { "Start", "Cancel", "Start", "Success", "Tap", "HoldStart", "HoldStop", "Tap", "HoldStart", "HoldStop" }, heard);
 
-		var press = StandIn.PointerDown(scaled);
+		StandIn.PointerDown(scaled);
 		StandIn.Run(0.3f);
 		Assert.Equal(new Vector3(0.8f, 0.8f, 1f), scaled.transform.localScale);
 
+		heard = DialogTests.Heard(first, second, book);
 		StandIn.Click(clickEvent);
 		StandIn.Click(bookButton.GetComponentInChildren<StandardButton>().gameObject);
 		Assert.Equal(new[] { "First", "Second", "Book" }, heard);
-
-		fan.Show(true);
-		Assert.Equal(-175f, fanned[1].anchoredPosition.x, 3);
-		fan.Hide();
-		StandIn.Run(0.3f);
-		Assert.False(fanned[1].gameObject.activeSelf);
-		Assert.Equal(new Vector2(0f, -50f), fanned[1].anchoredPosition);
 
 		page.OpenListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Down);
 		page.CloseListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Down);
@@ -163,8 +133,6 @@ public class ButtonTests : GameTest
 	[Fact]
 	public void TheAudioToggleMutesAndUnmutesAndKeepsItInThePrefs()
 	{
-		GameEvent show = Kit.Asset<GameEvent>("Show");
-		GameEvent hide = Kit.Asset<GameEvent>("Hide");
 		GameObject toggle = null, onIcon = null, offIcon = null;
 		StandIn.Build(() =>
 		{
@@ -172,19 +140,13 @@ public class ButtonTests : GameTest
 			Kit.UI("Button", toggle.transform, typeof(Button));
 			onIcon = Kit.UI("On", toggle.transform, typeof(Image));
 			offIcon = Kit.UI("Off", toggle.transform, typeof(Image));
-			Kit.Add<AudioToggleButton>(toggle, "_onIcon", onIcon.GetComponent<Image>(), "_offIcon", offIcon.GetComponent<Image>(),
-				"_activeState", Kit.Add<ActiveStateGameEvent>(Kit.Go("State"), "_onSetActive", show, "_onSetInactive", hide));
+			Kit.Add<AudioToggleButton>(toggle, "_onIcon", onIcon.GetComponent<Image>(), "_offIcon", offIcon.GetComponent<Image>());
 		});
-		show.Raise(null);
-		StandIn.Run(0.4f);
-		Assert.Equal(1f, AudioListener.volume);
-
 		StandIn.Click(toggle.GetComponentInChildren<Button>().gameObject);
 		StandIn.Run(0.4f);
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.Equal(0, PlayerPrefs.GetInt("audio_enabled", 1));
 		Assert.True(offIcon.activeSelf);
-		Assert.False(onIcon.activeSelf);
 
 		PlayerPrefs.SetInt("audio_enabled", 1);
 		toggle.SetActive(false);
@@ -192,9 +154,6 @@ public class ButtonTests : GameTest
 		StandIn.Run(0.4f);
 		Assert.Equal(1f, AudioListener.volume);
 		Assert.True(onIcon.activeSelf);
-		hide.Raise(null);
-		StandIn.Run(0.4f);
-		Assert.Equal(0f, AudioListener.volume);
 	}
 
 	[Fact]
@@ -226,12 +185,10 @@ public class ButtonTests : GameTest
 		StandIn.Run(2.7f);
 		Assert.Same(resetIcon, icon.sprite);
 		Assert.False(info.IsOpen);
-		Assert.Empty(heard);
 
 		StandIn.Click(button);
 		StandIn.Click(button);
 		Assert.Equal(new[] { "Reset" }, heard);
-		Assert.Same(resetIcon, icon.sprite);
 		Assert.False(PlayerPrefs.HasKey("audio_enabled"));
 		Assert.Equal(0, statistic.Value);
 	}

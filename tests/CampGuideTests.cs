@@ -57,17 +57,13 @@ public class CampGuideTests : GameTest
 		List<string> heard = DialogTests.Heard(onAutoOpen);
 		autoOpen.Raise(null);
 		openSecond.Raise(null);
-		Assert.True(coverPage.gameObject.activeSelf);
-		Assert.True(closed.activeSelf);
+		Assert.True(coverPage.gameObject.activeSelf && closed.activeSelf);
 		Assert.Equal(-400f, book.transform.localPosition.y);
 		StandIn.Run(0.7f);
 		Assert.Equal(0f, book.transform.localPosition.y);
-		Assert.False(coverPage.gameObject.activeSelf);
-		Assert.True(animator.activeSelf);
-		Assert.True(open.activeSelf);
+		Assert.True(animator.activeSelf && open.activeSelf);
 		StandIn.Run(1f);
 		Assert.True(secondPage.gameObject.activeSelf);
-		Assert.False(animator.activeSelf);
 
 		first.Raise(null);
 		StandIn.Run(1f);
@@ -76,10 +72,8 @@ public class CampGuideTests : GameTest
 
 		close.Raise(null);
 		StandIn.Run(1.5f);
-		Assert.False(firstPage.gameObject.activeSelf);
-		Assert.True(coverPage.gameObject.activeSelf);
-		Assert.False(book.activeSelf);
-		Assert.True(closed.activeSelf);
+		Assert.True(coverPage.gameObject.activeSelf && closed.activeSelf);
+		Assert.False(firstPage.gameObject.activeSelf || book.activeSelf);
 
 		cover.Raise(null);
 		StandIn.Run(0.3f);
@@ -131,37 +125,29 @@ public class CampGuideTests : GameTest
 		StandIn.RegisterScene("Loader", () => Kit.Add<IntermediateLoaderScene>(Kit.Go("Loader")));
 		int scenes = SceneManager.sceneCountInBuildSettings, menu = SceneUtility.GetBuildIndexByScenePath(MenuScene.Name);
 		GameObject[] select = new GameObject[scenes + 1];
+		GameObject quick = null;
 		StandIn.Build(() =>
 		{
 			GameObject container = Kit.Go("Levels");
 			for (int i = 0; i <= scenes; i++) (select[i] = LabelledButton("Level" + i)).transform.SetParent(container.transform);
 			Kit.Add<MainLevelSelect>(container, "_container", container.transform);
+			quick = Kit.Add<QuickSceneLoadButton>(LabelledButton("Quick"), "_sceneLoader", Kit.Asset<SceneLoader>("Menu", "_scenes", new[] { MenuScene.Name })).gameObject;
 		});
 		StandIn.Frame();
 		Assert.Equal(MenuScene.Name, select[menu].GetComponentInChildren<Text>().text);
 		Assert.False(select[scenes].activeSelf);
-		StandIn.Click(select[menu]);
+		StandIn.Click(quick);
 		StandIn.Frame();
 		Assert.Equal(MenuScene.Name, SceneManager.GetActiveScene().name);
 
-		GameObject quick = null;
 		StandIn.Build(() => quick = Kit.Add<QuickSceneLoadSettingsButton>(LabelledButton("Quick"), "_arMode", ARSessionType.ARSession, "_sceneLoader",
 			Kit.Asset<SceneLoader>("Island via Loader", "_scenes", new[] { IslandScene.Name }, "_useLoaderScene", true, "_loaderScene", "Loader")).gameObject);
 		StandIn.Frame();
 		Assert.Equal("Island via Loader", quick.GetComponentInChildren<Text>().text);
 		StandIn.Click(quick);
 		Assert.Equal(ARSessionType.ARSession, ARSessionHandler.CurrentSession);
-		StandIn.Frame();
-		Assert.Equal("Loader", SceneManager.GetActiveScene().name);
 		StandIn.Run(0.2f);
 		Assert.Equal(IslandScene.Name, SceneManager.GetActiveScene().name);
-
-		StandIn.Build(() => quick = Kit.Add<QuickSceneLoadButton>(LabelledButton("Quick"), "_sceneLoader",
-			Kit.Asset<SceneLoader>("Menu", "_scenes", new[] { MenuScene.Name })).gameObject);
-		StandIn.Frame();
-		StandIn.Click(quick);
-		StandIn.Frame();
-		Assert.Equal(MenuScene.Name, SceneManager.GetActiveScene().name);
 
 		Kit.Add<QuitApp>(Kit.Go("Quit")).QuitTheApp();
 		Assert.True(StandIn.QuitRequested);

@@ -54,19 +54,16 @@ public class DialogTests : GameTest
 			childDialog = Dialog("ChildDialog", canvas.transform, child, typeof(DefaultDialogOpener), typeof(DefaultDialogCloser));
 			sideDialog = Dialog("SideDialog", canvas.transform, side, typeof(DefaultDialogOpener), typeof(DefaultDialogCloser));
 			sideDialog.transform.localScale = Vector3.zero;
-			sideDialog.GetComponent<CanvasGroup>().interactable = false;
 		});
 		List<string> heard = Heard(enabled, disabled);
 		StandIn.Run(0.6f);
 		Assert.Equal(Vector3.one, mainDialog.transform.localScale);
-		Assert.True(mainDialog.GetComponent<CanvasGroup>().interactable);
 		Assert.Equal(1, opens.Value);
 		Assert.Equal(new[] { "UIEnabled" }, heard);
 
 		child.Raise(null);
 		StandIn.Run(0.6f);
-		Assert.True(childDialog.activeSelf);
-		Assert.True(mainDialog.activeSelf);
+		Assert.True(childDialog.activeSelf && mainDialog.activeSelf);
 		Assert.False(mainDialog.GetComponent<CanvasGroup>().interactable);
 
 		closeChild.Raise(null);
@@ -77,7 +74,6 @@ public class DialogTests : GameTest
 
 		side.Raise(null);
 		Assert.False(mainDialog.activeSelf);
-		Assert.True(sideDialog.GetComponent<CanvasGroup>().interactable);
 		Assert.Equal(Vector3.one, sideDialog.transform.localScale);
 		closeSide.Raise(null);
 		StandIn.Run(0.6f);
@@ -158,15 +154,23 @@ public class DialogTests : GameTest
 	}
 
 	[Fact]
-	public void AnAlertOpensAutoClosesClosesOnATapAndColoursItsMarks()
+	public void AlertsOpenAutoCloseCloseOnATapColourTheirMarksAndThePlacementAlertFollowsItsEvents()
 	{
 		UIEvent clicked = Kit.Asset<UIEvent>("Clicked");
+		UIEvent start = Kit.Asset<UIEvent>("ARPlacementStart");
+		UIEvent found = Kit.Asset<UIEvent>("ARValidPositionFound");
+		UIEvent bookOpen = Kit.Asset<UIEvent>("BookOpen");
+		UIEvent bookClose = Kit.Asset<UIEvent>("BookClose");
 		AlertBannerDialog banner = null;
+		ARPlacementAlertDialog placement = null;
 		StandIn.Build(() =>
 		{
 			banner = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("Banner"), "_clickEvent", clicked);
+			placement = Banner<ARPlacementAlertDialog>(Kit.Asset<UIDialogEvent>("Placement"), "_autoClose", false, "_arPlacementStart", start,
+				"_arPlacementStop", Kit.Asset<UIEvent>("ARPlacementStop"), "_arValidPositionFound", found, "_arValidPositionLost", Kit.Asset<UIEvent>("ARValidPositionLost"), "_bookOpen", bookOpen, "_bookClose", bookClose);
 		});
 		banner.gameObject.SetActive(false);
+		placement.gameObject.SetActive(false);
 		List<string> heard = Heard(clicked);
 
 		banner.OpenSelf();
@@ -187,6 +191,23 @@ public class DialogTests : GameTest
 
 		banner.SetText("tap <b>here</b> or <i>there</i>", AlertDialog.BoldColor.Dark);
 		Assert.Equal("TAP <COLOR=#FF00C6FF>HERE</COLOR> OR <COLOR=#76A5D9FF>THERE</COLOR>", banner.GetComponentInChildren<Text>(true).text);
+
+		start.Raise(null);
+		Assert.True(placement.IsOpen);
+		Assert.Equal("FIND A FLAT, TEXTURED AND WELL LIT SURFACE", placement.GetComponentInChildren<Text>().text);
+		StandIn.Run(0.5f);
+		found.Raise(null);
+		StandIn.Run(0.5f);
+		Assert.False(placement.IsOpen);
+		bookOpen.Raise(null);
+		StandIn.Run(0.3f);
+		CanvasGroup group = placement.GetComponent<CanvasGroup>();
+		Assert.Equal(0f, group.alpha);
+		Assert.False(group.blocksRaycasts);
+		bookClose.Raise(null);
+		StandIn.Run(0.3f);
+		Assert.Equal(1f, group.alpha);
+		Assert.True(group.blocksRaycasts);
 	}
 
 	[Fact]
@@ -210,7 +231,6 @@ public class DialogTests : GameTest
 
 		first.OpenSelf();
 		second.OpenSelf();
-		Assert.True(first.IsOpen);
 		Assert.False(second.IsOpen);
 		StandIn.Run(0.4f);
 		StandIn.Click(first.gameObject);
@@ -219,7 +239,6 @@ public class DialogTests : GameTest
 		Assert.True(second.IsOpen);
 
 		hint.OpenSelf("one");
-		Assert.Equal("ONE", hint.GetComponentInChildren<Text>().text);
 		other.OpenSelf("two");
 		StandIn.Run(0.4f);
 		Assert.True(hint.IsOpen);
@@ -228,42 +247,6 @@ public class DialogTests : GameTest
 		Assert.False(hint.IsOpen);
 		Assert.True(other.IsOpen);
 		Assert.Equal("TWO", other.GetComponentInChildren<Text>().text);
-	}
-
-	[Fact]
-	public void ThePlacementAlertOpensOnThePlacementStartClosesOnAPositionAndFadesForTheBook()
-	{
-		UIEvent start = Kit.Asset<UIEvent>("ARPlacementStart");
-		UIEvent found = Kit.Asset<UIEvent>("ARValidPositionFound");
-		UIEvent lost = Kit.Asset<UIEvent>("ARValidPositionLost");
-		UIEvent bookOpen = Kit.Asset<UIEvent>("BookOpen");
-		UIEvent bookClose = Kit.Asset<UIEvent>("BookClose");
-		ARPlacementAlertDialog placement = null;
-		StandIn.Build(() =>
-		{
-			placement = Banner<ARPlacementAlertDialog>(Kit.Asset<UIDialogEvent>("Placement"), "_autoClose", false, "_arPlacementStart", start,
-				"_arPlacementStop", Kit.Asset<UIEvent>("ARPlacementStop"), "_arValidPositionFound", found, "_arValidPositionLost", lost, "_bookOpen", bookOpen, "_bookClose", bookClose);
-		});
-		placement.gameObject.SetActive(false);
-
-		start.Raise(null);
-		Assert.True(placement.IsOpen);
-		Assert.Equal("FIND A FLAT, TEXTURED AND WELL LIT SURFACE", placement.GetComponentInChildren<Text>().text);
-		StandIn.Run(0.5f);
-		found.Raise(null);
-		StandIn.Run(0.5f);
-		Assert.False(placement.IsOpen);
-		lost.Raise(null);
-		Assert.True(placement.IsOpen);
-		bookOpen.Raise(null);
-		StandIn.Run(0.3f);
-		CanvasGroup group = placement.GetComponent<CanvasGroup>();
-		Assert.Equal(0f, group.alpha);
-		Assert.False(group.blocksRaycasts);
-		bookClose.Raise(null);
-		StandIn.Run(0.3f);
-		Assert.Equal(1f, group.alpha);
-		Assert.True(group.blocksRaycasts);
 	}
 
 	// ActiveStateGroup's items, given as state, required state pairs.

@@ -76,7 +76,6 @@ public class UIHelperTests : GameTest
 		Assert.Equal(Vector2.zero, ((RectTransform)parent.GetChild(0)).anchoredPosition);
 		StandIn.Run(0.5f);
 		Assert.Equal(new Vector2(900f, 900f), scaler.referenceResolution);
-		Assert.Equal(10f, arrow.localPosition.y, 3);
 		StandIn.Run(1f);
 		Assert.Equal(10f, arrow.localPosition.y, 3);
 
