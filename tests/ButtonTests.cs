@@ -1,4 +1,4 @@
-// The buttons: standard buttons made at runtime, hold and tap buttons, the small buttons, the audio toggle and the reset.
+// The buttons: standard buttons made at runtime, hold and tap buttons, the small buttons with the audio toggle, and the reset.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -72,7 +72,7 @@ public class ButtonTests : GameTest
 	}
 
 	[Fact]
-	public void HoldTapAndSmallButtonsRaiseTheirEventsScaleAndFollowTheirDialog()
+	public void HoldTapAndSmallButtonsRaiseTheirEventsScaleFollowTheirDialogAndToggleTheAudio()
 	{
 		GameEvent start = Kit.Asset<GameEvent>("Start");
 		GameEvent success = Kit.Asset<GameEvent>("Success");
@@ -86,6 +86,7 @@ public class ButtonTests : GameTest
 		UIDialogEvent book = Kit.Asset<UIDialogEvent>("Book");
 		UIDialogEvent page = Kit.Asset<UIDialogEvent>("Page");
 		GameObject hold = null, tapHold = null, tapHoldTap = null, scaled = null, clickEvent = null, bookButton = null, active = null, inactive = null;
+		GameObject toggle = null, onIcon = null, offIcon = null;
 		StandIn.Build(() =>
 		{
 			hold = Kit.Add<HoldButton>(Kit.UI("Hold", null), "_holdTime", 1f, "_holdStartAction", start, "_holdProgressAction", progress, "_holdSuccessAction", success, "_holdCancelAction", cancel).gameObject;
@@ -97,6 +98,11 @@ public class ButtonTests : GameTest
 			active = Kit.Go("Active");
 			inactive = Kit.Go("Inactive");
 			Kit.Add<NavigationButton>(Kit.Go("Navigation"), "_dialog", page, "_active", active, "_inactive", inactive);
+			toggle = Kit.UI("AudioToggle", null);
+			Kit.UI("Button", toggle.transform, typeof(Button));
+			onIcon = Kit.UI("On", toggle.transform, typeof(Image));
+			offIcon = Kit.UI("Off", toggle.transform, typeof(Image));
+			Kit.Add<AudioToggleButton>(toggle, "_onIcon", onIcon.GetComponent<Image>(), "_offIcon", offIcon.GetComponent<Image>());
 		});
 		StandIn.Frame();
 		List<string> heard = Heard(start, success, cancel, tap, holdStart, holdStop);
@@ -128,20 +134,7 @@ public class ButtonTests : GameTest
 		Assert.True(inactive.activeSelf);
 		page.CloseListeners.Raise(new UIEventRaiseData(null), UIHierarchyDirection.Up);
 		Assert.True(active.activeSelf);
-	}
 
-	[Fact]
-	public void TheAudioToggleMutesAndUnmutesAndKeepsItInThePrefs()
-	{
-		GameObject toggle = null, onIcon = null, offIcon = null;
-		StandIn.Build(() =>
-		{
-			toggle = Kit.UI("AudioToggle", null);
-			Kit.UI("Button", toggle.transform, typeof(Button));
-			onIcon = Kit.UI("On", toggle.transform, typeof(Image));
-			offIcon = Kit.UI("Off", toggle.transform, typeof(Image));
-			Kit.Add<AudioToggleButton>(toggle, "_onIcon", onIcon.GetComponent<Image>(), "_offIcon", offIcon.GetComponent<Image>());
-		});
 		StandIn.Click(toggle.GetComponentInChildren<Button>().gameObject);
 		StandIn.Run(0.4f);
 		Assert.Equal(0f, AudioListener.volume);
