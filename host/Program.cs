@@ -12,6 +12,7 @@ public static class Program
 		StandIn.RegisterScene(IslandScene.Name, IslandScene.Build);
 		StandIn.RegisterScene(AmigosScene.Name, AmigosScene.Build);
 		StandIn.RegisterScene(MusicalMatesScene.Name, MusicalMatesScene.Build);
+		StandIn.RegisterScene(MenuScene.Name, MenuScene.Build);
 	}
 
 	public static int Main(string[] args)
@@ -40,11 +41,17 @@ public static class Program
 	}
 }
 
-// Does what a player does where the game waits on one: confirms the placement once the button turns interactable, and the first Amigo's spawn.
+// Does what a player does where the game waits on one: chooses the island in the camp guide once its dialog is open, confirms the placement once the button turns interactable, and the first Amigo's spawn.
 public static class Player
 {
 	public static void Act()
 	{
+		CampGuideMainDialog main = UnityEngine.Object.FindObjectOfType<CampGuideMainDialog>();
+		if (main && main.GetComponent<CanvasGroup>().interactable && !UnityEngine.Object.FindObjectOfType<SceneTransitionBase>())
+		{
+			Debug.Log("[Player] Choosing " + IslandScene.Name);
+			StandIn.Click(main.transform.Find(IslandScene.Name + "Button").gameObject);
+		}
 		ARPlacementConfirmButton confirm = UnityEngine.Object.FindObjectOfType<ARPlacementConfirmButton>();
 		StandardButton button = confirm ? confirm.GetComponentInChildren<StandardButton>() : null;
 		CanvasGroup group = button ? button.GetComponent<CanvasGroup>() : null;
