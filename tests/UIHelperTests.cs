@@ -11,7 +11,8 @@ public class UIHelperTests : GameTest
 		StandIn.Build(() =>
 		{
 			CameraButton photo = Kit.Add<PhotoButton>(ButtonTests.RuntimeButton("Photo", "_infoAlertDialog", ButtonTests.InfoPrefab(), "_dialogEvent", Kit.Asset<UIDialogEvent>("PhotoInfo")).gameObject);
-			CameraButton video = Kit.Add<VideoButton>(ButtonTests.RuntimeButton("Video", "_infoAlertDialog", ButtonTests.InfoPrefab(), "_dialogEvent", Kit.Asset<UIDialogEvent>("VideoInfo")).gameObject);
+			CameraButton video = Kit.Add<VideoButton>(ButtonTests.RuntimeButton("Video", "_infoAlertDialog", ButtonTests.InfoPrefab(), "_dialogEvent", Kit.Asset<UIDialogEvent>("VideoInfo")).gameObject,
+				"_onStartRecording", Kit.Asset<GameEvent>("StartRecording"), "_onStopRecording", Kit.Asset<GameEvent>("StopRecording"));
 			tutorial = Kit.Add<CameraButtonsTutorial>(Kit.Go("Tutorial"), "_photoButton", photo, "_videoButton", video, "_tutorialDelay", 2f, "_nextDialogDelay", 1f);
 		});
 		return tutorial;
