@@ -161,16 +161,28 @@ public class DialogTests : GameTest
 		UIEvent found = Kit.Asset<UIEvent>("ARValidPositionFound");
 		UIEvent bookOpen = Kit.Asset<UIEvent>("BookOpen");
 		UIEvent bookClose = Kit.Asset<UIEvent>("BookClose");
+		UIEvent tutorialStart = Kit.Asset<UIEvent>("DeviceTutorialStart");
 		AlertBannerDialog banner = null;
 		ARPlacementAlertDialog placement = null;
+		DeviceTutorialAlertDialog tutorial = null;
 		StandIn.Build(() =>
 		{
+			tutorial = Alert<DeviceTutorialAlertDialog>(Kit.Asset<UIDialogEvent>("Tutorial"), "_autoClose", false, "_bottomText", Kit.UI("Bottom", null, typeof(Text)).GetComponent<Text>(),
+				"_confirmButton", ButtonTests.RuntimeButton("Confirm"), "_deviceTutorialStart", tutorialStart, "_deviceTutorialStop", Kit.Asset<UIEvent>("DeviceTutorialStop"));
 			banner = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("Banner"), "_clickEvent", clicked);
 			placement = Banner<ARPlacementAlertDialog>(Kit.Asset<UIDialogEvent>("Placement"), "_autoClose", false, "_arPlacementStart", start,
 				"_arPlacementStop", Kit.Asset<UIEvent>("ARPlacementStop"), "_arValidPositionFound", found, "_arValidPositionLost", Kit.Asset<UIEvent>("ARValidPositionLost"), "_bookOpen", bookOpen, "_bookClose", bookClose);
 		});
 		banner.gameObject.SetActive(false);
 		placement.gameObject.SetActive(false);
+		tutorial.gameObject.SetActive(false);
+		tutorialStart.Raise(null);
+		StandIn.Frame();
+		Assert.True(tutorial.IsOpen);
+		Assert.Equal("HOLD YOUR DEVICE <COLOR=#FF00C6FF>LIKE THIS</COLOR>", tutorial.GetComponentInChildren<Text>().text);
+		StandIn.Click(UnityEngine.Object.FindObjectOfType<RuntimeStandardButton>().GetComponentInChildren<Button>().gameObject);
+		StandIn.Run(0.5f);
+		Assert.False(tutorial.IsOpen);
 		List<string> heard = Heard(clicked);
 
 		banner.OpenSelf();
