@@ -26,6 +26,16 @@ public class ARDetectionParticle : MonoBehaviour
 
     public void Setup()
     {
+        _particleSpawned = Instantiate(_particlePrefab, transform);
+        Vector3 size = _meshFilter.mesh.bounds.size;
+        _grid = new DetectionTile[Mathf.CeilToInt(size.z / pointSpacing)][];
+        for (int y = 0; y < _grid.Length; y++)
+        {
+            _grid[y] = new DetectionTile[Mathf.CeilToInt(size.x / pointSpacing)];
+            for (int x = 0; x < _grid[y].Length; x++)
+                _grid[y][x] = new DetectionTile();
+        }
+        _initialized = true;
     }
 
     private void Update()

@@ -5,7 +5,7 @@
  * lost, and raises the found and lost events when that changes. The confirm event sets the anchor
  * at the position, hands it to the ARLayer, and raises OnPlacementStop and the stop event. A
  * position kept from an earlier island scene (ARSessionHandler.PlacedPosition) is placed at once.
- * StopPlacement stops looking.
+ * StopPlacement stops looking. The ARLayer's plane handler shows the detected planes while placing.
  */
 using System;
 using System.Collections.Generic;
@@ -98,6 +98,7 @@ public class ARPlacement : MonoBehaviour
 	{
 		_placing = true;
 		_hasValidPosition = false;
+		MonoSingleton<AppController>.Instance.ArLayer.PlaneHandler.StartPlaneTracking();
 
 		if (OnPlacementStart != null)
 			OnPlacementStart();
@@ -109,6 +110,7 @@ public class ARPlacement : MonoBehaviour
 	public void StopPlacement ()
 	{
 		_placing = false;
+		MonoSingleton<AppController>.Instance.ArLayer.PlaneHandler.StopPlaneTracking();
 	}
 
 	private bool FindValidPosition (out Vector3 position)

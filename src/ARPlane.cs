@@ -1,9 +1,13 @@
 /*
- * Marks a detected-plane object, which ARDetectionPlaneHandler keeps and destroys when tracking
- * stops.
+ * Marks a detected-plane object. Spawned under the ARDetectionPlaneHandler, it hands itself to it,
+ * which keeps it and destroys it when tracking stops.
  */
 using UnityEngine;
 
 public class ARPlane : MonoBehaviour
 {
+	private void Start()
+	{
+		GetComponentInParent<ARDetectionPlaneHandler>().PlaneSpawned(this);
+	}
 }

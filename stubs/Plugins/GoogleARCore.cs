@@ -64,7 +64,7 @@ namespace GoogleARCore
 
 namespace GoogleARCore.Examples.Common
 {
-	// Keeps its plane, follows the plane's centre pose each frame, hides its renderer while the plane is not tracked, and goes away once the plane is subsumed.
+	// Keeps its plane, follows the plane's centre pose each frame and draws the plane's extents as a mesh on its MeshFilter, hides its renderer while the plane is not tracked, and goes away once the plane is subsumed.
 	public class DetectedPlaneVisualizer : MonoBehaviour
 	{
 		[NonSerialized] private TrackedPlane m_DetectedPlane;
@@ -89,6 +89,13 @@ namespace GoogleARCore.Examples.Common
 			if (!tracking) return;
 			transform.position = m_DetectedPlane.CenterPose.position;
 			transform.rotation = m_DetectedPlane.CenterPose.rotation;
+			MeshFilter filter = GetComponent<MeshFilter>();
+			if (filter == null) return;
+			if (filter.sharedMesh == null) filter.mesh = new Mesh();
+			float x = m_DetectedPlane.ExtentX * 0.5f, z = m_DetectedPlane.ExtentZ * 0.5f;
+			filter.sharedMesh.Clear();
+			filter.sharedMesh.vertices = new[] { new Vector3(-x, 0f, -z), new Vector3(-x, 0f, z), new Vector3(x, 0f, z), new Vector3(x, 0f, -z) };
+			filter.sharedMesh.triangles = new[] { 0, 1, 2, 0, 2, 3 };
 		}
 	}
 }
