@@ -113,7 +113,7 @@ public class CharacterTests : GameTest
 	}
 
 	// A humanoid with a playing Animator and a head joint 1.5 up; inside a build, as its Awake reads the head.
-	private static HumanoidLookAt Humanoid(string name, Vector3 position)
+	internal static HumanoidLookAt Humanoid(string name, Vector3 position)
 	{
 		GameObject npc = Kit.Go(name, null, typeof(Animator));
 		npc.transform.position = position;
