@@ -220,4 +220,45 @@ public class CharacterTests : GameTest
 		}
 		Assert.True(speakersSeen.Count > 1);
 	}
+
+	[Fact]
+	public void APropThatLiftsBobsTheNPCCarryingItUntilItIsTakenOff()
+	{
+		Load(IslandScene.Name);
+		PlaceIsland();
+		IslandNPC npc = null;
+		Attachment prop = null;
+		AttachmentPoint hand = null;
+		StandIn.Build(() =>
+		{
+			Transform island = GameController.Instance.GameContainer.transform;
+			VerticalSettings lift = Kit.Asset<VerticalSettings>("Lift", "_liftable", true, "_maxLift", 0.5f, "_timeScale", 2f);
+			GameObject body = Kit.Go("NPC", island);
+			Transform container = Kit.Go("Container", body.transform).transform;
+			hand = Kit.Add<AttachmentPoint>(Kit.Go("Hand", container));
+			npc = Kit.Add<IslandNPC>(body, "_settings", Kit.Asset<IslandNPCSettings>("Settings", "_verticalSettings", lift), "_container", container,
+				"_shadow", Kit.Add<Shadow>(Kit.Go("Shadow", body.transform)));
+			Kit.Add<Attachment>(body, "_topTranform", body.transform, "_attachPointsForOthers", new List<AttachmentPoint> { hand });
+			GameObject balloon = Kit.Go("Balloon", island);
+			prop = Kit.Add<Attachment>(balloon, "_topTranform", balloon.transform, "_attachPointsSelf", Kit.Add<AttachmentPointSelf>(Kit.Go("Grip", balloon.transform)));
+			Kit.Add<VerticalBehaviour>(balloon, "_attachment", prop);
+		});
+		npc.GetComponent<Attachment>().Setup();
+		StandIn.Frame();
+
+		prop.ConnectToAttachment(hand);
+		List<float> heights = new List<float>();
+		for (int i = 0; i < 90; i++)
+		{
+			StandIn.Frame();
+			heights.Add(npc.Container.localPosition.y);
+		}
+		Assert.All(heights, h => Assert.InRange(h, 0f, 1f));
+		Assert.InRange(heights.Max(), 0.95f, 1f);
+		Assert.InRange(heights.Min(), 0f, 0.05f);
+
+		prop.DisconnectFromAttachment();
+		StandIn.Frame();
+		Assert.Equal(Vector3.zero, npc.Container.localPosition);
+	}
 }
