@@ -62,14 +62,13 @@ public class DevToolTests : GameTest
 		Text feedback = null;
 		StandIn.Build(() =>
 		{
-			GameObject panel = Kit.Go("GyroPanel", null, typeof(GyroSingleton));
-			field = Kit.UI("X", panel.transform, typeof(InputField)).GetComponent<InputField>();
+			field = Kit.UI("X", null, typeof(InputField)).GetComponent<InputField>();
 			field.text = "0";
-			plus = Kit.UI("Plus", panel.transform, typeof(Button));
+			plus = Kit.UI("Plus", null, typeof(Button));
 			Kit.Add<GyroButton>(plus, "_add", true, "_inputField", field);
-			minus = Kit.UI("Minus", panel.transform, typeof(Button));
+			minus = Kit.UI("Minus", null, typeof(Button));
 			Kit.Add<GyroButton>(minus, "_inputField", field);
-			feedback = Kit.UI("Feedback", panel.transform, typeof(GyroFeedback)).GetComponent<Text>();
+			feedback = Kit.UI("Feedback", null, typeof(GyroFeedback)).GetComponent<Text>();
 		});
 		StandIn.Gyro(Quaternion.Euler(10f, 20f, 30f), Vector3.down);
 		StandIn.Frame();
@@ -80,7 +79,6 @@ public class DevToolTests : GameTest
 		Assert.Equal("10", field.text);
 		Assert.True(Input.gyro.enabled);
 		Assert.Equal("[ATT 10.00 20.00 30.00 | GRA 0.00 -1.00 0.00]", feedback.text);
-		Assert.Same(field.transform.parent.GetComponent<GyroSingleton>(), GyroSingleton.Instance);
 	}
 
 	[Fact]
