@@ -91,10 +91,10 @@ public class NPCLookAt : MonoBehaviour
 		Transform randomTransform = MonoSingleton<DataManager>.Instance.SearchResults[Random.Range(0, MonoSingleton<DataManager>.Instance.SearchAmount)].transform;
 
 		while(randomTransform == _npc.HeadJoint.transform 
-			&& MonoSingleton<DataManager>.Instance.SearchResults.Length > 1)
+			&& MonoSingleton<DataManager>.Instance.SearchAmount > 1)
 		{
 			Collider randomCollider = MonoSingleton<DataManager>.Instance.SearchResults[Random.Range(0,
-				MonoSingleton<DataManager>.Instance.SearchResults.Length)];
+				MonoSingleton<DataManager>.Instance.SearchAmount)];
 
 			if(randomCollider != null)
 				randomTransform = randomCollider.transform;

@@ -7,12 +7,13 @@ public class SocializeActivityAttachment : ActivityAttachment
             return false;
         }
 
-        return StandardCanAddCheck(otherAttachment, point);
+        return point == null ? GetAvailablePoint(otherAttachment, false) != null : StandardCanAddCheck(otherAttachment, point);
     }
     
     public override void DoAddSnapControl(Attachment otherAttachment, AttachmentPoint point, bool forceSnap)
     {
-        _connectedToMe.Add(_attachPointsForOthers[0], otherAttachment);
-        otherAttachment.ConnectToAttachment(_attachPointsForOthers[0], forceSnap);
+        if (point == null || _connectedToMe.ContainsKey(point)) point = GetAvailablePoint(otherAttachment, false);
+        _connectedToMe.Add(point, otherAttachment);
+        otherAttachment.ConnectToAttachment(point, forceSnap);
     }
 }

@@ -46,6 +46,10 @@ public class StartTests : GameTest
 		Assert.Equal(point.transform.parent.GetComponent<Attachment>(), point.Attachment);
 		Assert.Equal(new[] { "First", "Second" }, RecordingAttachment.Added);
 		Assert.Contains("IslandFlow Started", StandIn.Logs);
+		Assert.NotEmpty(DataManager.Instance.IslandNPCs);
+		Assert.All(DataManager.Instance.IslandNPCs, npc => Assert.NotNull(npc.Animation.Animator));
+		Assert.NotEmpty(DataManager.Instance.Activities);
+		Assert.All(DataManager.Instance.Activities, activity => Assert.Same(activity, activity.AttachmentRules.Activity));
 	}
 
 	[Fact]

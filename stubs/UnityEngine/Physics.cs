@@ -37,9 +37,10 @@ namespace UnityEngine
 		private static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction q)
 		{
 			bool triggers = q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
-			foreach (Collider c in Engine.FindObjects(typeof(Collider), false).Cast<Collider>())
+			Collider.s_All.RemoveAll(c => c.m_Destroyed);
+			foreach (Collider c in Collider.s_All.ToArray())
 			{
-				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				if (c.isTrigger && !triggers) continue;
 				yield return c;
 			}

@@ -1,12 +1,20 @@
 // Stand-in for Unity's Collider, BoxCollider, SphereCollider, CapsuleCollider and MeshCollider: their shapes in world space and the ray, point and box tests the queries use.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class Collider : Component
 	{
+		// Every collider made, in order, for the queries to go through (instead of every object).
+		internal static readonly List<Collider> s_All = new List<Collider>();
+
 		private bool m_Enabled = true;
 		private bool m_IsTrigger;
+
+		static Collider() { Engine.s_Reset += () => s_All.Clear(); }
+
+		public Collider() { s_All.Add(this); }
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
