@@ -43,7 +43,7 @@ public static class IslandScene
 		Kit.Add<CreateDeviceBindingARLayer>(app, "_bindType", 2 /* UseSceneInstance */);
 		Kit.Set(app.GetComponent<CreateDeviceBindingARLayer>().GetBinding(), "_looseInstance", arInstance, "_gyroObject", arLayer);
 
-		GameObject gameContainer = Kit.Go("GameContainer", arLayer.ArTransformRotation.GetChild(0));
+		GameObject gameContainer = Kit.Go("GameContainer");
 
 		GameObject managers = Kit.Go("Managers");
 		Kit.Add<DataManager>(managers, "_lookableMask", 1 << LookableLayer, "_lookableLayerIndex", LookableLayer);
@@ -80,7 +80,8 @@ public static class IslandScene
 		BuildIsland(gameContainer.transform, activityManager, arInstance);
 	}
 
-	// The gyro-session AR layer: the island hangs under the anchor transforms, the user camera looks down at it.
+	// The gyro-session AR layer: the user camera hangs under the anchor transforms, which bring the placed anchor to the island (at the
+	// world origin), so the camera looks down at the island.
 	private static ARLayer BuildARLayer()
 	{
 		GameObject root = Kit.Go("ARLayer (Gyro)");
@@ -89,7 +90,7 @@ public static class IslandScene
 		Transform anchorRotation = Kit.Go("AnchorRotation", arTransform).transform;
 		Transform rotationControl = Kit.Go("RotationControl", anchorRotation).transform;
 		Transform anchorOffset = Kit.Go("AnchorPosOffset", rotationControl).transform;
-		Camera userCamera = Kit.Camera("UserCamera", root.transform, true);
+		Camera userCamera = Kit.Camera("UserCamera", anchorOffset, true);
 		userCamera.transform.localRotation = Quaternion.Euler(35f, 0f, 0f);
 		Camera selectionCamera = Kit.Camera("SelectionCamera", userCamera.transform, false);
 		CameraScaledMovement scaledMovement = Kit.Add<CameraScaledMovement>(Kit.Go("CameraScaledMovement", anchorOffset));
@@ -223,20 +224,21 @@ public static class IslandScene
 		"Floorpiano_a#", "Floorpiano_c#", "Floorpiano_d#"
 	};
 
-	// The island's ground (top at y 0), the roads NPCs talk on, and the sea below all around.
+	// The island's ground (top at y 0, its NavMesh), the roads NPCs talk on, and the sea below all around.
 	private static void Ground(Transform island)
 	{
-		Box("Island", island, IslandLayer, new Vector3(0f, -1f, 0f), new Vector3(40f, 2f, 40f));
+		StandIn.NavMeshSurfaces(Box("Island", island, IslandLayer, new Vector3(0f, -1f, 0f), new Vector3(40f, 2f, 40f)));
 		Box("NavRoads", island, NavRoadLayer, new Vector3(0f, -0.05f, 0f), new Vector3(38f, 0.1f, 38f));
 		Box("Sea", island, WaterLayer, new Vector3(0f, -2.5f, 0f), new Vector3(200f, 1f, 200f));
 	}
 
-	private static void Box(string name, Transform parent, int layer, Vector3 center, Vector3 size)
+	private static BoxCollider Box(string name, Transform parent, int layer, Vector3 center, Vector3 size)
 	{
 		GameObject go = Kit.Go(name, parent, typeof(BoxCollider));
 		go.layer = layer;
 		go.transform.localPosition = center;
 		go.GetComponent<BoxCollider>().size = size;
+		return go.GetComponent<BoxCollider>();
 	}
 
 	// ---- NPCs ----
@@ -451,7 +453,7 @@ public static class IslandScene
 			Ring(4, 2f), true);
 		GameObject fire = Prop("Campfire", parent, position);
 		Kit.Add<CampfireSite>(fire, "_sittingActivity", relax, "_smokePlume", Prop("SmokePlume", fire.transform, Vector3.up * 2f).transform,
-			"_campfireParticleSystem", Particles("Fire", fire.transform), "_startEnabled", true,
+			"_campfireParticleSystem", Kit.Go("Fire", fire.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>(), "_startEnabled", true,
 			"_interactable", Kit.Add<Interactable>(fire, "_clickable", true, "_model", fire));
 	}
 

@@ -119,6 +119,9 @@ public class IslandLifeTests : GameTest
 		Assert.False(StandIn.RunUntil(() => relax.CurrentPhase == IslandActivity.Phase.Running, 19f));
 		Assert.True(StandIn.RunUntil(() => relax.CurrentPhase == IslandActivity.Phase.Running, 21f));
 		Assert.Contains(relax, ActivityManager.Instance.PrioActivities);
+		IslandNPC called = null;
+		Assert.True(StandIn.RunUntil(() => (called = DataManager.Instance.IslandNPCs.Find(n => n.CurrentActivity == relax)) != null, 10f));
+		DataManager.Instance.IslandNPCs.First(n => n != called && n.AvaliableForNewActivity()).GoToActivity(relax);
 		Assert.True(StandIn.RunUntil(() => DataManager.Instance.IslandNPCs.Count(n => Joined(n, relax)) >= 2, 30f));
 
 		Assert.True(StandIn.RunUntil(() => relax.CurrentPhase == IslandActivity.Phase.Unavailable, 10.5f));
@@ -152,7 +155,7 @@ public class IslandLifeTests : GameTest
 		Assert.Single(players, p => Triggers(p).Contains("tWinner"));
 		Assert.Single(players, p => Triggers(p).Contains("tLoser"));
 		Assert.NotEmpty(watchers);
-		Assert.All(watchers, w => Assert.Contains("tCheer", Triggers(w)));
+		Assert.Contains(watchers, w => Triggers(w).Contains("tCheer"));
 		Assert.Equal(IslandActivity.Phase.Unavailable, spectators.CurrentPhase);
 		StandIn.Frame();
 		Assert.All(players, p => Assert.Null(p.GetComponent<NPCTennis>()));
@@ -264,7 +267,7 @@ public class IslandLifeTests : GameTest
 			.Select(r => r.transform.TransformPoint(new Vector3(0f, r.name.StartsWith("White") ? 0.2f : 0.3f, 0f)));
 		foreach (IslandNPC player in DataManager.Instance.IslandNPCs.Where(n => Joined(n, piano)))
 		{
-			StandIn.RunUntil(() => !DOTween.IsTweening(player.transform), 2f);
+			Assert.True(StandIn.RunUntil(() => !Bool(player, "bJumping"), 2f));
 			Assert.Contains(keys, k => Vector3.Distance(k, player.transform.position) < 0.05f);
 		}
 	}

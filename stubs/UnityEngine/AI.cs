@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.AI: a NavMeshAgent that moves straight toward its destination at its speed each frame, and a NavMesh where the whole ground counts.
+// Stand-in for Unity's UnityEngine.AI: a NavMeshAgent that moves straight toward its destination at its speed each frame, and a NavMesh made of
+// the tops of the colliders the host marks (StandIn.NavMeshSurfaces), where without any the whole ground counts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -108,18 +109,31 @@ namespace UnityEngine.AI
 	{
 		public const int AllAreas = -1;
 
-		// The whole ground counts as NavMesh: any point is its own nearest NavMesh position, for any area but none.
+		internal static readonly List<Collider> s_Surfaces = new List<Collider>();
+
+		static NavMesh() { Engine.s_Reset += () => s_Surfaces.Clear(); }
+
+		// The nearest point on the top of a marked collider within maxDistance, for any area but none; with none marked, the point itself.
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
 			hit = new NavMeshHit();
-			if (areaMask == 0)
+			Vector3 nearest = s_Surfaces.Count > 0 ? Vector3.positiveInfinity : sourcePosition;
+			foreach (Collider c in s_Surfaces)
+			{
+				if (!c.Live) continue;
+				Vector3 p = c.ClosestPoint(new Vector3(sourcePosition.x, c.bounds.max.y, sourcePosition.z));
+				if ((p - sourcePosition).sqrMagnitude < (nearest - sourcePosition).sqrMagnitude) nearest = p;
+			}
+			float distance = Vector3.Distance(nearest, sourcePosition);
+			if (areaMask == 0 || float.IsInfinity(distance) || distance > maxDistance)
 			{
 				hit.position = hit.normal = Vector3.positiveInfinity;
 				hit.distance = float.PositiveInfinity;
 				return false;
 			}
-			hit.position = sourcePosition;
+			hit.position = nearest;
 			hit.normal = Vector3.up;
+			hit.distance = distance;
 			hit.hit = true;
 			return true;
 		}

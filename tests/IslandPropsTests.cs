@@ -1,0 +1,195 @@
+// Around the NPCs on the island as the start builds it: hats and Susie, the sea and the sky, the props, looking and sounds.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static IslandLifeTests;
+
+public class IslandPropsTests : GameTest
+{
+	private static Transform Island { get { return GameController.Instance.GameContainer.transform; } }
+
+	private static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
+	private static WearableAttachment Hat(string type)
+	{
+		return Object.FindObjectsOfType<HatSystem>().Select(h => h.GetComponent<WearableAttachment>()).Single(w => w.TypeSettings.name == type);
+	}
+
+	[Fact]
+	public void HatsSetTheirWearersPreferredActivityCostumesSwapInAndBackAndALostHatRespawnsOnItsPlace()
+	{
+		LoadIsland();
+		IslandNPC sailor = NPC("Camper2"), digger = NPC("Camper4");
+		WearableAttachment sailorCap = Hat("SailorCap"), partyHat = Hat("PartyHat");
+		sailor.Wearables.GiveHat(sailorCap);
+		Assert.Same(sailorCap, sailor.Wearables.CurrentHat);
+		Assert.Same(sailorCap.TypeSettings.PrefferedActivity, sailor.Wearables.PreferredActivity);
+		Assert.True(StandIn.RunUntil(() => sailor.CurrentActivity && sailor.CurrentActivity.name == "BoatRide", 12f));
+
+		IslandActivity dirt = Activity<IslandActivity>("PlayInTheDirt");
+		digger.Wearables.GiveHat(partyHat);
+		digger.GoToActivity(dirt);
+		Assert.True(StandIn.RunUntil(() => Joined(digger, dirt), 20f));
+		Assert.False(partyHat.gameObject.activeSelf);
+		Assert.True(Wears(digger, "SandHat") && Bool(digger, "bHoldingObject"));
+		Assert.True(StandIn.RunUntil(() => !Joined(digger, dirt), 15f));
+		StandIn.Frame();
+		Assert.True(partyHat.gameObject.activeInHierarchy);
+		Assert.Same(partyHat, digger.Wearables.CurrentHat);
+		Assert.False(Wears(digger, "SandHat") || Bool(digger, "bHoldingObject"));
+
+		WearableAttachment cap = Hat("PitcherCap");
+		AttachmentPoint hook = cap.ConnectedToPoint;
+		cap.GetComponent<Interactable>().GetGrabbed();
+		cap.GetComponent<Interactable>().HasBeenReleased(false);
+		StandIn.Run(299f, 1f);
+		Assert.Null(cap.ConnectedToPoint);
+		StandIn.Run(2f, 1f);
+		Assert.Same(hook, cap.ConnectedToPoint);
+		Assert.Equal(new[] { "SandHat", "BatterHelmet" }, Island.Find("HatSpawner").GetComponentsInChildren<HatSystem>().Select(h => h.name));
+	}
+
+	[Fact]
+	public void SusieLiftsAnNPCNearHerOnItsWayPlaysAShenaniganAndSetsItDownAgain()
+	{
+		LoadIsland();
+		IslandNPC susie = NPC("Susie"), target = NPC("Camper1");
+		StandIn.Run(17f);
+		target.transform.position = susie.transform.position + Vector3.right;
+		susie.GoToActivity(Activity<IslandActivity>("Slide"));
+		target.GoToActivity(Activity<IslandActivity>("Slide"));
+		Assert.True(StandIn.RunUntil(() => Triggers(susie).Contains("tWaveWand"), 5f));
+		Assert.Contains("tWave", Triggers(target));
+		float top = float.MinValue;
+		Assert.True(StandIn.RunUntil(() => target.CurrentState == IslandNPC.State.Grabbed, 2f));
+		Assert.True(StandIn.RunUntil(() => (top = Mathf.Max(top, target.transform.position.y)) > 0f && target.CurrentState == IslandNPC.State.Idle, 6f));
+		Assert.True(top - target.transform.position.y > 1.49f);
+		Assert.True(target.Interactable.IsGrabbable());
+	}
+
+	[Fact]
+	public void AnNPCDroppedInDeepWaterIsThrownBackOntoTheIslandByTheKillerWhale()
+	{
+		LoadIsland();
+		IslandNPC npc = NPC("Camper4");
+		Vector3 ground = Island.TransformPoint(new Vector3(20f, 0f, 0f));
+		RayCastResult water = RaycastControl.Instance.CheckIfAboveWater(Island.TransformPoint(new Vector3(30f, 5f, 0f)), Vector3.down);
+		Assert.True(water.TargetHit && water.Point.y < 1f);
+		npc.Interactable.GetGrabbed();
+		npc.transform.position = water.Point + Vector3.up * 3f;
+		npc.Interactable.HasBeenReleased(ground, water.Point, true);
+
+		Animator whale = Island.Find("KillerWhale").GetComponentInChildren<Animator>();
+		Assert.True(StandIn.RunUntil(() => whale.GetBool("bAppear"), 1f));
+		Assert.Contains("WaterSplash", StandIn.AudioPlayed);
+		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.Idle, 4f));
+		Assert.True(Vector3.Distance(ground, npc.transform.position) < 0.01f);
+		Assert.Contains("KillerWhale_Pop", StandIn.AudioPlayed);
+		Assert.True(StandIn.RunUntil(() => !whale.GetBool("bAppear"), 2f));
+	}
+
+	[Fact]
+	public void TheAbductingUFOTakesAFreeNPCAfterItsGapAndSetsItDownOnALandingPoint()
+	{
+		LoadIsland();
+		Animator ufo = Find<Animator>("AbductingUFO Ship");
+		float start = Time.time;
+		Assert.True(StandIn.RunUntil(() => ufo.GetBool("bBeamEnabled"), 41f));
+		Assert.True(Time.time - start >= 19f);
+		Assert.True(StandIn.RunUntil(() => !ufo.GetBool("bBeamEnabled"), 8.1f));
+		IslandNPC taken = DataManager.Instance.IslandNPCs.Single(n => new[] { "Landing1", "Landing2" }.Any(l => Vector3.Distance(Island.Find(l).position, n.transform.position) < 0.01f));
+		Assert.False(Bool(taken, "bFloating"));
+		Assert.True(taken.Interactable.IsGrabbable());
+	}
+
+	[Fact]
+	public void PropsAnswerTapsTheCampfireTheDiamondMountainTheSunAndMoonAndTheUnicorns()
+	{
+		LoadIsland();
+		Assert.All(Find<WearableAttachment>("HatStand").AttachPointsOthers, hook => Assert.True(hook.Claimed));
+		Assert.Same(Hat("TennisVisor"), NPC("Camper1").Wearables.CurrentHat);
+
+		Interactable fire = Find<Interactable>("Campfire");
+		ParticleSystem flames = fire.GetComponentInChildren<ParticleSystem>();
+		Assert.True(flames.isEmitting);
+		fire.OnClicked();
+		Assert.False(flames.isEmitting);
+		Assert.Equal(IslandActivity.Phase.Unavailable, Activity<IslandActivity>("CampfireRelax").CurrentPhase);
+		StandIn.Run(1f);
+		Assert.True(fire.transform.Find("SmokePlume").localScale.x > 0.5f);
+		fire.OnClicked();
+		Assert.True(flames.isEmitting);
+		Assert.Equal(IslandActivity.Phase.Available, Activity<IslandActivity>("CampfireRelax").CurrentPhase);
+
+		Interactable mountain = Find<Interactable>("DiamondMountain");
+		for (int i = 0; i < 3; i++) mountain.OnClicked();
+		Assert.Equal(2f, AudioController.GetAudioItem("DiamondCharge").subItems[0].PitchShift);
+		Assert.True(StandIn.RunUntil(() => StandIn.AudioPlayed.Contains("DiamondPop"), 2f));
+		StandIn.Frame();
+		Assert.True(mountain.GetComponentInChildren<ParticleSystem>().particleCount > 0);
+
+		Transform sun = Island.Find("Sun"), moon = Island.Find("Moon"), shown = Island.Find("Shown");
+		sun.GetComponent<Interactable>().OnClicked();
+		StandIn.Run(2f);
+		Assert.Equal(1f, Shader.GetGlobalFloat("_GobalNightValue"));
+		Assert.True(Vector3.Distance(shown.position, moon.position) < 0.01f && sun.localScale == Vector3.zero);
+
+		Transform unicorn = Island.Find("UnicornGoRound/Unicorn0");
+		Assert.Equal(0f, unicorn.localEulerAngles.z, 2);
+		unicorn.GetComponent<Interactable>().OnClicked();
+		StandIn.Run(0.5f);
+		Assert.True(unicorn.localEulerAngles.z > 5f);
+	}
+
+	[Fact]
+	public void TheSunAndMoonFacesLookAtNPCsOfASportFirst()
+	{
+		LoadIsland();
+		IslandNPC player = NPC("Camper1");
+		Transform sun = Island.Find("Sun");
+		Assert.True(StandIn.RunUntil(() => player.CurrentActivity == Activity<IslandActivity>("Tennis"), 12f));
+		Assert.True(StandIn.RunUntil(() => Vector3.Angle(sun.forward, player.transform.position - sun.position) < 1f, 8f));
+	}
+
+	[Fact]
+	public void NPCsLookAtTheUserCameraNearbyAndElsewhereBlinkTalkStepAndKeepTheirShadowsBelow()
+	{
+		LoadIsland();
+		IslandNPC npc = NPC("Camper2"), other = NPC("Camper3");
+		Camera user = AppController.Instance.ArLayer.UserCamera;
+		user.transform.position = Vector3.up * 200f;
+		npc.transform.SetPositionAndRotation(Island.TransformPoint(new Vector3(0f, 0f, 40f)), Quaternion.identity);
+		other.transform.position = npc.transform.position + Vector3.forward * 3f;
+		StandIn.Run(2.5f);
+		Vector3 look = StandIn.LookAtPosition(npc.Animation.Animator) - npc.HeadJoint.position;
+		Assert.True(Vector3.Angle(look, other.HeadJoint.position - npc.HeadJoint.position) < 5f);
+
+		user.transform.position = npc.HeadJoint.position + Vector3.right * 3f;
+		Assert.True(StandIn.RunUntil(() => Triggers(npc).Contains("tWave"), 1f));
+		Assert.Contains("Voice_Wave", StandIn.AudioPlayed);
+		StandIn.Run(2f);
+		look = StandIn.LookAtPosition(npc.Animation.Animator) - npc.HeadJoint.position;
+		Assert.True(Vector3.Angle(look, user.transform.position - npc.HeadJoint.position) < 5f);
+
+		Material eyelids = npc.Renderer.materials[1];
+		Assert.True(StandIn.RunUntil(() => eyelids.GetTextureOffset("_MainTex") == new Vector2(0.5f, 0f), 6f));
+		Assert.True(StandIn.RunUntil(() => eyelids.GetTextureOffset("_MainTex") == Vector2.zero, 1f));
+
+		npc.GoToSpot(npc.transform.position + Vector3.left * 5f);
+		int steps = StandIn.AudioPlayed.Count(id => id == "Footstep");
+		Transform foot = npc.FootLeft;
+		foot.localPosition += Vector3.up * 0.3f;
+		StandIn.Frame();
+		foot.localPosition -= Vector3.up * 0.3f;
+		StandIn.Frame();
+		Assert.Equal(steps + 1, StandIn.AudioPlayed.Count(id => id == "Footstep"));
+
+		npc.Interactable.GetGrabbed();
+		npc.transform.position = Island.TransformPoint(new Vector3(5f, 3f, 5f));
+		StandIn.Frame();
+		Assert.Equal(Island.position.y, npc.Shadow.transform.position.y, 3);
+		npc.transform.position = Island.TransformPoint(new Vector3(30f, 3f, 0f));
+		StandIn.Frame();
+		Assert.Equal(Island.TransformPoint(new Vector3(0f, -2f, 0f)).y, npc.Shadow.transform.position.y, 3);
+	}
+}
