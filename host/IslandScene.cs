@@ -125,7 +125,7 @@ public static class IslandScene
 
 	// ---- The island ----
 
-	// The island in the game container: ground, sea and roads at the top, the sounds, then the NPCs, their activities and the props.
+	// The island in the game container (at the world origin): its ground, sea and roads and the sounds, then the NPCs, their activities and the props.
 	private static void BuildIsland(Transform island, ActivityManager activityManager, LooseInstanceARLayer arInstance)
 	{
 		s_NPCType = Kit.Asset<AttachmentType>("NPC");
@@ -144,7 +144,8 @@ public static class IslandScene
 		for (int i = 0; i < 6; i++) campers.Add(NPC("Camper" + (i + 1), island, Quaternion.Euler(0f, i * 60f, 0f) * new Vector3(0f, 0f, 7f)));
 		IslandNPC susie = NPC("Susie", island, new Vector3(2f, 0f, 2f));
 
-		// Activities. The dirt pit and tennis need costumes; a hat of that kind makes them its wearer's preferred activity.
+		// Activities. The dirt pit, tennis and softball dress their players; the sand hat, the tennis visor and the sailor cap make the dirt pit,
+		// tennis and the boat ride their wearer's preferred activity.
 		IslandActivitySettings dirt = ActivitySettings("PlayInTheDirt", true, 10f, "tKneel", "bDigging");
 		IslandActivitySettings tennisSettings = ActivitySettings("Tennis", false, -1f, "tReady", "bTennis");
 		IslandActivitySettings boatSettings = ActivitySettings("BoatRide", true, -1f, "tSitDown", "bRiding");
@@ -166,7 +167,7 @@ public static class IslandScene
 		SoftballActivity softball = Softball(island, new Vector3(-10f, 0f, 6f), Spectators("SoftballSpectators", island, new Vector3(-16f, 0f, 6f)),
 			pitcherCap, batterHelmet);
 		Campfire(island, new Vector3(0f, 0f, -6f));
-		IslandActivitySettings conversation = ActivitySettings("Conversation", true, -1f, "", "");
+		IslandActivitySettings conversation = ActivitySettings("Conversation", true, -1f, "tGreet", "bChatting");
 		Kit.Set(conversation, "_activityDuration", 20f);
 		Kit.Set(activityManager, "_dynamicSocializeActivities", new List<SocializeActivity>
 		{
@@ -174,7 +175,7 @@ public static class IslandScene
 			Activity<SocializeActivity>("Conversation2", island, Vector3.zero, conversation, new Vector3[3], false, "_currentPhase", IslandActivity.Phase.Unavailable)
 		});
 
-		// Hats: three on the stand, the visor on Camper1's head, two more from the spawner, all pre-connected at island start.
+		// Hats: three on the stand and the visor on Camper1's head, pre-connected at island start; two more from the spawner.
 		GameObject standObject = Prop("HatStand", island, new Vector3(4f, 0f, -2f));
 		List<AttachmentPoint> hooks = new List<AttachmentPoint>();
 		for (int i = 0; i < 3; i++) hooks.Add(Point("Hook" + i, standObject.transform, new Vector3(i - 1f, 1.5f, 0f), false, s_HatType));
@@ -436,7 +437,7 @@ public static class IslandScene
 		Image[] strikes = new Image[3];
 		GameObject strikeHolder = Kit.UI("Strikes", board);
 		for (int i = 0; i < strikes.Length; i++) strikes[i] = Kit.UI("Strike" + i, strikeHolder.transform, typeof(Image)).GetComponent<Image>();
-		return Kit.Set(softball, "_pitcherBallSpeedRange", new Vector2(9f, 13f), "_softballAnimatorController", StandIn.AnimatorController("Softball"),
+		return Kit.Set(softball, "_pitcherBallSpeedRange", new Vector2(8f, 12f), "_softballAnimatorController", StandIn.AnimatorController("Softball"),
 			"_spectatorActivity", spectators,
 			"_confettiParticleSystem", Particles("Confetti", field), "_batterSpot", Spot("BatterSpot", field, new Vector3(0f, 0f, -4f), 0f),
 			"_batterTarget", Spot("BatterTarget", field, new Vector3(0f, 0f, 14f), 0f), "_pitcherSpot", Spot("PitcherSpot", field, new Vector3(0f, 0f, 4f), 180f),

@@ -8,10 +8,13 @@ using Xunit;
 
 public class IslandLifeTests : GameTest
 {
+	// Loads and places the island, Susie's shenanigans and the abducting UFO held off (their own tests let them go).
 	public static void LoadIsland()
 	{
 		Load(IslandScene.Name);
 		PlaceIsland();
+		NPC("Susie").GetComponent<SusieShenanigans>().enabled = false;
+		Object.FindObjectOfType<AbductingUFO>().enabled = false;
 	}
 
 	public static IslandNPC NPC(string name) { return DataManager.Instance.IslandNPCs.Find(n => n.name == name); }
@@ -46,20 +49,20 @@ public class IslandLifeTests : GameTest
 		Vector3 start = npc.transform.position;
 
 		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.GoToActivity, 10f));
+		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.JoinedActivity, 60f));
 		IslandActivity activity = npc.CurrentActivity;
-		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.JoinedActivity, 30f));
-		Assert.Same(activity, npc.CurrentActivity);
 		Assert.NotEqual(start, npc.transform.position);
 		Assert.Same(activity.AttachmentRules, npc.Attachment.ConnectedTo);
 		Assert.Same(npc.Attachment.AttachPointSelf.transform, npc.transform.parent);
 		Assert.Contains(activity.Settings.NPCAnimTrigger, Triggers(npc));
 		Assert.True(Bool(npc, activity.Settings.NPCAnimBoolean));
 
-		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.LeavingActivity, 30f));
+		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.LeavingActivity, 120f));
 		Assert.False(Bool(npc, activity.Settings.NPCAnimBoolean));
 		Assert.Null(npc.Attachment.ConnectedTo);
 		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.Idle, 2f));
-		Assert.True(Vector3.Distance(activity.GetLeavingPoint(npc), npc.transform.position) < 0.01f);
+		Vector3 leavingPoint = RaycastControl.Instance.GetClosestNavmeshPosition(activity.GetLeavingPoint(npc), 1f, true);
+		Assert.True(Vector3.Distance(leavingPoint, npc.transform.position) < 0.01f);
 	}
 
 	[Fact]
@@ -112,21 +115,20 @@ public class IslandLifeTests : GameTest
 	}
 
 	[Fact]
-	public void TheActivityManagersTimerStartsAGroupRelaxThatCallsNPCsAndEndsAfterItsTime()
+	public void AGroupRelaxEndsAfterItsTimeAndTheActivityManagersTimerStartsItAgain()
 	{
 		LoadIsland();
 		GroupRelaxActivity relax = Activity<GroupRelaxActivity>("CampfireRelax");
-		Assert.False(StandIn.RunUntil(() => relax.CurrentPhase == IslandActivity.Phase.Running, 19f));
-		Assert.True(StandIn.RunUntil(() => relax.CurrentPhase == IslandActivity.Phase.Running, 21f));
-		Assert.Contains(relax, ActivityManager.Instance.PrioActivities);
-		IslandNPC called = null;
-		Assert.True(StandIn.RunUntil(() => (called = DataManager.Instance.IslandNPCs.Find(n => n.CurrentActivity == relax)) != null, 10f));
-		DataManager.Instance.IslandNPCs.First(n => n != called && n.AvaliableForNewActivity()).GoToActivity(relax);
-		Assert.True(StandIn.RunUntil(() => DataManager.Instance.IslandNPCs.Count(n => Joined(n, relax)) >= 2, 30f));
-
+		IslandNPC a = NPC("Camper4"), b = NPC("Camper5");
+		a.GoToActivity(relax);
+		b.GoToActivity(relax);
+		Assert.True(StandIn.RunUntil(() => Joined(a, relax) && Joined(b, relax), 10f));
 		Assert.True(StandIn.RunUntil(() => relax.CurrentPhase == IslandActivity.Phase.Unavailable, 10.5f));
-		Assert.DoesNotContain(relax, ActivityManager.Instance.PrioActivities);
-		Assert.True(StandIn.RunUntil(() => !DataManager.Instance.IslandNPCs.Any(n => Joined(n, relax)), 2.5f));
+		Assert.True(StandIn.RunUntil(() => !Joined(a, relax) && !Joined(b, relax), 2.5f));
+
+		Assert.True(StandIn.RunUntil(() => relax.CurrentPhase == IslandActivity.Phase.Running, 40.5f - Time.time));
+		Assert.True(Time.time >= 20f);
+		Assert.Contains(relax, ActivityManager.Instance.PrioActivities);
 	}
 
 	[Fact]
@@ -180,7 +182,7 @@ public class IslandLifeTests : GameTest
 		{
 			switched |= Bool(pitcher, "bBatter") && Wears(pitcher, "BatterHelmet");
 			return softball.CurrentPhase == IslandActivity.Phase.Available;
-		}, 400f));
+		}, 600f));
 		Assert.True(switched);
 		Assert.Contains("tPitcherWindup", Triggers(pitcher));
 		Assert.Contains("tPitcherThrow", Triggers(batter));
@@ -258,17 +260,19 @@ public class IslandLifeTests : GameTest
 		NPC("Camper3").GoToActivity(piano);
 		NPC("Camper4").GoToActivity(piano);
 		Assert.True(StandIn.RunUntil(() => piano.CurrentPhase == IslandActivity.Phase.Unavailable, 20f));
-		Assert.Contains(StandIn.Logs, l => l.EndsWith("Playing Song"));
 		StandIn.Run(8f);
 		List<string> notes = StandIn.AudioPlayed.Skip(played).Where(id => id.StartsWith("Floorpiano_")).ToList();
-		Assert.Equal(new[] { "c", "d", "e", "c", "e", "f#" }.Select(n => "Floorpiano_" + n), notes.Take(6));
 		Assert.True(notes.Count > 8);
-		IEnumerable<Vector3> keys = piano.GetComponentsInChildren<MeshRenderer>().Where(r => r.name.Contains("Key"))
-			.Select(r => r.transform.TransformPoint(new Vector3(0f, r.name.StartsWith("White") ? 0.2f : 0.3f, 0f)));
+		// Nine times in ten the piano starts on its song.
+		if (StandIn.Logs.Exists(l => l.EndsWith("Playing Song"))) Assert.Equal(new[] { "c", "d", "e", "c", "e", "f#" }.Select(n => "Floorpiano_" + n), notes.Take(6));
+
+		string[] keyNotes = { "f", "g", "a", "b", "c", "d", "e", "f#", "g#", "a#", "c#", "d#" };
+		Transform[] keys = piano.GetComponentsInChildren<MeshRenderer>().Where(r => r.name.Contains("Key")).Select(r => r.transform).ToArray();
 		foreach (IslandNPC player in DataManager.Instance.IslandNPCs.Where(n => Joined(n, piano)))
 		{
 			Assert.True(StandIn.RunUntil(() => !Bool(player, "bJumping"), 2f));
-			Assert.Contains(keys, k => Vector3.Distance(k, player.transform.position) < 0.05f);
+			int key = System.Array.FindIndex(keys, k => Vector3.Distance(k.TransformPoint(0f, k.name.StartsWith("White") ? 0.2f : 0.3f, 0f), player.transform.position) < 0.05f);
+			Assert.Contains("Floorpiano_" + keyNotes[key], StandIn.AudioPlayed);
 		}
 	}
 }

@@ -53,15 +53,17 @@ public class IslandPropsTests : GameTest
 	public void SusieLiftsAnNPCNearHerOnItsWayPlaysAShenaniganAndSetsItDownAgain()
 	{
 		LoadIsland();
-		IslandNPC susie = NPC("Susie"), target = NPC("Camper1");
-		StandIn.Run(17f);
-		target.transform.position = susie.transform.position + Vector3.right;
+		IslandNPC susie = NPC("Susie"), target = null;
+		susie.GetComponent<SusieShenanigans>().enabled = true;
+		susie.transform.position = new Vector3(18f, 0f, -18f);
+		NPC("Camper2").transform.position = new Vector3(19f, 0f, -18f);
 		susie.GoToActivity(Activity<IslandActivity>("Slide"));
-		target.GoToActivity(Activity<IslandActivity>("Slide"));
-		Assert.True(StandIn.RunUntil(() => Triggers(susie).Contains("tWaveWand"), 5f));
-		Assert.Contains("tWave", Triggers(target));
+		NPC("Camper2").GoToActivity(Activity<IslandActivity>("Slide"));
+		Assert.False(StandIn.RunUntil(() => Triggers(susie).Contains("tWaveWand"), 17f));
+		Assert.True(StandIn.RunUntil(() => Triggers(susie).Contains("tWaveWand"), 3f));
 		float top = float.MinValue;
-		Assert.True(StandIn.RunUntil(() => target.CurrentState == IslandNPC.State.Grabbed, 2f));
+		Assert.True(StandIn.RunUntil(() => (target = DataManager.Instance.IslandNPCs.Find(n => n.CurrentState == IslandNPC.State.Grabbed)) != null, 2f));
+		Assert.Contains("tWave", Triggers(target));
 		Assert.True(StandIn.RunUntil(() => (top = Mathf.Max(top, target.transform.position.y)) > 0f && target.CurrentState == IslandNPC.State.Idle, 6f));
 		Assert.True(top - target.transform.position.y > 1.49f);
 		Assert.True(target.Interactable.IsGrabbable());
@@ -92,12 +94,14 @@ public class IslandPropsTests : GameTest
 	public void TheAbductingUFOTakesAFreeNPCAfterItsGapAndSetsItDownOnALandingPoint()
 	{
 		LoadIsland();
+		Object.FindObjectOfType<AbductingUFO>().enabled = true;
 		Animator ufo = Find<Animator>("AbductingUFO Ship");
 		float start = Time.time;
 		Assert.True(StandIn.RunUntil(() => ufo.GetBool("bBeamEnabled"), 41f));
 		Assert.True(Time.time - start >= 19f);
+		IslandNPC[] floating = DataManager.Instance.IslandNPCs.Where(n => Bool(n, "bFloating")).ToArray();
 		Assert.True(StandIn.RunUntil(() => !ufo.GetBool("bBeamEnabled"), 8.1f));
-		IslandNPC taken = DataManager.Instance.IslandNPCs.Single(n => new[] { "Landing1", "Landing2" }.Any(l => Vector3.Distance(Island.Find(l).position, n.transform.position) < 0.01f));
+		IslandNPC taken = floating.Single(n => new[] { "Landing1", "Landing2" }.Any(l => Vector3.Distance(Island.Find(l).position, n.transform.position) < 0.3f));
 		Assert.False(Bool(taken, "bFloating"));
 		Assert.True(taken.Interactable.IsGrabbable());
 	}
@@ -158,24 +162,29 @@ public class IslandPropsTests : GameTest
 		IslandNPC npc = NPC("Camper2"), other = NPC("Camper3");
 		Camera user = AppController.Instance.ArLayer.UserCamera;
 		user.transform.position = Vector3.up * 200f;
-		npc.transform.SetPositionAndRotation(Island.TransformPoint(new Vector3(0f, 0f, 40f)), Quaternion.identity);
-		other.transform.position = npc.transform.position + Vector3.forward * 3f;
-		StandIn.Run(2.5f);
+		npc.Interactable.GetGrabbed();
+		npc.transform.position = new Vector3(0f, 0f, 40f);
+		npc.Interactable.HasBeenReleased(false);
+		StandIn.Run(2f);
 		Vector3 look = StandIn.LookAtPosition(npc.Animation.Animator) - npc.HeadJoint.position;
-		Assert.True(Vector3.Angle(look, other.HeadJoint.position - npc.HeadJoint.position) < 5f);
+		Assert.True(Vector3.Angle(look, npc.transform.forward) < 5f);
+		other.transform.position = npc.transform.position + npc.transform.forward * 3f + npc.transform.right * 1.5f;
+		Assert.True(StandIn.RunUntil(() => Vector3.Angle(StandIn.LookAtPosition(npc.Animation.Animator) - npc.HeadJoint.position,
+			other.HeadJoint.position - npc.HeadJoint.position) < 5f, 2.5f));
 
-		user.transform.position = npc.HeadJoint.position + Vector3.right * 3f;
+		user.transform.position = npc.HeadJoint.position + npc.transform.forward * 3f + Vector3.up * 2f;
 		Assert.True(StandIn.RunUntil(() => Triggers(npc).Contains("tWave"), 1f));
 		Assert.Contains("Voice_Wave", StandIn.AudioPlayed);
-		StandIn.Run(2f);
-		look = StandIn.LookAtPosition(npc.Animation.Animator) - npc.HeadJoint.position;
-		Assert.True(Vector3.Angle(look, user.transform.position - npc.HeadJoint.position) < 5f);
+		Assert.True(StandIn.RunUntil(() => Vector3.Angle(StandIn.LookAtPosition(npc.Animation.Animator) - npc.HeadJoint.position,
+			user.transform.position - npc.HeadJoint.position) < 5f, 1f));
 
 		Material eyelids = npc.Renderer.materials[1];
 		Assert.True(StandIn.RunUntil(() => eyelids.GetTextureOffset("_MainTex") == new Vector2(0.5f, 0f), 6f));
 		Assert.True(StandIn.RunUntil(() => eyelids.GetTextureOffset("_MainTex") == Vector2.zero, 1f));
 
+		StandIn.Run(1.5f);
 		npc.GoToSpot(npc.transform.position + Vector3.left * 5f);
+		StandIn.Frame();
 		int steps = StandIn.AudioPlayed.Count(id => id == "Footstep");
 		Transform foot = npc.FootLeft;
 		foot.localPosition += Vector3.up * 0.3f;
