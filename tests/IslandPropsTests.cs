@@ -64,7 +64,11 @@ public class IslandPropsTests : GameTest
 		float top = float.MinValue;
 		Assert.True(StandIn.RunUntil(() => (target = DataManager.Instance.IslandNPCs.Find(n => n.CurrentState == IslandNPC.State.Grabbed)) != null, 2f));
 		Assert.Contains("tWave", Triggers(target));
-		Assert.True(StandIn.RunUntil(() => (top = Mathf.Max(top, target.transform.position.y)) > 0f && target.CurrentState == IslandNPC.State.Idle, 6f));
+		Assert.True(StandIn.RunUntil(() =>
+		{
+			top = Mathf.Max(top, target.transform.position.y);
+			return target.CurrentState == IslandNPC.State.Idle;
+		}, 6f));
 		Assert.True(top - target.transform.position.y > 1.49f);
 		Assert.True(target.Interactable.IsGrabbable());
 	}
@@ -74,18 +78,18 @@ public class IslandPropsTests : GameTest
 	{
 		LoadIsland();
 		IslandNPC npc = NPC("Camper4");
-		Vector3 ground = Island.TransformPoint(new Vector3(20f, 0f, 0f));
+		Vector3 shore = Island.TransformPoint(new Vector3(20f, 0f, 0f));
 		RayCastResult water = RaycastControl.Instance.CheckIfAboveWater(Island.TransformPoint(new Vector3(30f, 5f, 0f)), Vector3.down);
 		Assert.True(water.TargetHit && water.Point.y < 1f);
 		npc.Interactable.GetGrabbed();
 		npc.transform.position = water.Point + Vector3.up * 3f;
-		npc.Interactable.HasBeenReleased(ground, water.Point, true);
+		npc.Interactable.HasBeenReleased(shore, water.Point, true);
 
 		Animator whale = Island.Find("KillerWhale").GetComponentInChildren<Animator>();
 		Assert.True(StandIn.RunUntil(() => whale.GetBool("bAppear"), 1f));
 		Assert.Contains("WaterSplash", StandIn.AudioPlayed);
 		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.Idle, 4f));
-		Assert.True(Vector3.Distance(ground, npc.transform.position) < 0.01f);
+		Assert.True(Vector3.Distance(shore, npc.transform.position) < 0.01f);
 		Assert.Contains("KillerWhale_Pop", StandIn.AudioPlayed);
 		Assert.True(StandIn.RunUntil(() => !whale.GetBool("bAppear"), 2f));
 	}

@@ -113,10 +113,12 @@ namespace UnityEngine.AI
 
 		static NavMesh() { Engine.s_Reset += () => s_Surfaces.Clear(); }
 
-		// The nearest point on the top of a marked collider within maxDistance, for any area but none; with none marked, the point itself.
+		// The nearest point on the top of a marked collider within maxDistance, for any area but none; with none marked (or all of
+		// them destroyed with their scene), the point itself.
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
 			hit = new NavMeshHit();
+			s_Surfaces.RemoveAll(c => c.m_Destroyed);
 			Vector3 nearest = s_Surfaces.Count > 0 ? Vector3.positiveInfinity : sourcePosition;
 			foreach (Collider c in s_Surfaces)
 			{
