@@ -57,7 +57,8 @@ public static class Kit
 		return go.GetComponent<Camera>();
 	}
 
-	// The gyro-session AR layer: a mode hangs under the anchor transforms, the user camera looks down at it.
+	// The gyro-session AR layer: the user camera hangs under the anchor transforms, which bring the placed anchor to the mode's
+	// content (at the world origin), so the camera looks down at it.
 	public static ARLayer GyroARLayer()
 	{
 		GameObject root = Kit.Go("ARLayer (Gyro)");
@@ -66,7 +67,7 @@ public static class Kit
 		Transform anchorRotation = Kit.Go("AnchorRotation", arTransform).transform;
 		Transform rotationControl = Kit.Go("RotationControl", anchorRotation).transform;
 		Transform anchorOffset = Kit.Go("AnchorPosOffset", rotationControl).transform;
-		Camera userCamera = Kit.Camera("UserCamera", root.transform, true);
+		Camera userCamera = Kit.Camera("UserCamera", anchorOffset, true);
 		userCamera.transform.localRotation = Quaternion.Euler(35f, 0f, 0f);
 		Camera selectionCamera = Kit.Camera("SelectionCamera", userCamera.transform, false);
 		CameraScaledMovement scaledMovement = Kit.Add<CameraScaledMovement>(Kit.Go("CameraScaledMovement", anchorOffset));
