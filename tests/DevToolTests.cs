@@ -8,30 +8,57 @@ using Xunit;
 public class DevToolTests : GameTest
 {
 	[Fact]
-	public void TheEditorKeysCoverAndUncoverTheScreenAndPutOnAndTakeOffTheOutline()
+	public void TheEditorKeysStartAConversationCoverAndUncoverTheScreenAndPutOnAndTakeOffTheOutline()
 	{
-		Load(IslandScene.Name);
+		IslandLifeTests.LoadIsland();
+		IslandNPC starter = IslandLifeTests.NPC("Camper2"), neighbour = IslandLifeTests.NPC("Camper3");
+		starter.transform.position = neighbour.transform.position + Vector3.right * 2f;
+		SocializeActivity conversation = IslandLifeTests.Activity<SocializeActivity>("Conversation1");
 		Material fade = AppController.Instance.ArLayer.ScreenTransition.GetComponent<Renderer>().material;
 		Material select = Kit.Material("Select"), body = Kit.Material("Body");
 		MeshRenderer renderer = Kit.Go("Prop", null, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 		renderer.sharedMaterials = new[] { body };
 		Kit.Add<BatchingTest>(renderer.gameObject, "_selectMat", select, "_renderer", renderer);
-		Kit.Go("DevHelper", null, typeof(DevHelper));
+		Kit.Add<DevHelper>(Kit.Go("DevHelper"), "_conversationStarter", starter);
 		StandIn.Press(KeyCode.V);
+		StandIn.Press(KeyCode.C);
 		StandIn.Run(1.1f);
 		Assert.Equal(0f, fade.GetFloat("_Alpha"));
+		Assert.Equal(IslandActivity.Phase.Unavailable, conversation.CurrentPhase);
 
 		StandIn.IsEditor = true;
 		StandIn.Press(KeyCode.V);
 		StandIn.Press(KeyCode.A);
+		StandIn.Press(KeyCode.C);
 		StandIn.Run(1.1f);
 		Assert.Equal(1f, fade.GetFloat("_Alpha"));
+		Assert.Same(conversation, starter.CurrentActivity);
+		Assert.Same(conversation, neighbour.CurrentActivity);
 		Assert.Equal(new[] { select, body }, renderer.sharedMaterials);
 		StandIn.Press(KeyCode.B);
 		StandIn.Press(KeyCode.S);
 		StandIn.Run(1.1f);
 		Assert.Equal(0f, fade.GetFloat("_Alpha"));
 		Assert.Equal(new[] { body }, renderer.sharedMaterials);
+	}
+
+	[Fact]
+	public void TheNPCHelperSetsUpTheNPCsWithoutLookingAndPutsACopyOfItsPropOnEveryHeadEachTimeItIsTicked()
+	{
+		IslandLifeTests.LoadIsland();
+		WearableAttachment prop = IslandScene.Hat(StandIn.Prefab("Hat"), null).GetComponent<WearableAttachment>();
+		ConfigureNPCHelper helper = Kit.Add<ConfigureNPCHelper>(Kit.Go("NPCHelper"), "_prop", prop);
+		StandIn.Frame();
+		Assert.All(Object.FindObjectsOfType<NPCLookAt>(), lookAt => Assert.False(lookAt.enabled));
+
+		StandIn.Set(helper, "_add", true);
+		StandIn.Frame();
+		WearableAttachment[] hats = DataManager.Instance.IslandNPCs.Select(n => n.Wearables.CurrentHat).ToArray();
+		Assert.Equal(7, hats.Distinct().Count(h => h != null && h != prop));
+		StandIn.Set(helper, "_add", true);
+		StandIn.Frame();
+		Assert.All(hats, hat => Assert.True(hat == null));
+		Assert.All(DataManager.Instance.IslandNPCs, n => Assert.NotNull(n.Wearables.CurrentHat));
 	}
 
 	[Fact]
