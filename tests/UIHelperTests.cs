@@ -49,7 +49,7 @@ public class UIHelperTests : GameTest
 	}
 
 	[Fact]
-	public void SmallHelpersScaleTheCanvasAnimateShowValuesCentreAndInstantiate()
+	public void SmallHelpersScaleTheCanvasAnimateCatchRaycastsShowValuesCentreAndInstantiate()
 	{
 		GameObject prefab = StandIn.Prefab("Prefab", typeof(RectTransform));
 		prefab.transform.localPosition = new Vector3(5f, 5f, 0f);
@@ -61,6 +61,11 @@ public class UIHelperTests : GameTest
 		StandIn.Build(() =>
 		{
 			scaler = Kit.Add<PhysicalCanvasScaleSetter>(Kit.UI("Canvas", null, typeof(Canvas), typeof(CanvasScaler))).GetComponent<CanvasScaler>();
+			RectTransform catcher = (RectTransform)Kit.UI("Catcher", scaler.transform, typeof(RaycastCatcher)).transform;
+			catcher.anchorMin = Vector2.zero;
+			catcher.anchorMax = Vector2.one;
+			catcher.sizeDelta = Vector2.zero;
+			Kit.Go("EventSystem", null, typeof(UnityEngine.EventSystems.EventSystem));
 			arrow = Kit.Add<PolaroidArrowAnimator>(Kit.Go("Arrow"), "_positionOffset", new Vector2(0f, 10f), "_inTime", 0.5f, "_outTime", 0.5f, "inEase", DG.Tweening.Ease.Linear).transform;
 			slider = Kit.UI("Slider", null, typeof(Slider)).GetComponent<Slider>();
 			text = Kit.UI("Value", null, typeof(Text)).GetComponent<Text>();
@@ -79,6 +84,10 @@ public class UIHelperTests : GameTest
 		Assert.Equal(new Vector2(900f, 900f), scaler.referenceResolution);
 		StandIn.Run(1f);
 		Assert.Equal(10f, arrow.localPosition.y, 3);
+
+		StandIn.Touches(StandIn.MakeTouch(0, new Vector2(500f, 900f), TouchPhase.Began));
+		StandIn.Frame();
+		Assert.True(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(0));
 
 		slider.maxValue = 10f;
 		slider.value = 3f;
