@@ -7,7 +7,7 @@ using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public static class IslandScene
+public static partial class IslandScene
 {
 	public const string Name = "Island";
 
@@ -78,6 +78,7 @@ public static class IslandScene
 			"_onARPositionConfirm", positionConfirm, "_onARPositionProgress", positionProgress);
 
 		BuildIsland(gameContainer.transform, activityManager, arInstance);
+		BuildInteraction(ui.transform, gameContainer.transform, arInstance, grabLogic, reticle, hover, grabStart, grabStop, reticleTap);
 	}
 
 	public static GameObject BuildCanvas(string name)
@@ -90,7 +91,12 @@ public static class IslandScene
 	// The StandardButton prefab: a Button with background, icon, click feedback and arrow images.
 	public static StandardButton StandardButtonPrefab()
 	{
-		GameObject prefab = StandIn.Prefab("StandardButton", typeof(RectTransform));
+		return StandardButtonOn(StandIn.Prefab("StandardButton", typeof(RectTransform)));
+	}
+
+	// The StandardButton parts on the given root.
+	public static StandardButton StandardButtonOn(GameObject prefab)
+	{
 		prefab.AddComponent<Image>();
 		Image icon = Kit.UI("Icon", prefab.transform, typeof(Image)).GetComponent<Image>();
 		Image feedback = Kit.UI("ClickFeedback", prefab.transform, typeof(Image)).GetComponent<Image>();
@@ -290,7 +296,7 @@ public static class IslandScene
 	private static HatTypeSettings HatType(string name, IslandActivitySettings preferred, bool handItem)
 	{
 		return Kit.Asset<HatTypeSettings>(name, "_name", name, "_hatDefault", PropPrefab(name), "_handItem", handItem ? PropPrefab(name + "HandItem") : null,
-			"_prefferedActivity", preferred);
+			"_prefferedActivity", preferred, "_placedByUserStatistic", Kit.Asset<AchievementStatistic>(name + "PlacedByUser"));
 	}
 
 	// A hat as its prefab is, on the given root: the hat system, its wearable, interactable and punch, and the self point.
@@ -319,7 +325,7 @@ public static class IslandScene
 	private static IslandActivitySettings ActivitySettings(string name, bool relaxing, float npcDuration, string trigger, string boolean)
 	{
 		return Kit.Asset<IslandActivitySettings>(name, "_name", name, "_entryType", IslandActivitySettings.EntryMethod.Location, "_relaxingType", relaxing,
-			"_npcDuration", npcDuration, "_npcAnimTrigger", trigger, "_npcAnimBoolean", boolean);
+			"_npcDuration", npcDuration, "_npcAnimTrigger", trigger, "_npcAnimBoolean", boolean, "_startedByUserStatistic", Kit.Asset<AchievementStatistic>(name + "StartedByUser"));
 	}
 
 	// An activity as its prefab is: the activity and its attachment rules on the root, the NPC points facing its centre, a leaving point in front.

@@ -192,7 +192,7 @@ public class ObjectGrabLogic : MonoBehaviour
 
 			if (inter.Renderer == null)
 			{
-				return;
+				continue;
 			}
 
 			Bounds bounds = inter.Renderer.bounds;
