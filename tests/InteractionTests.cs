@@ -67,4 +67,50 @@ public class InteractionTests : GameTest
 		Point(new Vector3(0f, 60f, 0f));
 		Assert.Null(hovered);
 	}
+
+	[Fact]
+	public void AReticleTapPokesTheSelectedInteractableAndThePropsAnswer()
+	{
+		LoadIsland();
+		GameObject button = GameObject.Find("HoldButton");
+		Interactable hat = Find<Interactable>("PartyHat");
+		Point(hat);
+		StandIn.Click(button);
+		StandIn.Frame();
+		Assert.NotEqual(Vector3.one, hat.Renderer.transform.localScale);
+
+		Interactable flute = Find<Interactable>("Flute1");
+		Point(flute);
+		StandIn.Click(button);
+		StandIn.Frame();
+		Assert.True(flute.GetComponentInChildren<ParticleSystem>().isPlaying);
+		Assert.Contains("SoundHouse_Flute1", StandIn.AudioPlayed);
+		Assert.NotEqual(Vector3.one, Island.Find("SoundHouse").localScale);
+
+		Interactable key = Find<Interactable>("WhiteKey3");
+		Point(key);
+		StandIn.Click(button);
+		StandIn.Run(0.1f);
+		Assert.Contains("Floorpiano_b", StandIn.AudioPlayed);
+		Assert.True(key.transform.localEulerAngles.x > 1f);
+
+		// The hero prop: the first tap grows its face with a poof, then its flower, and it takes its alive name; the next tap pokes the face.
+		Interactable rock = Find<Interactable>("HeroProp");
+		Transform face = rock.transform.Find("Rock/FaceLookAt/Face");
+		Point(rock);
+		StandIn.Click(button);
+		Assert.Contains("PropFace_Poke", StandIn.AudioPlayed);
+		Assert.False(face.gameObject.activeSelf);
+		StandIn.Run(0.7f);
+		Assert.True(face.gameObject.activeSelf);
+		Assert.Contains("PropFace_Appear", StandIn.AudioPlayed);
+		Assert.Contains("VanishPoof", StandIn.AudioPlayed);
+		Assert.NotNull(Object.FindObjectOfType<EffectsController>().GetComponentInChildren<ParticleSystem>());
+		StandIn.Run(1.5f);
+		Assert.Equal(Vector3.one, rock.transform.Find("Rock/Flower").localScale);
+		Assert.Equal("ROCKY", Object.FindObjectOfType<InteractableHoverAlertDialog>().GetComponentInChildren<Text>().text);
+		StandIn.Click(button);
+		Assert.Contains("tPoke", StandIn.Triggers(face.GetComponentInChildren<Animator>()));
+		Assert.Equal(2, Resources.FindObjectsOfTypeAll<AchievementStatistic>().Single(s => s.name == "RockTaps").Value);
+	}
 }
