@@ -2,6 +2,7 @@
 // the lock button and its hints, the sparkles, moving the island, and the small UI handlers.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static IslandLifeTests;
@@ -23,6 +24,24 @@ public class InteractionTests : GameTest
 	}
 
 	private static void Point(Interactable target) { Point(target.Renderer.bounds.center); }
+
+	private static int Statistic(string name) { return Resources.FindObjectsOfTypeAll<AchievementStatistic>().Single(s => s.name == name).Value; }
+
+	// Points at the interactable and holds the reticle button until the hold starts.
+	private static PointerEventData Grab(Interactable target)
+	{
+		Point(target);
+		PointerEventData press = StandIn.PointerDown(GameObject.Find("HoldButton"));
+		StandIn.Run(0.3f);
+		return press;
+	}
+
+	// Turns the phone to the spot, the grabbed thing following, and lets go of the button there.
+	private static void ReleaseAt(PointerEventData press, Vector3 spot)
+	{
+		Point(spot);
+		StandIn.PointerUp(press);
+	}
 
 	[Fact]
 	public void PointingSelectsTheSeenInteractableNearestTheScreenCentreAndTheTooltipNamesIt()
@@ -111,6 +130,73 @@ public class InteractionTests : GameTest
 		Assert.Equal("ROCKY", Object.FindObjectOfType<InteractableHoverAlertDialog>().GetComponentInChildren<Text>().text);
 		StandIn.Click(button);
 		Assert.Contains("tPoke", StandIn.Triggers(face.GetComponentInChildren<Animator>()));
-		Assert.Equal(2, Resources.FindObjectsOfTypeAll<AchievementStatistic>().Single(s => s.name == "RockTaps").Value);
+		Assert.Equal(2, Statistic("RockTaps"));
+	}
+
+	[Fact]
+	public void HoldingGrabsWithTheUFOItFloatsAlongTheViewThePointsInReachShowAndReleasingAttachesToTheOneInView()
+	{
+		LoadIsland();
+		IslandNPC npc = NPC("Camper3");
+		PointerEventData press = Grab(npc.Interactable);
+		Assert.Equal(IslandNPC.State.Grabbed, npc.CurrentState);
+		Assert.True(Island.Find("UFO").GetComponent<Animator>().GetBool("bBeamEnabled"));
+		Assert.Contains("sci_ufo_pickup", StandIn.AudioPlayed);
+		Assert.Equal(IslandReticleBehaviour.State.IsHolding, Object.FindObjectOfType<IslandReticleBehaviour>().CurrentState);
+
+		BeachPiano piano = Activity<BeachPiano>("BeachPiano");
+		AttachmentPoint seat = piano.AttachmentRules.AttachPointsOthers[0], other = piano.AttachmentRules.AttachPointsOthers[1];
+		Point(seat.transform.position);
+		Vector3 offset = npc.transform.position - seat.transform.position;
+		Assert.True(new Vector2(offset.x, offset.z).magnitude < 0.3f && Mathf.Abs(offset.y - 1f) < 0.3f);
+		Assert.True(Island.Find("UFO").position.y > npc.transform.position.y + 2f);
+		AttachmentPointPreview seatPreview = seat.GetComponentInChildren<AttachmentPointPreview>(), otherPreview = other.GetComponentInChildren<AttachmentPointPreview>();
+		Assert.True(seatPreview.gameObject.activeInHierarchy && otherPreview.gameObject.activeInHierarchy);
+		Assert.Equal(new Color(1f, 1f, 1f, 0.78125f), seatPreview.transform.Find("Ring").GetComponent<MeshRenderer>().material.color);
+		Assert.NotEqual(new Color(1f, 1f, 1f, 0.78125f), otherPreview.transform.Find("Ring").GetComponent<MeshRenderer>().material.color);
+
+		ReleaseAt(press, seat.transform.position);
+		Assert.Same(seat, npc.Attachment.ConnectedToPoint);
+		Assert.Equal(IslandActivity.Phase.Running, piano.CurrentPhase);
+		Assert.Equal(1, Statistic("BeachPianoStartedByUser"));
+		Assert.Contains("sci_ufo_let_go", StandIn.AudioPlayed);
+		StandIn.Run(0.5f);
+		Assert.Null(seat.GetComponentInChildren<AttachmentPointPreview>());
+	}
+
+	[Fact]
+	public void ReleasesJumpToTheGroundSplashInTheWaterPutAHatOnAHeadAndAnNPCOnTheFloorPianoPlaysItsKey()
+	{
+		LoadIsland();
+		IslandNPC npc = NPC("Camper4");
+		Vector3 ground = new Vector3(-2f, 0f, -10f);
+		ReleaseAt(Grab(npc.Interactable), ground);
+		Assert.True(StandIn.RunUntil(() => Vector3.Distance(ground, npc.transform.position) < 0.05f, 2f));
+		Assert.Equal(1, Statistic("NPCsReleasedOnLand"));
+		ReleaseAt(Grab(npc.Interactable), new Vector3(30f, -2f, 0f));
+		Assert.True(StandIn.RunUntil(() => StandIn.AudioPlayed.Contains("WaterSplash"), 1f));
+		Assert.Equal(1, Statistic("NPCsReleasedInWater"));
+
+		Interactable hat = Find<Interactable>("PartyHat");
+		Vector3 land = new Vector3(3f, 0f, -4f), sea = new Vector3(30f, -2f, 0f);
+		PointerEventData press = Grab(hat);
+		Point(land);
+		ReleaseAt(press, sea);
+		Assert.True(StandIn.RunUntil(() => Vector3.Distance(land, hat.transform.position) < 0.05f, 1f));
+		Assert.Equal(2, StandIn.AudioPlayed.Count(id => id == "VanishPoof"));
+		IslandNPC wearer = NPC("Camper5");
+		press = Grab(hat);
+		Transform head = wearer.Wearables.WearableSlots[0].AttachPointsOthers[0].transform;
+		Point(head.position);
+		User.transform.LookAt(head.position);
+		StandIn.PointerUp(press);
+		Assert.Same(hat.GetComponent<WearableAttachment>(), wearer.Wearables.CurrentHat);
+		Assert.Equal(1, Statistic("PartyHatPlacedByUser"));
+
+		IslandNPC player = NPC("Camper6");
+		ReleaseAt(Grab(player.Interactable), Island.Find("FloorPiano").position);
+		Assert.Equal(1, Statistic("FloorPianoNPCs"));
+		Assert.True(Statistic("FloorPianoKeys") > 0);
+		Assert.Equal(StandIn.AudioPlayed.Count(id => id.StartsWith("piano_note_")), Statistic("FloorPianoKeys"));
 	}
 }
