@@ -199,4 +199,104 @@ public class InteractionTests : GameTest
 		Assert.True(Statistic("FloorPianoKeys") > 0);
 		Assert.Equal(StandIn.AudioPlayed.Count(id => id.StartsWith("piano_note_")), Statistic("FloorPianoKeys"));
 	}
+
+	// A finger tapping the scene, away from the UI.
+	private static void TapScene()
+	{
+		StandIn.Touches(StandIn.MakeTouch(0, new Vector2(540f, 1300f), TouchPhase.Began));
+		StandIn.Frame();
+	}
+
+	[Fact]
+	public void TheUFOLockButtonLocksAHoldSwipedUpAfterEnoughHoldsAndItsHintsOpenInTurnAreSavedAndResetAfterFiveMissedTaps()
+	{
+		LoadIsland();
+		UFOLockButton lockButton = Object.FindObjectOfType<UFOLockButton>();
+		UFOLockButtonTutorial tutorial = Object.FindObjectOfType<UFOLockButtonTutorial>();
+		Transform root = lockButton.transform;
+		CanvasGroup lockArea = root.Find("LockArea").GetComponent<CanvasGroup>();
+		ButtonAlertDialog buttonInfo = root.Find("button_info").GetComponent<ButtonAlertDialog>(), lockInfo = root.Find("lock_info").GetComponent<ButtonAlertDialog>();
+		IslandNPC npc = NPC("Camper2");
+		Point(npc.Interactable);
+		Assert.True(lockButton.IsInteractable);
+		TapScene();
+		Assert.True(buttonInfo.IsOpen);
+
+		// Three holds grab and let go; the fourth opens the lock area a while later, and the swipe-up hint with it.
+		for (int i = 0; i < 3; i++)
+		{
+			StandIn.PointerUp(Grab(npc.Interactable));
+			StandIn.Run(1.5f);
+		}
+		Assert.Equal(1, PlayerPrefs.GetInt("ufo_tutorial:button_info"));
+		Assert.False(buttonInfo.IsOpen);
+		Assert.Equal(0f, lockArea.alpha);
+		PointerEventData press = Grab(npc.Interactable);
+		StandIn.Run(2.2f);
+		Assert.True(lockArea.alpha == 1f && lockInfo.IsOpen);
+		StandIn.PointerMove(press, press.position + Vector2.up * 10f);
+		StandIn.PointerMove(press, press.position + Vector2.up * 290f);
+		StandIn.PointerUp(press);
+		StandIn.Run(1f);
+		Animator ufo = Island.Find("UFO").GetComponent<Animator>();
+		Assert.True(ufo.GetBool("bBeamEnabled"));
+		Assert.Equal(0, PlayerPrefs.GetInt("ufo:force_lock_action"));
+		Assert.Equal(1, PlayerPrefs.GetInt("ufo_tutorial:lock_info"));
+		Assert.True(root.Find("unlock_info").GetComponent<ButtonAlertDialog>().IsOpen);
+		StandIn.Click(root.Find("UnlockButton").gameObject);
+		Assert.False(ufo.GetBool("bBeamEnabled"));
+		Assert.True(tutorial.IsTutorialFinished());
+		StandIn.Run(1.5f);
+
+		// Without the forced lock action the lock area opens with the hold.
+		Grab(npc.Interactable);
+		StandIn.Run(0.2f);
+		Assert.Equal(1f, lockArea.alpha);
+
+		// A tap of the button resets the missed taps; five in a row start the tutorial over.
+		for (int i = 0; i < 4; i++) TapScene();
+		StandIn.Click(root.Find("HoldButton").gameObject);
+		for (int i = 0; i < 4; i++) TapScene();
+		Assert.True(tutorial.IsTutorialFinished());
+		TapScene();
+		Assert.False(tutorial.IsTutorialFinished() || PlayerPrefs.HasKey("ufo_tutorial:button_info"));
+	}
+
+	[Fact]
+	public void TheSimpleLockButtonLocksAHoldOverItsAreaAndTheNextPressUnlocksIt()
+	{
+		GameEvent hold = Kit.Asset<GameEvent>("Hold"), release = Kit.Asset<GameEvent>("Release");
+		TapHoldButton button = null;
+		LockButton lockButton = null;
+		StandIn.Build(() =>
+		{
+			Transform canvas = IslandScene.BuildCanvas("UI").transform;
+			button = Kit.Add<TapHoldButton>(Kit.UI("Button", canvas, typeof(Image)), "_tapAction", Kit.Asset<GameEvent>("Tap"), "_holdStartAction", hold, "_holdStopAction", release);
+			Kit.UI("LockArea", canvas).transform.localPosition = new Vector3(0f, 400f, 0f);
+			lockButton = Kit.Add<LockButton>(Kit.UI("LockButton", canvas, typeof(CanvasGroup)), "_button", button, "_lockArea", canvas.Find("LockArea"),
+				"_holdEvent", hold, "_releaseEvent", release, "_lockedPos", new Vector2(0f, 400f));
+			Kit.Set(lockButton, "_canvasGroup", lockButton.GetComponent<CanvasGroup>());
+		});
+		int released = 0;
+		release.AddAction(button, sender => released++);
+		CanvasGroup group = lockButton.GetComponent<CanvasGroup>();
+		Assert.Equal(0f, group.alpha);
+		PointerEventData press = StandIn.PointerDown(button.gameObject);
+		StandIn.Run(0.3f);
+		Assert.Equal(1f, group.alpha);
+		StandIn.MousePosition(new Vector2(540f, 1360f));
+		StandIn.Frame();
+		StandIn.PointerUp(press);
+		StandIn.Run(0.3f);
+		Assert.True(button.Locked);
+		Assert.Equal(0, released);
+		Assert.Equal(new Vector2(0f, 400f), ((RectTransform)button.transform).anchoredPosition);
+
+		StandIn.PointerDown(button.gameObject);
+		Assert.False(button.Locked);
+		Assert.Equal(1, released);
+		StandIn.Run(0.3f);
+		Assert.Equal(Vector2.zero, ((RectTransform)button.transform).anchoredPosition);
+		Assert.Equal(0f, group.alpha);
+	}
 }
