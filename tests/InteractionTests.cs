@@ -1,5 +1,6 @@
 // The player's hands on the island as the start builds it: pointing the phone selects, the reticle button taps and grabs with the UFO,
 // the lock button and its hints, the sparkles, moving the island, and the small UI handlers.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -298,5 +299,29 @@ public class InteractionTests : GameTest
 		StandIn.Run(0.3f);
 		Assert.Equal(Vector2.zero, ((RectTransform)button.transform).anchoredPosition);
 		Assert.Equal(0f, group.alpha);
+	}
+
+	[Fact]
+	public void SparklesVisitRandomInteractablesOfTheirModeForAFewSecondsEach()
+	{
+		LoadIsland();
+		Transform previews = Object.FindObjectOfType<InteractablePreviews>().transform;
+		ParticleSystem[] sparkles = previews.GetComponentsInChildren<ParticleSystem>(true);
+		Assert.Equal(10, sparkles.Length);
+		Dictionary<ParticleSystem, float> away = sparkles.ToDictionary(p => p, p => 0f);
+		HashSet<Interactable> visited = new HashSet<Interactable>();
+		for (int frame = 0; frame < 600; frame++)
+		{
+			StandIn.Frame();
+			foreach (ParticleSystem sparkle in sparkles)
+			{
+				Interactable on = sparkle.transform.parent.GetComponent<Interactable>();
+				away[sparkle] = on ? away[sparkle] + Time.deltaTime : 0f;
+				Assert.True(on ? on.IsClickable() && !on.IsGrabbable() && sparkle.isPlaying && away[sparkle] < 5.1f : sparkle.transform.parent == previews);
+				if (on) visited.Add(on);
+			}
+		}
+		Assert.True(visited.Count > 3);
+		Assert.Contains(sparkles, sparkle => sparkle.transform.parent == previews && !sparkle.isPlaying);
 	}
 }
