@@ -6,6 +6,7 @@
  * at the position, hands it to the ARLayer, and raises OnPlacementStop and the stop event. A
  * position kept from an earlier island scene (ARSessionHandler.PlacedPosition) is placed at once.
  * StopPlacement stops looking. The ARLayer's plane handler shows the detected planes while placing.
+ * Once placed, each frame brings the ARLayer up to the anchor and the player's moves of the island.
  */
 using System;
 using System.Collections.Generic;
@@ -69,7 +70,11 @@ public class ARPlacement : MonoBehaviour
 	private void Update ()
 	{
 		if (!_placing)
+		{
+			if (_anchor)
+				MonoSingleton<AppController>.Instance.ArLayer.ForceUpdate();
 			return;
+		}
 
 		if (ARSessionHandler.PlacedPosition.HasValue)
 		{

@@ -324,4 +324,51 @@ public class InteractionTests : GameTest
 		Assert.True(visited.Count > 3);
 		Assert.Contains(sparkles, sparkle => sparkle.transform.parent == previews && !sparkle.isPlaying);
 	}
+
+	// A finger moving a step a frame from the start and lifted; with a spread, two fingers either side moving apart.
+	private static void Swipe(Vector2 start, Vector2 step, float spread = 0f)
+	{
+		for (int i = 0; i <= 12; i++)
+		{
+			TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+			Vector2 at = start + step * i, apart = Vector2.right * (100f + spread * i);
+			StandIn.Touches(spread == 0f ? new[] { StandIn.MakeTouch(0, at, phase, step) }
+				: new[] { StandIn.MakeTouch(0, at - apart, phase, Vector2.left * spread), StandIn.MakeTouch(1, at + apart, phase, Vector2.right * spread) });
+			StandIn.Frame();
+		}
+		StandIn.Frame();
+	}
+
+	[Fact]
+	public void SwipesTurnAndLiftTheIslandAPinchMovesAlongTheViewAndTouchesAtTheEdgeOrOverTheUIDoNothing()
+	{
+		LoadIsland();
+		Dictionary<string, int> raised = new Dictionary<string, int>();
+		foreach (GameEvent e in Resources.FindObjectsOfTypeAll<GameEvent>().Where(e => e.name.StartsWith("OnIsland")))
+			e.AddAction(GameController.Instance, sender => raised[e.name] = raised.GetValueOrDefault(e.name) + 1);
+		Transform turn = AppController.Instance.ArLayer.ArTransformRotation;
+		Quaternion facing = turn.rotation;
+		Swipe(new Vector2(540f, 900f), new Vector2(30f, 0f));
+		Assert.True(Quaternion.Angle(facing, turn.rotation) > 10f);
+		Assert.Equal(1, raised["OnIslandRotateStart"]);
+		Assert.Equal(1, raised["OnIslandRotateStop"]);
+
+		Vector3 camera = User.transform.position;
+		Swipe(new Vector2(300f, 300f), new Vector2(0f, 100f));
+		Assert.True(User.transform.position.y < camera.y - 0.15f);
+		Assert.Equal(camera.x, User.transform.position.x, 3);
+
+		camera = User.transform.position;
+		Swipe(new Vector2(540f, 900f), Vector2.zero, 30f);
+		Assert.True(Vector3.Distance(camera, User.transform.position) > 0.1f);
+		Assert.Equal(1, raised["OnIslandZoomStart"]);
+		Assert.Equal(1, raised["OnIslandZoomStop"]);
+
+		// At the screen edge, and on the grab button, a swipe leaves the island.
+		camera = User.transform.position;
+		Swipe(new Vector2(20f, 600f), new Vector2(0f, 60f));
+		Swipe(new Vector2(480f, 260f), new Vector2(10f, 0f));
+		Assert.Equal(camera, User.transform.position);
+		Assert.Equal(2, raised["OnIslandRotateStart"]);
+	}
 }
