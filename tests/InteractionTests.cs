@@ -371,4 +371,30 @@ public class InteractionTests : GameTest
 		Assert.Equal(camera, User.transform.position);
 		Assert.Equal(2, raised["OnIslandRotateStart"]);
 	}
+
+	[Fact]
+	public void TheGrabButtonAndTheDragHandlerPassPointerAndDragEventsOnToTheirListeners()
+	{
+		GrabButton grab = null;
+		DragHandler handle = null;
+		StandIn.Build(() =>
+		{
+			Transform canvas = IslandScene.BuildCanvas("UI").transform;
+			grab = Kit.UI("GrabButton", canvas, typeof(Image), typeof(GrabButton)).GetComponent<GrabButton>();
+			handle = Kit.UI("Handle", canvas, typeof(Image), typeof(DragHandler)).GetComponent<DragHandler>();
+		});
+		StandIn.Click(grab.gameObject);
+		List<string> heard = new List<string>();
+		grab.ButtonDown = () => heard.Add("down");
+		grab.ButtonUp = () => heard.Add("up");
+		handle.BeginDragCallback += (sender, data) => heard.Add("begin " + data.position.y);
+		handle.DragCallback += (sender, data) => heard.Add("drag " + data.position.y);
+		handle.EndDragCallback += (sender, data) => heard.Add("end " + data.position.y);
+		StandIn.Click(grab.gameObject);
+		PointerEventData press = StandIn.PointerDown(handle.gameObject);
+		StandIn.PointerMove(press, new Vector2(540f, 970f));
+		StandIn.PointerMove(press, new Vector2(540f, 990f));
+		StandIn.PointerUp(press);
+		Assert.Equal(new[] { "down", "up", "begin 970", "drag 970", "drag 990", "end 990" }, heard);
+	}
 }
