@@ -65,9 +65,9 @@ public class AchievementTests : GameTest
 		PlaceIsland();
 		Assert.Equal(1, count.Value);
 
-		// The reticle tap on the selected prop.
+		// The reticle tap on the selected prop, above the ground and before the randomly spawned hats.
 		Transform eye = AppController.Instance.ArLayer.SelectionCamera.transform;
-		prop.transform.position = eye.position + eye.forward * 5f;
+		prop.transform.position = eye.position + eye.forward * 2f;
 		StandIn.Run(0.3f);
 		Event("OnReticleTap").Raise(null);
 		Assert.Equal(2, count.Value);

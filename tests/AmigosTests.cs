@@ -45,11 +45,12 @@ public class AmigosTests : GameTest
 		Assert.True(StandIn.RunUntil(() => leftEye.sprite.name.StartsWith("Eye"), 1f));
 		Assert.NotEqual(Vector3.zero, leftEye.transform.Find("Iris").localPosition);
 		Assert.True(StandIn.RunUntil(() => Count(first, "tMakeNoise") == 1, 2.5f));
+		Assert.True(StandIn.RunUntil(() => Count(first, "tReset") == 1, 2f));
 
 		Amigo second = Spawn(40f);
-		Assert.True(StandIn.RunUntil(() => Count(second, "tMakeNoise") == 1, 2.5f));
+		Assert.True(StandIn.RunUntil(() => Count(second, "tMakeNoise") == 1, 2.6f));
 		Assert.Same(second.transform, LookTarget(first));
-		Assert.True(StandIn.RunUntil(() => Count(first, "tMakeNoise") == 2, 2f));
+		Assert.True(StandIn.RunUntil(() => Count(first, "tMakeNoise") == 2, 2.1f));
 		Assert.Equal(2, placed.Value);
 
 		Press("SpawnButton");
@@ -91,6 +92,7 @@ public class AmigosTests : GameTest
 		Load(AmigosScene.Name);
 		AchievementStatistic placed = Resources.FindObjectsOfTypeAll<AchievementStatistic>().Single();
 		Amigo amigo = Spawn(0f);
+		Assert.True(StandIn.RunUntil(() => Count(amigo, "tReset") == 1, 4.5f)); // its first noise is over
 		GameObject hovered = amigo.transform.Find("Root/HoveredOutline").gameObject, grabbed = amigo.transform.Find("Root/GrabbedOutline").gameObject;
 		ReticleBehaviour reticle = Object.FindObjectOfType<ReticleBehaviour>();
 		Vector2 centre = AppController.Instance.ArLayer.UserCamera.WorldToScreenPoint(amigo.Root.position);

@@ -177,7 +177,10 @@ public class DevToolTests : GameTest
 		Animator[] animators = players.Select(p => p.GetComponent<Animator>()).ToArray();
 
 		Assert.True(StandIn.RunUntil(() => animators.Any(a => StandIn.Triggers(a).Contains("tServe")), 10f));
-		Assert.True(StandIn.RunUntil(() => score.text != "0 - 0", 60f));
+		TennisTestPlayer receiver = players.Single(p => !StandIn.Triggers(p.GetComponent<Animator>()).Contains("tServe"));
+		receiver.enabled = false; // misses the serve: a point for the server
+		Assert.True(StandIn.RunUntil(() => score.text != "0 - 0", 10f));
+		receiver.enabled = true;
 		Assert.True(StandIn.RunUntil(() => animators.Any(a => StandIn.Triggers(a).Any(t => t.StartsWith("tHit"))), 120f));
 		Assert.Equal(players[0].Score + " - " + players[1].Score, score.text);
 		Assert.Single(serving, s => s.enabled);
@@ -213,6 +216,8 @@ public class DevToolTests : GameTest
 				"_ballVanishFX", Effect("Vanish"), "_bat", bat, "_scoreLabel", score, "_strikeIcons", strikes);
 		});
 		SoftballTest.SoftballPlayer Batter() { return players.Single(p => p.Animator.GetBool("bBatter")); }
+		SoftballTest game = Object.FindObjectOfType<SoftballTest>();
+		StandIn.Set(game, "_batterSwingTimeRange", new Vector2(0.15f, 0.15f)); // too early: strikes
 		StandIn.Frame();
 		SoftballTest.SoftballPlayer first = Batter();
 
@@ -222,7 +227,8 @@ public class DevToolTests : GameTest
 		Assert.True(StandIn.RunUntil(() => strikes[0].enabled, 60f));
 		Assert.True(StandIn.RunUntil(() => Batter() != first, 120f));
 		Assert.Same(Batter().Hand, bat.parent);
-		Assert.True(StandIn.RunUntil(() => score.text != "0 : 0", 120f));
+		StandIn.Set(game, "_batterSwingTimeRange", Vector2.one); // late: the landed pitch is hit
+		Assert.True(StandIn.RunUntil(() => score.text != "0 : 0", 60f));
 		Assert.Equal(players[0].Score + " : " + players[1].Score, score.text);
 	}
 }

@@ -144,6 +144,11 @@ public class IslandLifeTests : GameTest
 		IslandNPC costumed = players.Single(p => p.Wearables.CurrentHat == null);
 		Assert.Equal(IslandActivity.Phase.Running, spectators.CurrentPhase);
 		Assert.Contains(spectators, ActivityManager.Instance.PrioActivities);
+		// Free NPCs may pick a group relax, or nothing, before the game is over: the free one nearest the stands is sent there.
+		IslandNPC fan = null;
+		Assert.True(StandIn.RunUntil(() => (fan = DataManager.Instance.IslandNPCs.Where(n => n.AvaliableForNewActivity() && !players.Contains(n))
+			.OrderBy(n => Vector3.Distance(n.transform.position, spectators.transform.position)).FirstOrDefault()) != null, 10f));
+		fan.GoToActivity(spectators);
 
 		HashSet<IslandNPC> watchers = new HashSet<IslandNPC>();
 		Assert.True(StandIn.RunUntil(() =>
@@ -169,6 +174,8 @@ public class IslandLifeTests : GameTest
 	{
 		LoadIsland();
 		SoftballActivity softball = Activity<SoftballActivity>("Softball");
+		// The batters' timing: swings too early strike the first batter out, late ones hit the landed pitch.
+		StandIn.Set(softball, "_batterSwingTimeRange", new Vector2(0.15f, 0.15f));
 		NPC("Camper5").GoToActivity(softball);
 		NPC("Camper6").GoToActivity(softball);
 		Assert.True(StandIn.RunUntil(() => softball.CurrentPhase == IslandActivity.Phase.Running, 30f));
@@ -177,13 +184,10 @@ public class IslandLifeTests : GameTest
 		Assert.True(Wears(batter, "BatterHelmet") && Wears(pitcher, "PitcherCap"));
 		Assert.Equal(IslandActivity.Phase.Running, Activity<IslandActivity>("SoftballSpectators").CurrentPhase);
 
-		bool switched = false;
-		Assert.True(StandIn.RunUntil(() =>
-		{
-			switched |= Bool(pitcher, "bBatter") && Wears(pitcher, "BatterHelmet");
-			return softball.CurrentPhase == IslandActivity.Phase.Available;
-		}, 600f));
-		Assert.True(switched);
+		Assert.True(StandIn.RunUntil(() => Bool(pitcher, "bBatter") && Wears(pitcher, "BatterHelmet"), 60f));
+		Assert.Equal(IslandActivity.Phase.Running, softball.CurrentPhase);
+		StandIn.Set(softball, "_batterSwingTimeRange", Vector2.one);
+		Assert.True(StandIn.RunUntil(() => softball.CurrentPhase == IslandActivity.Phase.Available, 60f));
 		Assert.Contains("tPitcherWindup", Triggers(pitcher));
 		Assert.Contains("tPitcherThrow", Triggers(batter));
 		Assert.Contains("tBatterSwing", Triggers(pitcher));

@@ -100,9 +100,9 @@ public class IslandPropsTests : GameTest
 		LoadIsland();
 		Object.FindObjectOfType<AbductingUFO>().enabled = true;
 		Animator ufo = Find<Animator>("AbductingUFO Ship");
-		float start = Time.time;
-		Assert.True(StandIn.RunUntil(() => ufo.GetBool("bBeamEnabled"), 41f));
-		Assert.True(Time.time - start >= 19f);
+		NPC("Camper4").Movement.enabled = false; // never arriving anywhere, it stays free for the UFO
+		Assert.True(StandIn.RunUntil(() => ufo.GetBool("bBeamEnabled"), 41f - Time.time));
+		Assert.True(Time.time > 20f);
 		IslandNPC[] floating = DataManager.Instance.IslandNPCs.Where(n => Bool(n, "bFloating")).ToArray();
 		Assert.True(StandIn.RunUntil(() => !ufo.GetBool("bBeamEnabled"), 8.1f));
 		IslandNPC taken = floating.Single(n => new[] { "Landing1", "Landing2" }.Any(l => Vector3.Distance(Island.Find(l).position, n.transform.position) < 0.3f));
@@ -189,13 +189,14 @@ public class IslandPropsTests : GameTest
 		StandIn.Run(1.5f);
 		npc.GoToSpot(npc.transform.position + Vector3.left * 5f);
 		StandIn.Frame();
-		int steps = StandIn.AudioPlayed.Count(id => id == "Footstep");
+		AudioObject[] sounds = Object.FindObjectsOfType<AudioObject>();
 		Transform foot = npc.FootLeft;
 		foot.localPosition += Vector3.up * 0.3f;
 		StandIn.Frame();
 		foot.localPosition -= Vector3.up * 0.3f;
 		StandIn.Frame();
-		Assert.Equal(steps + 1, StandIn.AudioPlayed.Count(id => id == "Footstep"));
+		Assert.Single(Object.FindObjectsOfType<AudioObject>().Except(sounds),
+			s => s.audioID == "Footstep" && Vector3.Distance(s.transform.position, npc.transform.position) < 0.5f);
 
 		npc.Interactable.GetGrabbed();
 		npc.transform.position = Island.TransformPoint(new Vector3(5f, 3f, 5f));
