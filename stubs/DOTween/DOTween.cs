@@ -210,16 +210,7 @@ namespace DG.Tweening
 			playPending = true;
 		}
 
-		public void Restart(bool includeDelay = true)
-		{
-			if (!active || isSequenced) return;
-			Rewind(includeDelay);
-			Play();
-		}
-
-		public bool IsActive() { return active; }
 		public bool IsPlaying() { return active && isPlaying; }
-		public bool IsComplete() { return active && isComplete; }
 
 		public YieldInstruction WaitForCompletion() { return new WaitForCompletionInstruction(this); }
 
@@ -556,15 +547,6 @@ namespace DG.Tweening
 		}
 
 		public static T SetId<T>(this T t, object objectId) where T : Tween { if (t.active) t.id = objectId; return t; }
-		public static T SetTarget<T>(this T t, object target) where T : Tween { if (t.active) t.target = target; return t; }
-		public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { if (t.active) t.autoKill = autoKillOnCompletion; return t; }
-		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t.active) t.isIndependentUpdate = isIndependentUpdate; return t; }
-
-		public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
-		{
-			if (t.active && !t.isSequenced && !t.startupDone) { t.loops = loops; t.loopType = loopType; }
-			return t;
-		}
 
 		public static T SetDelay<T>(this T t, float delay) where T : Tween
 		{
@@ -589,12 +571,8 @@ namespace DG.Tweening
 			return t;
 		}
 
-		public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t.active) t.onStart = action; return t; }
 		public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { if (t.active) t.onPlay = action; return t; }
-		public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t.active) t.onUpdate = action; return t; }
-		public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (t.active) t.onStepComplete = action; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t.active) t.onComplete = action; return t; }
-		public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t.active) t.onKill = action; return t; }
 	}
 }
 

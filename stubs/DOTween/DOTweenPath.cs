@@ -77,13 +77,9 @@ namespace DG.Tweening
 			if (isLocal) tr.localRotation = Quaternion.LookRotation(dir); else tr.rotation = Quaternion.LookRotation(dir);
 		}
 
-		public Tween GetTween() { EnsureTween(); return tween; }
 		public void DOPlay() { EnsureTween(); tween.Play(); }
 		public void DOPause() { EnsureTween(); tween.Pause(); }
 		public void DORewind() { EnsureTween(); tween.Rewind(); }
-		public void DORestart() { EnsureTween(); tween.Restart(); }
-		public void DOComplete() { EnsureTween(); tween.Complete(); }
-		public void DOKill() { if (tween != null) tween.Kill(); }
 	}
 }
 

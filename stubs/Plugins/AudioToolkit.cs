@@ -89,7 +89,6 @@ public class AudioItem
 [Serializable]
 public class AudioCategory
 {
-	public string Name = "Default";
 	public float Volume = 1f;
 	public AudioItem[] AudioItems = new AudioItem[0];
 }
@@ -178,7 +177,6 @@ public class AudioController : MonoBehaviour
 public class AudioObject : MonoBehaviour
 {
 	[NonSerialized] private AudioItem m_Item;
-	[NonSerialized] private AudioSubItem m_SubItem;
 	[NonSerialized] private AudioSource m_Source;
 	[NonSerialized] private float m_BaseVolume = 1f, m_Volume = 1f, m_Fade = 1f, m_FadeSpeed;
 	[NonSerialized] private float m_Time;
@@ -186,11 +184,8 @@ public class AudioObject : MonoBehaviour
 
 	public string audioID { get { return m_Item?.Name; } }
 	public AudioItem audioItem { get { return m_Item; } }
-	public AudioSubItem subItem { get { return m_SubItem; } }
-	public AudioSource primaryAudioSource { get { return m_Source; } }
 	public float clipLength { get { return m_Source != null && m_Source.clip != null ? m_Source.clip.length : 0f; } }
 	public float pitch { get { return m_Source.pitch; } set { m_Source.pitch = value; } }
-	public float volume { get { return m_Volume; } set { m_Volume = value; ApplyVolume(); } }
 
 	internal void Setup(AudioItem item, AudioSubItem sub)
 	{
@@ -203,7 +198,6 @@ public class AudioObject : MonoBehaviour
 
 	private void UseSubItem(AudioSubItem sub)
 	{
-		m_SubItem = sub;
 		float semitones = sub.PitchShift + (sub.RandomPitch != 0f ? Random.Range(-sub.RandomPitch, sub.RandomPitch) : 0f);
 		float randomVolume = sub.RandomVolume != 0f ? Random.Range(-sub.RandomVolume, sub.RandomVolume) : 0f;
 		m_BaseVolume = Mathf.Clamp01(sub.Volume + randomVolume) * m_Item.Volume * (m_Item.category != null ? m_Item.category.Volume : 1f);
@@ -250,8 +244,6 @@ public class AudioObject : MonoBehaviour
 		}
 		Finish();
 	}
-
-	public bool IsPlaying() { return m_Playing && !m_Paused; }
 
 	private void Update()
 	{

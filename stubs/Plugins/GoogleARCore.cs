@@ -16,8 +16,6 @@ namespace GoogleARCore
 		internal TrackingState m_TrackingState = TrackingState.Tracking;
 
 		public TrackingState TrackingState { get { return m_TrackingState; } }
-
-		internal void MarkUpdated() { m_UpdatedFrame = Time.frameCount; }
 	}
 
 	public class TrackedPlane : Trackable

@@ -30,9 +30,6 @@ namespace NatCorderU.Core
 		private static float s_Duration;
 		private static readonly List<KeyValuePair<int, Action>> s_Pending = new List<KeyValuePair<int, Action>>();
 
-		internal static int s_LastFrames;
-		internal static string s_LastPath;
-
 		public static bool IsRecording { get; private set; }
 
 		static Replay()
@@ -44,8 +41,6 @@ namespace NatCorderU.Core
 				s_Camera = null;
 				s_Callback = null;
 				s_Pending.Clear();
-				s_LastFrames = 0;
-				s_LastPath = null;
 			};
 		}
 
@@ -82,8 +77,6 @@ namespace NatCorderU.Core
 			File.WriteAllText(path, "stand-in video\ncamera=" + s_Camera.name + "\nwidth=" + s_Configuration.width + "\nheight=" + s_Configuration.height
 				+ "\nframerate=" + s_Configuration.framerate + "\nbitrate=" + s_Configuration.bitrate + "\nkeyframeInterval=" + s_Configuration.keyframeInterval
 				+ "\nframes=" + s_Frames + "\nduration=" + s_Duration.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\naudio=" + s_Audio + "\n");
-			s_LastFrames = s_Frames;
-			s_LastPath = path;
 			Action<string> callback = s_Callback;
 			s_Camera = null;
 			s_Callback = null;

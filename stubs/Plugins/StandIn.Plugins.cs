@@ -1,4 +1,4 @@
-// The plug-in stand-ins' controls for a host program or a test: audio items, AR planes, the recording, the gallery folder and the OS permission answers.
+// The plug-in stand-ins' controls for a host program or a test: audio items, AR planes, the gallery folder and the OS permission answers.
 using System.Collections.Generic;
 using GoogleARCore;
 
@@ -34,41 +34,10 @@ namespace UnityEngine
 			return plane;
 		}
 
-		public static void UpdatePlane(TrackedPlane plane, Vector3 center, Quaternion rotation, float extentX, float extentZ)
-		{
-			plane.m_CenterPose = new Pose(center, rotation);
-			plane.m_ExtentX = extentX;
-			plane.m_ExtentZ = extentZ;
-			plane.MarkUpdated();
-		}
-
-		public static void SetTrackingState(TrackedPlane plane, TrackingState state)
-		{
-			plane.m_TrackingState = state;
-			plane.MarkUpdated();
-		}
-
-		public static void StopTracking(TrackedPlane plane) { SetTrackingState(plane, TrackingState.Stopped); }
-
-		// Merges a plane into a bigger one, as ARCore does when two planes turn out to be one.
-		public static void SubsumePlane(TrackedPlane plane, TrackedPlane by)
-		{
-			plane.m_SubsumedBy = by;
-			SetTrackingState(plane, TrackingState.Stopped);
-		}
-
-		// ---- NatCorder ----
-
-		public static string LastRecordingPath { get { return NatCorderU.Core.Replay.s_LastPath; } }
-		public static int LastRecordingFrames { get { return NatCorderU.Core.Replay.s_LastFrames; } }
-
 		// ---- NativeGallery ----
 
 		// The gallery folder; albums are folders inside it. Default: <persistentDataPath>/Gallery.
 		public static string GalleryPath { get { return NativeGallery.GalleryPath; } set { NativeGallery.s_GalleryPath = value; } }
-
-		// The player's answer to the gallery's storage permission; anything but Granted keeps the file out of the gallery.
-		public static NativeGallery.Permission GalleryPermission { get { return NativeGallery.s_Permission; } set { NativeGallery.s_Permission = value; } }
 
 		// ---- NativePermissionChecks ----
 

@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 		internal void AddCall(Delegate call) { if (call != null) m_Calls.Add(call); }
 		internal void RemoveCall(Delegate call) { m_Calls.RemoveAll(c => c.Equals(call)); }
 		internal Delegate[] Calls() { return m_Calls.ToArray(); }
-
-		public void RemoveAllListeners() { m_Calls.Clear(); }
 	}
 
 	[Serializable]
@@ -31,7 +29,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 		public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
 	}
 }

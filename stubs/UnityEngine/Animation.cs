@@ -73,7 +73,6 @@ namespace UnityEngine
 
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetTrigger(int id) { m_Triggers.Add(id); m_TriggerLog.Add(id); }
-		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
 		public void ResetTrigger(int id) { m_Triggers.Remove(id); }
 
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
@@ -127,8 +126,6 @@ namespace UnityEngine
 		internal AnimationClip[] m_Clips = new AnimationClip[0];
 
 		protected internal RuntimeAnimatorController() { }
-
-		public AnimationClip[] animationClips { get { return m_Clips.ToArray(); } }
 	}
 
 	public class AnimationClip : Object
@@ -145,18 +142,6 @@ namespace UnityEngine
 		internal int m_ShortNameHash, m_FullPathHash;
 		internal float m_NormalizedTime, m_Length;
 		internal bool m_Loop;
-
-		public int shortNameHash { get { return m_ShortNameHash; } }
-		public int fullPathHash { get { return m_FullPathHash; } }
-		public float normalizedTime { get { return m_NormalizedTime; } }
-		public float length { get { return m_Length; } }
-		public bool loop { get { return m_Loop; } }
-
-		public bool IsName(string name)
-		{
-			int hash = Animator.StringToHash(name);
-			return hash == m_ShortNameHash || hash == m_FullPathHash;
-		}
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject

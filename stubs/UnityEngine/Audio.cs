@@ -56,9 +56,7 @@ namespace UnityEngine
 		private float m_Volume = 1f;
 		private float m_Pitch = 1f;
 		private bool m_Loop;
-		private bool m_Mute;
 		private bool m_PlayOnAwake = true;
-		private float m_SpatialBlend;
 		[NonSerialized] private bool m_Playing, m_Paused, m_WasActive;
 		[NonSerialized] private float m_Time, m_Delay;
 		[NonSerialized] private List<float> m_OneShots = new List<float>();
@@ -76,22 +74,7 @@ namespace UnityEngine
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
 		public float pitch { get { return m_Pitch; } set { m_Pitch = Mathf.Clamp(value, -3f, 3f); } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-		public float spatialBlend { get { return m_SpatialBlend; } set { m_SpatialBlend = Mathf.Clamp01(value); } }
 		public bool isPlaying { get { return !m_Paused && (m_Playing || m_OneShots.Count > 0); } }
-
-		public float time
-		{
-			get { return m_Time; }
-			set { m_Time = m_Clip == null ? 0f : Mathf.Clamp(value, 0f, m_Clip.length); }
-		}
-
-		public int timeSamples
-		{
-			get { return m_Clip == null ? 0 : Mathf.Min((int)(m_Time * m_Clip.frequency), m_Clip.samples - 1); }
-			set { time = m_Clip == null ? 0f : (float)value / m_Clip.frequency; }
-		}
 
 		private bool CanPlay()
 		{
@@ -109,12 +92,6 @@ namespace UnityEngine
 			m_Delay = 0f;
 			m_Playing = m_Clip != null;
 			if (m_Playing) m_Played.Add(m_Clip);
-		}
-
-		public void PlayDelayed(float delay)
-		{
-			Play();
-			if (m_Playing) m_Delay = Mathf.Max(0f, delay);
 		}
 
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
@@ -136,20 +113,6 @@ namespace UnityEngine
 
 		public void Pause() { if (isPlaying) m_Paused = true; }
 		public void UnPause() { m_Paused = false; }
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-		{
-			GameObject go = new GameObject("One shot audio");
-			go.transform.position = position;
-			AudioSource source = go.AddComponent<AudioSource>();
-			source.clip = clip;
-			source.spatialBlend = 1f;
-			source.volume = volume;
-			source.Play();
-			Object.Destroy(go, clip.length * (Time.timeScale < 0.01f ? 0.01f : Time.timeScale));
-		}
 
 		// Plays on becoming active when playOnAwake; stops on becoming inactive; advances playing clips by pitch-scaled game time.
 		private static void Tick(float dt)

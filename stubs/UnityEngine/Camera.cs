@@ -19,9 +19,6 @@ namespace UnityEngine
 		private bool m_Orthographic;
 		private float m_OrthographicSize = 5f;
 		private Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
-		private float m_Depth;
-		private int m_CullingMask = -1;
-		private CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
 		private Color m_BackgroundColor = new Color(49f / 255f, 77f / 255f, 121f / 255f, 5f / 255f);
 		private RenderTexture m_TargetTexture;
 		private TransparencySortMode m_TransparencySortMode;
@@ -35,13 +32,9 @@ namespace UnityEngine
 		}
 
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
 		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-		public float depth { get { return m_Depth; } set { m_Depth = value; } }
-		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
 		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
 		public TransparencySortMode transparencySortMode { get { return m_TransparencySortMode; } set { m_TransparencySortMode = value; } }
@@ -68,9 +61,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int pixelWidth { get { return Mathf.RoundToInt(pixelRect.width); } }
-		public int pixelHeight { get { return Mathf.RoundToInt(pixelRect.height); } }
-
 		// Width over height: the pixel rect's unless set.
 		public float aspect
 		{
@@ -82,8 +72,6 @@ namespace UnityEngine
 			}
 			set { m_Aspect = value; }
 		}
-
-		public void ResetAspect() { m_Aspect = -1f; }
 
 		public Matrix4x4 projectionMatrix
 		{
@@ -97,7 +85,6 @@ namespace UnityEngine
 
 		// Camera space as Unity documents it: OpenGL's, looking down -Z, in world units.
 		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * LocalToWorld.inverse; } }
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
 		private Matrix4x4 LocalToWorld { get { return Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one); } }
 
@@ -138,7 +125,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
 		// Starts on the near plane and points away from the camera through the point.
 		public Ray ViewportPointToRay(Vector3 position)
@@ -164,11 +150,6 @@ namespace UnityEngine
 			Plane[] planes = new Plane[6];
 			CalculateFrustumPlanes(worldToProjectionMatrix, planes);
 			return planes;
-		}
-
-		public static void CalculateFrustumPlanes(Camera camera, Plane[] planes)
-		{
-			CalculateFrustumPlanes(camera.projectionMatrix * camera.worldToCameraMatrix, planes);
 		}
 
 		public static void CalculateFrustumPlanes(Matrix4x4 worldToProjectionMatrix, Plane[] planes)

@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		private static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
-		private static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static int s_Loading;
 		internal static Scene s_LoadingScene;
@@ -26,14 +25,6 @@ namespace UnityEngine
 		internal static Action<float> s_ModuleUpdate;
 		// Clears a module's static state on StandIn.Reset.
 		internal static Action s_Reset = DG.Tweening.DOTween.StandInReset;
-
-		private class InvokeEntry
-		{
-			public MonoBehaviour Owner;
-			public string Method;
-			public float Time;
-			public float Repeat;
-		}
 
 		// ---- registry ----
 
@@ -332,35 +323,6 @@ namespace UnityEngine
 			}
 		}
 
-		// ---- Invoke ----
-
-		internal static void ScheduleInvoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = Time.time + time, Repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			s_Invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_Invokes.Any(i => i.Owner == owner && (method == null || i.Method == method));
-		}
-
-		private static void RunInvokes()
-		{
-			foreach (InvokeEntry i in s_Invokes.ToList())
-			{
-				if (i.Owner.m_Destroyed) { s_Invokes.Remove(i); continue; }
-				if (i.Time > Time.time || !s_Invokes.Contains(i)) continue;
-				if (i.Repeat > 0f) i.Time += i.Repeat;
-				else s_Invokes.Remove(i);
-				if (i.Owner.m_GameObject.activeInHierarchy) Send(i.Owner, i.Method, null);
-			}
-		}
-
 		// ---- Destroy ----
 
 		internal static void ScheduleDestroy(Object obj, float t)
@@ -401,7 +363,6 @@ namespace UnityEngine
 					Disable(mb);
 					if (mb.m_Awoken) Send(mb, "OnDestroy", null);
 					s_Behaviours.Remove(mb);
-					s_Invokes.RemoveAll(i => i.Owner == mb);
 				}
 				c.m_Destroyed = true;
 				c.m_GameObject.m_Components.Remove(c);
@@ -426,7 +387,6 @@ namespace UnityEngine
 					StopCoroutines(mb, x => true);
 					if (mb.m_Awoken) Send(mb, "OnDestroy", null);
 					s_Behaviours.Remove(mb);
-					s_Invokes.RemoveAll(i => i.Owner == mb);
 				}
 				c.m_Destroyed = true;
 			}
@@ -463,7 +423,6 @@ namespace UnityEngine
 				if (mb.m_Started && Runs(mb)) Call(mb, "Update");
 			}
 			s_ModuleUpdate?.Invoke(Time.deltaTime);
-			RunInvokes();
 			RunCoroutines(false);
 			s_TweenUpdate?.Invoke(Time.deltaTime, Time.unscaledDeltaTime);
 			foreach (MonoBehaviour mb in s_Behaviours.ToList())
@@ -499,7 +458,6 @@ namespace UnityEngine
 			s_Behaviours.Clear();
 			s_Coroutines.Clear();
 			s_DestroyQueue.Clear();
-			s_Invokes.Clear();
 			s_Pending.Clear();
 			s_PendingAssets.Clear();
 			s_Loading = 0;

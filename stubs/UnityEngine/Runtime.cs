@@ -15,12 +15,8 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		internal static float s_LevelLoadTime;
 
 		internal static void Advance(float dt)
 		{
@@ -33,7 +29,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = s_LevelLoadTime = 0f;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
 			timeScale = 1f;
 			frameCount = 0;
 		}
@@ -43,25 +39,14 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		public static void Log(object message) { Write(LogType.Log, message); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
 		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
 		public static void LogException(Exception exception) { StandIn.Exceptions.Add(exception); Write(LogType.Exception, exception); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
 		private static void Write(LogType type, object message)
 		{
@@ -83,14 +68,8 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 		public static bool isEditor { get { return StandIn.IsEditor; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return !StandIn.IsEditor; } }
-		public static bool isFocused { get { return true; } }
-		public static RuntimePlatform platform { get { return StandIn.IsEditor ? RuntimePlatform.LinuxEditor : RuntimePlatform.LinuxPlayer; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static string version { get { return "1.0"; } }
-		public static string productName { get { return "Game"; } }
 		public static string persistentDataPath { get { return StandIn.PersistentDataPath; } }
-		public static string temporaryCachePath { get { return Path.Combine(StandIn.PersistentDataPath, "Cache"); } }
 
 		public static void Quit()
 		{
@@ -98,8 +77,6 @@ namespace UnityEngine
 			StandIn.QuitRequested = true;
 			Engine.Quit();
 		}
-
-		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type) { logMessageReceived?.Invoke(condition, stackTrace, type); }
 	}
@@ -129,19 +106,12 @@ namespace UnityEngine
 		private static void Set(string key, object value) { Values[key] = JsonSerializer.SerializeToElement(value); }
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
 		{
 			return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
-		}
-
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
 		}
 
 		public static string GetString(string key) { return GetString(key, ""); }
@@ -168,9 +138,6 @@ namespace UnityEngine
 		public static int width { get; internal set; } = 1080;
 		public static int height { get; internal set; } = 1920;
 		public static float dpi { get; internal set; } = 400f;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static int sleepTimeout { get; set; }
-		public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -191,9 +158,6 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		public Quaternion attitude { get; internal set; } = Quaternion.identity;
 		public Vector3 gravity { get; internal set; } = new Vector3(0f, -1f, 0f);
-		public Vector3 rotationRate { get; internal set; }
-		public Vector3 rotationRateUnbiased { get; internal set; }
-		public Vector3 userAcceleration { get; internal set; }
 	}
 
 	public static class Input
@@ -205,12 +169,9 @@ namespace UnityEngine
 		private static readonly Gyroscope s_Gyro = new Gyroscope();
 
 		public static Vector3 mousePosition { get; internal set; }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return true; } }
 		public static int touchCount { get { return s_Touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 		public static Gyroscope gyro { get { return s_Gyro; } }
-		public static Vector3 acceleration { get { return s_Gyro.gravity + s_Gyro.userAcceleration; } }
 
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
@@ -267,28 +228,12 @@ namespace UnityEngine
 		internal static readonly string[] s_Names = new string[32];
 
 		static LayerMask() { StandIn.ResetLayers(); }
-
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
-		public static int NameToLayer(string layerName) { return Array.IndexOf(s_Names, layerName); }
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int l = NameToLayer(n);
-				if (l >= 0) mask |= 1 << l;
-			}
-			return mask;
-		}
 	}
 
 	public static class Resources
 	{
 		public static Object[] FindObjectsOfTypeAll(Type type) { return Engine.FindObjects(type, true).ToArray(); }
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Engine.FindObjects(typeof(T), true).Cast<T>().ToArray(); }
-		public static T Load<T>(string path) where T : Object { return StandIn.Resources.TryGetValue(path, out Object o) ? o as T : null; }
-		public static Object Load(string path) { return StandIn.Resources.TryGetValue(path, out Object o) ? o : null; }
 
 		public static AsyncOperation UnloadUnusedAssets()
 		{
@@ -305,17 +250,11 @@ namespace UnityEngine
 		public Quaternion rotation;
 
 		public Pose(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-
-		public static Pose identity { get { return new Pose(Vector3.zero, Quaternion.identity); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 	}
 
 	public static class WWW
 	{
 		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 	}
 
 	// The Java bridge exists only in the Android player; here, as in a desktop player, using it throws.
@@ -339,7 +278,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
-		internal string m_MethodName;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal bool m_Done, m_EndOfFrame;
 		internal int m_Frame;
@@ -355,7 +293,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -383,13 +320,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		private readonly Func<bool> m_Predicate;
-		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return !m_Predicate(); } }
-	}
-
 	public sealed class WaitWhile : CustomYieldInstruction
 	{
 		private readonly Func<bool> m_Predicate;
@@ -400,9 +330,7 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; private set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 
 		internal void Finish()

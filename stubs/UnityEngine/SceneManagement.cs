@@ -14,25 +14,13 @@ namespace UnityEngine.SceneManagement
 		internal int m_BuildIndex;
 
 		public string name { get { return m_Name; } }
-		public string path { get { return m_Name; } }
 		public int buildIndex { get { return m_BuildIndex; } }
-		public int handle { get { return m_Handle; } }
-		public bool isLoaded { get { return SceneManager.s_Loaded.Contains(this); } }
-		public int rootCount { get { return GetRootGameObjects().Length; } }
 
 		public bool IsValid() { return m_Handle != 0 && SceneManager.s_Loaded.Contains(this); }
-
-		public GameObject[] GetRootGameObjects()
-		{
-			Scene self = this;
-			return Engine.SceneObjects().Where(g => g.transform.parent == null && g.m_Scene == self).ToArray();
-		}
 
 		public bool Equals(Scene other) { return m_Handle == other.m_Handle; }
 		public override bool Equals(object obj) { return obj is Scene s && Equals(s); }
 		public override int GetHashCode() { return m_Handle; }
-		public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
 	}
 
 	public static class SceneManager
@@ -55,7 +43,6 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static event Action<Scene> sceneUnloaded;
 
-		public static int sceneCount { get { return s_Loaded.Count; } }
 		public static int sceneCountInBuildSettings { get { return s_Builders.Count; } }
 
 		public static Scene GetActiveScene()
@@ -68,32 +55,11 @@ namespace UnityEngine.SceneManagement
 			return s_Active;
 		}
 
-		public static bool SetActiveScene(Scene scene) { if (!scene.IsValid()) return false; s_Active = scene; return true; }
-		public static Scene GetSceneAt(int index) { return s_Loaded[index]; }
 		public static Scene GetSceneByName(string name) { return s_Loaded.FirstOrDefault(s => s.name == name); }
-		public static Scene GetSceneByBuildIndex(int buildIndex) { return s_Loaded.FirstOrDefault(s => s.buildIndex == buildIndex); }
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(IndexOf(sceneName), mode, null); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(sceneBuildIndex, mode, null); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(IndexOf(sceneName), mode, new AsyncOperation()); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(sceneBuildIndex, mode, new AsyncOperation()); }
-
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-
-		public static AsyncOperation UnloadSceneAsync(Scene scene)
-		{
-			AsyncOperation op = new AsyncOperation();
-			foreach (GameObject go in scene.GetRootGameObjects()) Engine.DestroyNow(go);
-			s_Loaded.Remove(scene);
-			if (s_Active == scene) s_Active = s_Loaded.FirstOrDefault();
-			sceneUnloaded?.Invoke(scene);
-			op.Finish();
-			return op;
-		}
 
 		private static int IndexOf(string sceneName)
 		{
@@ -132,7 +98,6 @@ namespace UnityEngine.SceneManagement
 				Engine.UnloadScenes();
 				foreach (Scene old in s_Loaded.ToList()) sceneUnloaded?.Invoke(old);
 				s_Loaded.Clear();
-				Time.s_LevelLoadTime = Time.time;
 			}
 			Scene scene = new Scene { m_Handle = ++s_NextHandle, m_Name = builder.Key, m_BuildIndex = index };
 			s_Loaded.Add(scene);

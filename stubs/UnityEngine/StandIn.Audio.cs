@@ -8,15 +8,6 @@ namespace UnityEngine
 		// Replaces the microphone devices (after Reset: one, "Built-in Microphone").
 		public static void Microphones(params string[] deviceNames) { Microphone.SetDevices(deviceNames ?? new string[0]); }
 
-		// The frequency range GetDeviceCaps reports; 0 and 0 (the default) mean any frequency.
-		public static void MicrophoneCaps(string deviceName, int minFreq, int maxFreq)
-		{
-			Microphone.Device d = Microphone.Find(deviceName);
-			if (d == null) return;
-			d.MinFreq = minFreq;
-			d.MaxFreq = maxFreq;
-		}
-
 		// Writes samples into the recording clip of a device at its write position, as the hardware would; null means the default device.
 		public static void FeedMicrophone(string deviceName, float[] samples) { Microphone.Feed(deviceName, samples); }
 

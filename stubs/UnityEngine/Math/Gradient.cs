@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public Gradient() { }
 
-        public GradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
-
         public GradientColorKey[] colorKeys
         {
             get { return (GradientColorKey[])m_ColorKeys.Clone(); }

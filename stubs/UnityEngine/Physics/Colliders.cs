@@ -1,4 +1,4 @@
-// Stand-in for Unity's Collider, BoxCollider, SphereCollider, CapsuleCollider and MeshCollider: their shapes in world space and the ray, point and box tests the queries use.
+// Stand-in for Unity's Collider, BoxCollider, SphereCollider and MeshCollider: their shapes in world space and the ray and point tests the queries use.
 using System;
 using System.Collections.Generic;
 
@@ -55,7 +55,6 @@ namespace UnityEngine
 		}
 
 		internal virtual Vector3 ClosestPointOnShape(Vector3 p) { return transform.position; }
-		internal virtual bool OverlapsBox(Obb box) { return box.Contains(transform.position); }
 		internal virtual Bounds ShapeBounds() { return new Bounds(transform.position, Vector3.zero); }
 
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z)); }
@@ -66,7 +65,6 @@ namespace UnityEngine
 		private Vector3 m_Center;
 		private Vector3 m_Size = Vector3.one;
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
 		// The box with the transform's rotation and scale.
@@ -79,7 +77,6 @@ namespace UnityEngine
 		}
 
 		internal override Vector3 ClosestPointOnShape(Vector3 p) { return Shape.ClosestPoint(p); }
-		internal override bool OverlapsBox(Obb box) { return Shape.Overlaps(box); }
 		internal override Bounds ShapeBounds() { return Shape.Bounds; }
 	}
 
@@ -88,7 +85,6 @@ namespace UnityEngine
 		private Vector3 m_Center;
 		private float m_Radius = 0.5f;
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
 		private Vector3 WorldCenter { get { return transform.TransformPoint(m_Center); } }
@@ -114,72 +110,11 @@ namespace UnityEngine
 		}
 
 		internal override Vector3 ClosestPointOnShape(Vector3 p) { return Geometry.ClosestOnBall(p, WorldCenter, WorldRadius); }
-		internal override bool OverlapsBox(Obb box) { return (box.ClosestPoint(WorldCenter) - WorldCenter).sqrMagnitude <= WorldRadius * WorldRadius; }
 
 		internal override Bounds ShapeBounds()
 		{
 			float r = WorldRadius;
 			return new Bounds(WorldCenter, new Vector3(r, r, r) * 2f);
-		}
-	}
-
-	public class CapsuleCollider : Collider
-	{
-		private Vector3 m_Center;
-		private float m_Radius = 0.5f;
-		private float m_Height = 2f;
-		private int m_Direction = 1;
-
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
-		// The axis: 0 X, 1 Y, 2 Z.
-		public int direction { get { return m_Direction; } set { m_Direction = value; } }
-
-		// The segment between the centers of the end spheres, and the radius around it: the height
-		// scales with the axis's scale, the radius with the larger of the other two.
-		private void Shape(out Vector3 a, out Vector3 b, out float r)
-		{
-			int axis = Mathf.Clamp(m_Direction, 0, 2);
-			Vector3 s = Abs(transform.lossyScale);
-			r = Mathf.Abs(m_Radius) * Mathf.Max(s[(axis + 1) % 3], s[(axis + 2) % 3]);
-			float half = Mathf.Max(Mathf.Abs(m_Height) * s[axis] * 0.5f - r, 0f);
-			Vector3 unit = Vector3.zero;
-			unit[axis] = 1f;
-			Vector3 c = transform.TransformPoint(m_Center);
-			Vector3 dir = transform.rotation * unit;
-			a = c - dir * half;
-			b = c + dir * half;
-		}
-
-		internal override bool RayShape(Vector3 o, Vector3 d, out float t, out Vector3 normal, out Vector2 uv)
-		{
-			uv = Vector2.zero;
-			Shape(out Vector3 a, out Vector3 b, out float r);
-			bool hit = Geometry.RayCapsule(o, d, a, b, r, out t);
-			Vector3 p = o + d * t;
-			normal = hit ? (p - Geometry.ClosestOnSegment(p, a, b)).normalized : Vector3.zero;
-			return hit;
-		}
-
-		internal override Vector3 ClosestPointOnShape(Vector3 p)
-		{
-			Shape(out Vector3 a, out Vector3 b, out float r);
-			return Geometry.ClosestOnBall(p, Geometry.ClosestOnSegment(p, a, b), r);
-		}
-
-		internal override bool OverlapsBox(Obb box)
-		{
-			Shape(out Vector3 a, out Vector3 b, out float r);
-			return box.SegmentDistance(a, b) <= r;
-		}
-
-		internal override Bounds ShapeBounds()
-		{
-			Shape(out Vector3 a, out Vector3 b, out float r);
-			Bounds bounds = new Bounds(a, Vector3.one * (2f * r));
-			bounds.Encapsulate(new Bounds(b, Vector3.one * (2f * r)));
-			return bounds;
 		}
 	}
 
@@ -189,10 +124,8 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		private Mesh m_SharedMesh;
-		private bool m_Convex;
 
 		public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
-		public bool convex { get { return m_Convex; } set { m_Convex = value; } }
 
 		private Obb Shape
 		{
@@ -219,7 +152,6 @@ namespace UnityEngine
 		private static float Fraction(float x, float half) { return half > 0f ? Mathf.Clamp01((x + half) / (2f * half)) : 0.5f; }
 
 		internal override Vector3 ClosestPointOnShape(Vector3 p) { return m_SharedMesh == null ? p + Vector3.one * float.PositiveInfinity : Shape.ClosestPoint(p); }
-		internal override bool OverlapsBox(Obb box) { return m_SharedMesh != null && Shape.Overlaps(box); }
 		internal override Bounds ShapeBounds() { return m_SharedMesh == null ? new Bounds(transform.position, Vector3.zero) : Shape.Bounds; }
 	}
 
@@ -239,12 +171,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 ToLocal(Vector3 p) { return Quaternion.Inverse(Rotation) * (p - Center); }
-
-		public bool Contains(Vector3 p)
-		{
-			Vector3 l = ToLocal(p);
-			return Mathf.Abs(l.x) <= Half.x && Mathf.Abs(l.y) <= Half.y && Mathf.Abs(l.z) <= Half.z;
-		}
 
 		public Vector3 ClosestPoint(Vector3 p)
 		{
@@ -292,54 +218,10 @@ namespace UnityEngine
 			normal = Rotation * n;
 			return true;
 		}
-
-		// Separating axis test.
-		public bool Overlaps(Obb other)
-		{
-			Vector3[] a = { Axis(0), Axis(1), Axis(2) }, b = { other.Axis(0), other.Axis(1), other.Axis(2) };
-			Vector3 between = other.Center - Center;
-			for (int i = 0; i < 15; i++)
-			{
-				Vector3 axis = i < 3 ? a[i] : i < 6 ? b[i - 3] : Vector3.Cross(a[(i - 6) / 3], b[(i - 6) % 3]);
-				if (axis.sqrMagnitude < 1e-10f) continue;
-				float ra = 0f, rb = 0f;
-				for (int k = 0; k < 3; k++)
-				{
-					ra += Half[k] * Mathf.Abs(Vector3.Dot(a[k], axis));
-					rb += other.Half[k] * Mathf.Abs(Vector3.Dot(b[k], axis));
-				}
-				if (Mathf.Abs(Vector3.Dot(between, axis)) > ra + rb) return false;
-			}
-			return true;
-		}
-
-		// The distance from a point to the box is convex along the segment: golden-section search.
-		public float SegmentDistance(Vector3 a, Vector3 b)
-		{
-			const float g = 0.618034f;
-			float lo = 0f, hi = 1f;
-			for (int i = 0; i < 40; i++)
-			{
-				float m1 = hi - g * (hi - lo), m2 = lo + g * (hi - lo);
-				if (Distance(Vector3.Lerp(a, b, m1)) <= Distance(Vector3.Lerp(a, b, m2))) hi = m2;
-				else lo = m1;
-			}
-			return Mathf.Min(Distance(Vector3.Lerp(a, b, (lo + hi) * 0.5f)), Mathf.Min(Distance(a), Distance(b)));
-		}
-
-		private float Distance(Vector3 p) { return (ClosestPoint(p) - p).magnitude; }
 	}
 
 	internal static class Geometry
 	{
-		public static Vector3 ClosestOnSegment(Vector3 p, Vector3 a, Vector3 b)
-		{
-			Vector3 ab = b - a;
-			float len2 = ab.sqrMagnitude;
-			if (len2 < 1e-12f) return a;
-			return a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / len2);
-		}
-
 		// The point itself inside the ball, else the nearest point of its surface.
 		public static Vector3 ClosestOnBall(Vector3 p, Vector3 c, float r)
 		{
@@ -357,29 +239,6 @@ namespace UnityEngine
 			if (disc < 0f) return false;
 			t = -b - Mathf.Sqrt(disc);
 			return t >= 0f;
-		}
-
-		public static bool RayCapsule(Vector3 o, Vector3 d, Vector3 pa, Vector3 pb, float r, out float t)
-		{
-			t = 0f;
-			if ((o - ClosestOnSegment(o, pa, pb)).sqrMagnitude <= r * r) return false;
-			Vector3 ba = pb - pa, oa = o - pa;
-			float baba = Vector3.Dot(ba, ba), bard = Vector3.Dot(ba, d), baoa = Vector3.Dot(ba, oa);
-			float rdoa = Vector3.Dot(d, oa), oaoa = Vector3.Dot(oa, oa);
-			float qa = baba - bard * bard, qb = baba * rdoa - baoa * bard, qc = baba * oaoa - baoa * baoa - r * r * baba;
-			float h = qb * qb - qa * qc;
-			if (qa > 1e-9f && h >= 0f)
-			{
-				float tb = (-qb - Mathf.Sqrt(h)) / qa;
-				float y = baoa + tb * bard;
-				if (y > 0f && y < baba && tb >= 0f) { t = tb; return true; }
-			}
-			bool hit = false;
-			t = float.PositiveInfinity;
-			if (RaySphere(o, d, pa, r, out float ta)) { t = ta; hit = true; }
-			if (RaySphere(o, d, pb, r, out float tb2) && tb2 < t) { t = tb2; hit = true; }
-			if (!hit) t = 0f;
-			return hit;
 		}
 	}
 }

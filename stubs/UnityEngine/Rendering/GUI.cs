@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static bool enabled { get; set; } = true;
 
 		public static void Label(Rect position, string text) { Draw(text); }
-		public static bool Button(Rect position, string text) { return Press(text); }
 
 		internal static void Draw(string text) { s_Text.Add(text ?? ""); }
 
@@ -46,23 +45,15 @@ namespace UnityEngine
 	{
 		public static void BeginArea(Rect screenRect) { }
 		public static void EndArea() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
 		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
-		public static void Space(float pixels) { }
-		public static void FlexibleSpace() { }
 
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Press(text); }
-		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { GUI.Draw(text); return value; }
-		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
 
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 
 	public sealed class GUILayoutOption
@@ -81,10 +72,8 @@ namespace UnityEngine
 	public static class Gizmos
 	{
 		public static Color color { get; set; } = Color.white;
-		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
 		public static void DrawCube(Vector3 center, Vector3 size) { }

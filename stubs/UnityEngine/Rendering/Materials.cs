@@ -35,16 +35,10 @@ namespace UnityEngine
 
 		public static void SetGlobalFloat(string name, float value) { SetGlobalFloat(PropertyToID(name), value); }
 		public static void SetGlobalFloat(int nameID, float value) { s_Globals[nameID] = value; }
-		public static void SetGlobalInt(string name, int value) { SetGlobalFloat(name, value); }
 		public static void SetGlobalColor(string name, Color value) { SetGlobalColor(PropertyToID(name), value); }
 		public static void SetGlobalColor(int nameID, Color value) { s_Globals[nameID] = value; }
-		public static void SetGlobalVector(string name, Vector4 value) { SetGlobalColor(name, value); }
-		public static void SetGlobalTexture(string name, Texture value) { s_Globals[PropertyToID(name)] = value; }
 		public static float GetGlobalFloat(string name) { return Get(s_Globals, PropertyToID(name), 0f); }
-		public static int GetGlobalInt(string name) { return (int)GetGlobalFloat(name); }
 		public static Color GetGlobalColor(string name) { return Get(s_Globals, PropertyToID(name), default(Color)); }
-		public static Vector4 GetGlobalVector(string name) { return GetGlobalColor(name); }
-		public static Texture GetGlobalTexture(string name) { return Get<Texture>(s_Globals, PropertyToID(name), null); }
 	}
 
 	public class Material : Object
@@ -73,39 +67,17 @@ namespace UnityEngine
 
 		public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public int renderQueue { get { return m_RenderQueue < 0 ? 2000 : m_RenderQueue; } set { m_RenderQueue = value; } }
-		public string[] shaderKeywords { get { return new List<string>(m_Keywords).ToArray(); } set { m_Keywords.Clear(); foreach (string k in value) m_Keywords.Add(k); } }
-
-		public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
-		public bool HasProperty(int nameID) { return m_Values.ContainsKey(nameID); }
 
 		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
 		public float GetFloat(int nameID) { return Shader.Get(m_Values, nameID, 0f); }
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int nameID, float value) { m_Values[nameID] = value; }
-		public int GetInt(string name) { return (int)GetFloat(name); }
-		public void SetInt(string name, int value) { SetFloat(name, value); }
 		public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
 		public Color GetColor(int nameID) { return Shader.Get(m_Values, nameID, default(Color)); }
 		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
 		public void SetColor(int nameID, Color value) { m_Values[nameID] = value; }
-		public Vector4 GetVector(string name) { return GetColor(name); }
-		public void SetVector(string name, Vector4 value) { SetColor(name, value); }
-		public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
-		public Texture GetTexture(int nameID) { return Shader.Get<Texture>(m_Values, nameID, null); }
-		public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
-		public void SetTexture(int nameID, Texture value) { m_Values[nameID] = value; }
 		public Vector2 GetTextureOffset(string name) { return Shader.Get(m_Values, Shader.PropertyToID(name + "_ST.offset"), Vector2.zero); }
 		public void SetTextureOffset(string name, Vector2 value) { m_Values[Shader.PropertyToID(name + "_ST.offset")] = value; }
-		public Vector2 GetTextureScale(string name) { return Shader.Get(m_Values, Shader.PropertyToID(name + "_ST.scale"), Vector2.one); }
-		public void SetTextureScale(string name, Vector2 value) { m_Values[Shader.PropertyToID(name + "_ST.scale")] = value; }
-
-		public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 
 		public void SetShaderPassEnabled(string passName, bool enabled)
 		{

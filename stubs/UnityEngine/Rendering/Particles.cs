@@ -26,9 +26,6 @@ namespace UnityEngine
 		private bool m_Loop = true;
 		private bool m_PlayOnAwake = true;
 		private MinMaxCurve m_StartLifetime = 5f;
-		private MinMaxCurve m_StartSpeed = 5f;
-		private MinMaxCurve m_StartSize = 1f;
-		private MinMaxGradient m_StartColor = Color.white;
 		private float m_SimulationSpeed = 1f;
 		private int m_MaxParticles = 1000;
 		private ParticleSystemStopAction m_StopAction;
@@ -49,10 +46,7 @@ namespace UnityEngine
 
 		public bool isPlaying { get { Sync(); return m_Playing && !m_Paused; } }
 		public bool isEmitting { get { Sync(); return m_Playing && m_Emitting && !m_Paused; } }
-		public bool isStopped { get { Sync(); return !m_Playing && !m_Paused; } }
-		public bool isPaused { get { Sync(); return m_Paused; } }
 		public int particleCount { get { Sync(); return m_Particles.Count; } }
-		public float time { get { return m_Time; } set { m_Time = Mathf.Clamp(value, 0f, m_Duration); } }
 
 		private IEnumerable<ParticleSystem> Family(bool withChildren)
 		{
@@ -61,20 +55,9 @@ namespace UnityEngine
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { foreach (ParticleSystem ps in Family(withChildren)) ps.PlayOne(); }
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { foreach (ParticleSystem ps in Family(withChildren)) ps.PauseOne(); }
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
 		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { foreach (ParticleSystem ps in Family(withChildren)) ps.StopOne(stopBehavior); }
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { foreach (ParticleSystem ps in Family(withChildren)) { ps.Sync(); ps.m_Particles.Clear(); } }
-
-		// Emitted particles live out their lifetime even on a stopped system, as in Unity.
-		public void Emit(int count)
-		{
-			Sync();
-			for (int i = 0; i < count; i++) Spawn(m_StartLifetime.Value(m_Time / m_Duration, (float)s_Random.NextDouble()));
-		}
 
 		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color)
 		{
@@ -100,12 +83,6 @@ namespace UnityEngine
 			m_Time = 0f;
 			m_EmitDebt = 0f;
 			m_Playing = m_Emitting = true;
-		}
-
-		private void PauseOne()
-		{
-			Sync();
-			if (m_Playing) m_Paused = true;
 		}
 
 		private void StopOne(ParticleSystemStopBehavior behavior)
@@ -222,12 +199,6 @@ namespace UnityEngine
 			public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = Mathf.Max(0.05f, value); } }
 			public bool loop { get { return m_System.m_Loop; } set { m_System.m_Loop = value; } }
 			public bool playOnAwake { get { return m_System.m_PlayOnAwake; } set { m_System.m_PlayOnAwake = value; } }
-			public MinMaxCurve startLifetime { get { return m_System.m_StartLifetime; } set { m_System.m_StartLifetime = value; } }
-			public MinMaxCurve startSpeed { get { return m_System.m_StartSpeed; } set { m_System.m_StartSpeed = value; } }
-			public MinMaxCurve startSize { get { return m_System.m_StartSize; } set { m_System.m_StartSize = value; } }
-			public MinMaxGradient startColor { get { return m_System.m_StartColor; } set { m_System.m_StartColor = value; } }
-			public float simulationSpeed { get { return m_System.m_SimulationSpeed; } set { m_System.m_SimulationSpeed = value; } }
-			public int maxParticles { get { return m_System.m_MaxParticles; } set { m_System.m_MaxParticles = Math.Max(0, value); } }
 			public ParticleSystemStopAction stopAction { get { return m_System.m_StopAction; } set { m_System.m_StopAction = value; } }
 		}
 
@@ -237,8 +208,6 @@ namespace UnityEngine
 			internal EmissionModule(ParticleSystem system) { m_System = system; }
 
 			public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
-			public MinMaxCurve rateOverTime { get { return m_System.m_RateOverTime; } set { m_System.m_RateOverTime = value; } }
-			public int burstCount { get { return m_System.m_Bursts.Length; } set { Array.Resize(ref m_System.m_Bursts, Math.Max(0, value)); } }
 
 			public Burst GetBurst(int index) { return m_System.m_Bursts[index]; }
 			public void SetBurst(int index, Burst burst) { m_System.m_Bursts[index] = burst; }
@@ -283,25 +252,6 @@ namespace UnityEngine
 			private AnimationCurve m_CurveMin, m_CurveMax;
 
 			public MinMaxCurve(float constant) : this() { m_Max = constant; m_Multiplier = 1f; }
-			public MinMaxCurve(float min, float max) : this() { m_Mode = ParticleSystemCurveMode.TwoConstants; m_Min = min; m_Max = max; m_Multiplier = 1f; }
-			public MinMaxCurve(float multiplier, AnimationCurve curve) : this() { m_Mode = ParticleSystemCurveMode.Curve; m_Multiplier = multiplier; m_CurveMax = curve; }
-
-			public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max) : this()
-			{
-				m_Mode = ParticleSystemCurveMode.TwoCurves;
-				m_Multiplier = multiplier;
-				m_CurveMin = min;
-				m_CurveMax = max;
-			}
-
-			public ParticleSystemCurveMode mode { get { return m_Mode; } set { m_Mode = value; } }
-			public float constant { get { return m_Max; } set { m_Max = value; } }
-			public float constantMin { get { return m_Min; } set { m_Min = value; } }
-			public float constantMax { get { return m_Max; } set { m_Max = value; } }
-			public float curveMultiplier { get { return m_Multiplier; } set { m_Multiplier = value; } }
-			public AnimationCurve curve { get { return m_CurveMax; } set { m_CurveMax = value; } }
-			public AnimationCurve curveMin { get { return m_CurveMin; } set { m_CurveMin = value; } }
-			public AnimationCurve curveMax { get { return m_CurveMax; } set { m_CurveMax = value; } }
 
 			// The value at normalized time t; lerp picks between the two constants or curves.
 			internal float Value(float t, float lerp)
@@ -317,30 +267,6 @@ namespace UnityEngine
 			}
 
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
-		}
-
-		[Serializable]
-		public struct MinMaxGradient
-		{
-			private ParticleSystemGradientMode m_Mode;
-			private Color m_ColorMin, m_ColorMax;
-			private Gradient m_GradientMin, m_GradientMax;
-
-			public MinMaxGradient(Color color) : this() { m_ColorMax = color; }
-			public MinMaxGradient(Gradient gradient) : this() { m_Mode = ParticleSystemGradientMode.Gradient; m_GradientMax = gradient; }
-			public MinMaxGradient(Color min, Color max) : this() { m_Mode = ParticleSystemGradientMode.TwoColors; m_ColorMin = min; m_ColorMax = max; }
-			public MinMaxGradient(Gradient min, Gradient max) : this() { m_Mode = ParticleSystemGradientMode.TwoGradients; m_GradientMin = min; m_GradientMax = max; }
-
-			public ParticleSystemGradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
-			public Color color { get { return m_ColorMax; } set { m_ColorMax = value; } }
-			public Color colorMin { get { return m_ColorMin; } set { m_ColorMin = value; } }
-			public Color colorMax { get { return m_ColorMax; } set { m_ColorMax = value; } }
-			public Gradient gradient { get { return m_GradientMax; } set { m_GradientMax = value; } }
-			public Gradient gradientMin { get { return m_GradientMin; } set { m_GradientMin = value; } }
-			public Gradient gradientMax { get { return m_GradientMax; } set { m_GradientMax = value; } }
-
-			public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
-			public static implicit operator MinMaxGradient(Gradient gradient) { return new MinMaxGradient(gradient); }
 		}
 	}
 }

@@ -9,13 +9,8 @@ namespace UnityEngine
 	{
 		private bool m_Enabled = true;
 		private Material[] m_Materials = new Material[0];
-		private int m_SortingOrder;
-		private string m_SortingLayerName = "Default";
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isVisible { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
-		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-		public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
 
 		public Material sharedMaterial
 		{
@@ -93,12 +88,6 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		private Mesh m_SharedMesh;
-		private Transform[] m_Bones = new Transform[0];
-		private Transform m_RootBone;
-
-		public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
-		public Transform[] bones { get { return m_Bones; } set { m_Bones = value; } }
-		public Transform rootBone { get { return m_RootBone; } set { m_RootBone = value; } }
 
 		internal override Bounds LocalBounds() { return m_SharedMesh != null ? m_SharedMesh.bounds : base.LocalBounds(); }
 	}
@@ -106,9 +95,7 @@ namespace UnityEngine
 	public sealed class SpriteRenderer : Renderer
 	{
 		private Sprite m_Sprite;
-		private Color m_Color = Color.white;
 		private Vector2 m_Size = Vector2.one;
-		private bool m_FlipX, m_FlipY;
 
 		// Setting a sprite sizes the renderer to it, as Unity does in its simple draw mode.
 		public Sprite sprite
@@ -121,10 +108,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Color color { get { return m_Color; } set { m_Color = value; } }
 		public Vector2 size { get { return m_Size; } set { m_Size = value; } }
-		public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
-		public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
 
 		internal override Bounds LocalBounds()
 		{
@@ -150,16 +134,8 @@ namespace UnityEngine
 
 		public float startWidth { get { return m_StartWidth; } set { m_StartWidth = value; } }
 		public float endWidth { get { return m_EndWidth; } set { m_EndWidth = value; } }
-		public bool useWorldSpace { get { return m_UseWorldSpace; } set { m_UseWorldSpace = value; } }
-
-		public int positionCount
-		{
-			get { return m_Positions.Length; }
-			set { Array.Resize(ref m_Positions, Math.Max(0, value)); }
-		}
 
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
 
 		internal override Bounds LocalBounds()
 		{
@@ -219,7 +195,6 @@ namespace UnityEngine
 		}
 
 		public int vertexCount { get { return m_Vertices.Length; } }
-		public int subMeshCount { get { return m_SubMeshes.Count; } }
 		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
 
 		public Vector3[] vertices
@@ -228,9 +203,6 @@ namespace UnityEngine
 			set { m_Vertices = (Vector3[])value.Clone(); }
 		}
 
-		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
-		public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = (Vector2[])value.Clone(); } }
-
 		public int[] triangles
 		{
 			get { return m_SubMeshes.SelectMany(t => t).ToArray(); }
@@ -238,7 +210,6 @@ namespace UnityEngine
 		}
 
 		public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-		public void SetNormals(List<Vector3> inNormals) { normals = inNormals.ToArray(); }
 
 		public void SetUVs(int channel, List<Vector2> uvs)
 		{
@@ -253,8 +224,6 @@ namespace UnityEngine
 			m_SubMeshes[submesh] = Checked(triangles);
 			RecalculateBounds();
 		}
-
-		public int[] GetTriangles(int submesh) { return (int[])m_SubMeshes[submesh].Clone(); }
 
 		private int[] Checked(int[] tris)
 		{
@@ -278,24 +247,6 @@ namespace UnityEngine
 			Bounds b = new Bounds(m_Vertices[0], Vector3.zero);
 			foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
 			m_Bounds = b;
-		}
-
-		// Each vertex normal is the normalized sum of the area-weighted normals of the triangles that use it.
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[m_Vertices.Length];
-			foreach (int[] tris in m_SubMeshes)
-			{
-				for (int i = 0; i + 2 < tris.Length; i += 3)
-				{
-					Vector3 face = Vector3.Cross(m_Vertices[tris[i + 1]] - m_Vertices[tris[i]], m_Vertices[tris[i + 2]] - m_Vertices[tris[i]]);
-					n[tris[i]] += face;
-					n[tris[i + 1]] += face;
-					n[tris[i + 2]] += face;
-				}
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			m_Normals = n;
 		}
 	}
 }
