@@ -40,10 +40,10 @@ namespace DG.Tweening
 		internal int loops = 1, completedLoops;
 		internal LoopType loopType;
 		internal Ease easeType = Ease.OutQuad;
-		internal float overshootOrAmplitude = 1.70158f, period;
+		internal float overshootOrAmplitude = 1.70158f;
 		internal bool isSpeedBased, isIndependentUpdate, autoKill = true;
 		internal bool active = true, isPlaying = true, isComplete, isSequenced, startupDone, startFired, playPending = true, delayComplete = true;
-		internal TweenCallback onStart, onPlay, onUpdate, onStepComplete, onComplete, onKill;
+		internal TweenCallback onPlay, onStepComplete, onComplete;
 		internal bool suppressCallbacks, inGoto;
 
 		internal Tween() { DOTween.tweens.Add(this); }
@@ -81,7 +81,7 @@ namespace DG.Tweening
 				delayComplete = true;
 			}
 			EnsureStartup();
-			if (!startFired) { startFired = true; Fire(onStart); if (!active) return; }
+			if (!startFired) { startFired = true; if (!active) return; }
 			if (playPending) { playPending = false; Fire(onPlay); if (!active || !isPlaying) return; }
 			Goto(fullPosition + d, true);
 		}
@@ -100,7 +100,7 @@ namespace DG.Tweening
 		void DoGoto(float to)
 		{
 			EnsureStartup();
-			if (isSequenced && !startFired) { startFired = true; Fire(onStart); Fire(onPlay); }
+			if (isSequenced && !startFired) { startFired = true; Fire(onPlay); }
 			int n = LoopCount;
 			bool infinite = n < 0;
 			if (to < 0f) to = 0f;
@@ -135,8 +135,6 @@ namespace DG.Tweening
 			if (!active) return;
 			isComplete = complete;
 			if (complete && !isSequenced) isPlaying = false;
-			Fire(onUpdate);
-			if (!active) return;
 			if (complete && !wasComplete && forward)
 			{
 				Fire(onComplete);
@@ -147,7 +145,7 @@ namespace DG.Tweening
 		internal float EaseTime(float pos)
 		{
 			if (duration <= 0f) return 1f;
-			return EaseManager.Evaluate(easeType, pos, duration, overshootOrAmplitude, period);
+			return EaseManager.Evaluate(easeType, pos, duration, overshootOrAmplitude);
 		}
 
 		internal void KillSilently()
@@ -162,7 +160,6 @@ namespace DG.Tweening
 			if (complete && !inGoto) Complete();
 			if (!active) return;
 			Deactivate();
-			Fire(onKill);
 		}
 
 		public void Complete(bool withCallbacks = false)
@@ -170,7 +167,7 @@ namespace DG.Tweening
 			if (!active || isSequenced || inGoto || LoopCount < 0) return;
 			delayComplete = true;
 			EnsureStartup();
-			if (!startFired) { startFired = true; Fire(onStart); if (!active) return; }
+			if (!startFired) { startFired = true; if (!active) return; }
 			var seq = this as Sequence;
 			if (seq != null) seq.suppressInternal = !withCallbacks;
 			try { Goto(duration * LoopCount, true); }
@@ -589,11 +586,10 @@ namespace DG.Tweening.Core.Easing
 	{
 		const float HalfPi = (float)(Math.PI / 2), Pi = (float)Math.PI, TwoPi = (float)(Math.PI * 2);
 
-		public static float Evaluate(Ease easeType, float time, float duration, float overshootOrAmplitude, float period)
+		public static float Evaluate(Ease easeType, float time, float duration, float overshootOrAmplitude)
 		{
 			if (duration <= 0f) return 1f;
 			float t = time / duration;
-			float p = period / duration;
 			float s = overshootOrAmplitude;
 			switch (easeType)
 			{
@@ -627,7 +623,7 @@ namespace DG.Tweening.Core.Easing
 				{
 					if (t <= 0f) return 0f;
 					if (t >= 1f) return 1f;
-					float a, sh; Elastic(s, p == 0f ? 0.3f : p, out a, out sh, out p);
+					float p = 0.3f, a, sh; Elastic(s, p, out a, out sh);
 					t -= 1f;
 					return -(a * Pow2(10f * t) * Sin((t - sh) * TwoPi / p));
 				}
@@ -635,14 +631,14 @@ namespace DG.Tweening.Core.Easing
 				{
 					if (t <= 0f) return 0f;
 					if (t >= 1f) return 1f;
-					float a, sh; Elastic(s, p == 0f ? 0.3f : p, out a, out sh, out p);
+					float p = 0.3f, a, sh; Elastic(s, p, out a, out sh);
 					return a * Pow2(-10f * t) * Sin((t - sh) * TwoPi / p) + 1f;
 				}
 				case Ease.InOutElastic:
 				{
 					if (t <= 0f) return 0f;
 					if (t >= 1f) return 1f;
-					float a, sh; Elastic(s, p == 0f ? 0.3f * 1.5f : p, out a, out sh, out p);
+					float p = 0.3f * 1.5f, a, sh; Elastic(s, p, out a, out sh);
 					t = t * 2f - 1f;
 					if (t < 0f) return -0.5f * (a * Pow2(10f * t) * Sin((t - sh) * TwoPi / p));
 					return a * Pow2(-10f * t) * Sin((t - sh) * TwoPi / p) * 0.5f + 1f;
@@ -662,9 +658,8 @@ namespace DG.Tweening.Core.Easing
 			}
 		}
 
-		static void Elastic(float amplitude, float period, out float a, out float shift, out float p)
+		static void Elastic(float amplitude, float p, out float a, out float shift)
 		{
-			p = period;
 			if (amplitude < 1f) { a = 1f; shift = p / 4f; }
 			else { a = amplitude; shift = p / TwoPi * (float)Math.Asin(1f / a); }
 		}

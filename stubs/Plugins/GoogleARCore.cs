@@ -22,12 +22,10 @@ namespace GoogleARCore
 	{
 		internal Pose m_CenterPose;
 		internal float m_ExtentX, m_ExtentZ;
-		internal TrackedPlane m_SubsumedBy;
 
 		public Pose CenterPose { get { return m_CenterPose; } }
 		public float ExtentX { get { return m_ExtentX; } }
 		public float ExtentZ { get { return m_ExtentZ; } }
-		public TrackedPlane SubsumedBy { get { return m_SubsumedBy; } }
 	}
 
 	public static class Session
@@ -62,7 +60,7 @@ namespace GoogleARCore
 
 namespace GoogleARCore.Examples.Common
 {
-	// Keeps its plane, follows the plane's centre pose each frame and draws the plane's extents as a mesh on its MeshFilter, hides its renderer while the plane is not tracked, and goes away once the plane is subsumed.
+	// Keeps its plane, follows the plane's centre pose each frame, draws the plane's extents as a mesh on its MeshFilter, and hides its renderer while the plane is not tracked.
 	public class DetectedPlaneVisualizer : MonoBehaviour
 	{
 		[NonSerialized] private TrackedPlane m_DetectedPlane;
@@ -76,11 +74,6 @@ namespace GoogleARCore.Examples.Common
 		private void Update()
 		{
 			if (m_DetectedPlane == null) return;
-			if (m_DetectedPlane.SubsumedBy != null)
-			{
-				Destroy(gameObject);
-				return;
-			}
 			bool tracking = m_DetectedPlane.TrackingState == TrackingState.Tracking;
 			Renderer r = GetComponent<Renderer>();
 			if (r) r.enabled = tracking;

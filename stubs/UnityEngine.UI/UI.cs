@@ -104,9 +104,7 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		private float m_MinValue;
 		private float m_MaxValue = 1f;
-		private bool m_WholeNumbers;
 		private float m_Value;
 		private SliderEvent m_OnValueChanged = new SliderEvent();
 
@@ -114,11 +112,10 @@ namespace UnityEngine.UI
 		public virtual float value { get { return m_Value; } set { Set(value); } }
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-		// Clamps to [min, max], rounds when whole numbers are asked for, and tells the listeners when the value changes.
+		// Clamps to [0, max] (min value 0, no whole-number rounding) and tells the listeners when the value changes.
 		private void Set(float input)
 		{
-			float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-			if (m_WholeNumbers) v = Mathf.Round(v);
+			float v = Mathf.Clamp(input, Mathf.Min(0f, m_MaxValue), Mathf.Max(0f, m_MaxValue));
 			if (v == m_Value) return;
 			m_Value = v;
 			m_OnValueChanged.Invoke(v);
@@ -134,12 +131,8 @@ namespace UnityEngine.UI
 
 	public class CanvasScaler : UIBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-
-		private ScaleMode m_UiScaleMode;
 		private float m_ScaleFactor = 1f;
 		private Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
-		private float m_MatchWidthOrHeight;
 
 		public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
 
@@ -151,24 +144,13 @@ namespace UnityEngine.UI
 
 		protected virtual void Update() { Handle(); }
 
-		// Sets the scale factor of the root canvas on this object: the given factor, the screen against the reference
-		// resolution (width and height blended in log space by matchWidthOrHeight), or one canvas unit per point (1/72 inch).
+		// Sets the scale factor of the root canvas on this object to its constant factor (the default constant pixel
+		// size mode); the reference resolution is only held, as that mode does not use it.
 		private void Handle()
 		{
 			Canvas c = GetComponent<Canvas>();
 			if (c == null || !c.isRootCanvas || c.renderMode == RenderMode.WorldSpace) return;
-			float s = m_ScaleFactor;
-			if (m_UiScaleMode == ScaleMode.ScaleWithScreenSize && m_ReferenceResolution.x > 0f && m_ReferenceResolution.y > 0f)
-			{
-				float logWidth = Mathf.Log(Screen.width / m_ReferenceResolution.x, 2f);
-				float logHeight = Mathf.Log(Screen.height / m_ReferenceResolution.y, 2f);
-				s = Mathf.Pow(2f, Mathf.Lerp(logWidth, logHeight, m_MatchWidthOrHeight));
-			}
-			else if (m_UiScaleMode == ScaleMode.ConstantPhysicalSize)
-			{
-				s = (Screen.dpi > 0f ? Screen.dpi : 96f) / 72f;
-			}
-			c.scaleFactor = s;
+			c.scaleFactor = m_ScaleFactor;
 		}
 	}
 

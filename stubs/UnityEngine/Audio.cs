@@ -58,7 +58,7 @@ namespace UnityEngine
 		private bool m_Loop;
 		private bool m_PlayOnAwake = true;
 		[NonSerialized] private bool m_Playing, m_Paused, m_WasActive;
-		[NonSerialized] private float m_Time, m_Delay;
+		[NonSerialized] private float m_Time;
 		[NonSerialized] private List<float> m_OneShots = new List<float>();
 		[NonSerialized] internal List<AudioClip> m_Played = new List<AudioClip>();
 
@@ -89,7 +89,6 @@ namespace UnityEngine
 			m_WasActive = true;
 			if (m_Playing) m_Time = 0f;
 			m_Paused = false;
-			m_Delay = 0f;
 			m_Playing = m_Clip != null;
 			if (m_Playing) m_Played.Add(m_Clip);
 		}
@@ -107,7 +106,7 @@ namespace UnityEngine
 		public void Stop()
 		{
 			m_Playing = m_Paused = false;
-			m_Time = m_Delay = 0f;
+			m_Time = 0f;
 			m_OneShots.Clear();
 		}
 
@@ -138,13 +137,6 @@ namespace UnityEngine
 				if (m_OneShots[i] <= 0f) m_OneShots.RemoveAt(i);
 			}
 			if (!m_Playing) return;
-			if (m_Delay > 0f)
-			{
-				m_Delay -= dt;
-				if (m_Delay > 0f) return;
-				step = -m_Delay * Mathf.Abs(m_Pitch);
-				m_Delay = 0f;
-			}
 			if (m_Clip == null) { m_Playing = false; m_Time = 0f; return; }
 			float length = m_Clip.length;
 			m_Time += step;
@@ -176,7 +168,6 @@ namespace UnityEngine
 			public AudioClip Clip;
 			public int Position;
 			public bool Loop, Recording;
-			public int MinFreq, MaxFreq;
 		}
 
 		internal const string DefaultDevice = "Built-in Microphone";
@@ -242,11 +233,11 @@ namespace UnityEngine
 			return d != null && d.Recording ? d.Position : 0;
 		}
 
+		// Every device takes any rate, which Unity reports as 0 for both bounds.
 		public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq)
 		{
-			Device d = Find(deviceName);
-			minFreq = d != null ? d.MinFreq : 0;
-			maxFreq = d != null ? d.MaxFreq : 0;
+			minFreq = 0;
+			maxFreq = 0;
 		}
 
 		// Writes samples at the write position, wrapping when looping; a full non-looping clip ends the recording.

@@ -62,13 +62,12 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		private Vector3 m_Center;
 		private Vector3 m_Size = Vector3.one;
 
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
-		// The box with the transform's rotation and scale.
-		internal Obb Shape { get { return new Obb(transform.TransformPoint(m_Center), transform.rotation, Abs(Vector3.Scale(m_Size, transform.lossyScale)) * 0.5f); } }
+		// The box around the transform's position, with its rotation and scale.
+		internal Obb Shape { get { return new Obb(transform.position, transform.rotation, Abs(Vector3.Scale(m_Size, transform.lossyScale)) * 0.5f); } }
 
 		internal override bool RayShape(Vector3 o, Vector3 d, out float t, out Vector3 normal, out Vector2 uv)
 		{
@@ -82,12 +81,9 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		private Vector3 m_Center;
 		private float m_Radius = 0.5f;
 
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-
-		private Vector3 WorldCenter { get { return transform.TransformPoint(m_Center); } }
 
 		// The radius scales with the largest scale axis.
 		private float WorldRadius
@@ -102,19 +98,19 @@ namespace UnityEngine
 		internal override bool RayShape(Vector3 o, Vector3 d, out float t, out Vector3 normal, out Vector2 uv)
 		{
 			uv = Vector2.zero;
-			Vector3 c = WorldCenter;
+			Vector3 c = transform.position;
 			float r = WorldRadius;
 			bool hit = Geometry.RaySphere(o, d, c, r, out t);
 			normal = hit ? (o + d * t - c).normalized : Vector3.zero;
 			return hit;
 		}
 
-		internal override Vector3 ClosestPointOnShape(Vector3 p) { return Geometry.ClosestOnBall(p, WorldCenter, WorldRadius); }
+		internal override Vector3 ClosestPointOnShape(Vector3 p) { return Geometry.ClosestOnBall(p, transform.position, WorldRadius); }
 
 		internal override Bounds ShapeBounds()
 		{
 			float r = WorldRadius;
-			return new Bounds(WorldCenter, new Vector3(r, r, r) * 2f);
+			return new Bounds(transform.position, new Vector3(r, r, r) * 2f);
 		}
 	}
 

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public enum ParticleSystemStopAction { None = 0, Disable = 1, Destroy = 2, Callback = 3 }
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
-	public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
 	public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3 }
 
 	public sealed class ParticleSystem : Component
@@ -159,8 +158,7 @@ namespace UnityEngine
 		private void EmitBetween(float from, float to)
 		{
 			if (!m_EmissionEnabled) return;
-			float t = from / m_Duration;
-			m_EmitDebt += Mathf.Max(0f, m_RateOverTime.Value(t, (float)s_Random.NextDouble())) * (to - from);
+			m_EmitDebt += Mathf.Max(0f, m_RateOverTime.m_Constant) * (to - from);
 			int count = Mathf.FloorToInt(m_EmitDebt);
 			m_EmitDebt -= count;
 			foreach (Burst b in m_Bursts)
@@ -171,10 +169,10 @@ namespace UnityEngine
 				{
 					float at = b.time + k * b.repeatInterval;
 					if (at >= to) break;
-					if (at >= from && s_Random.NextDouble() < b.probability) count += Mathf.RoundToInt(b.count.Value(t, (float)s_Random.NextDouble()));
+					if (at >= from && s_Random.NextDouble() < b.probability) count += Mathf.RoundToInt(b.count.m_Constant);
 				}
 			}
-			for (int i = 0; i < count; i++) Spawn(m_StartLifetime.Value(t, (float)s_Random.NextDouble()));
+			for (int i = 0; i < count; i++) Spawn(m_StartLifetime.m_Constant);
 		}
 
 		private void Finish()
@@ -247,24 +245,10 @@ namespace UnityEngine
 		[Serializable]
 		public struct MinMaxCurve
 		{
-			private ParticleSystemCurveMode m_Mode;
-			private float m_Min, m_Max, m_Multiplier;
-			private AnimationCurve m_CurveMin, m_CurveMax;
+			// Constant mode only: the value is the same at every time.
+			internal float m_Constant;
 
-			public MinMaxCurve(float constant) : this() { m_Max = constant; m_Multiplier = 1f; }
-
-			// The value at normalized time t; lerp picks between the two constants or curves.
-			internal float Value(float t, float lerp)
-			{
-				switch (m_Mode)
-				{
-					case ParticleSystemCurveMode.TwoConstants: return Mathf.Lerp(m_Min, m_Max, lerp);
-					case ParticleSystemCurveMode.Curve: return m_CurveMax == null ? 0f : m_CurveMax.Evaluate(t) * m_Multiplier;
-					case ParticleSystemCurveMode.TwoCurves:
-						return Mathf.Lerp(m_CurveMin == null ? 0f : m_CurveMin.Evaluate(t), m_CurveMax == null ? 0f : m_CurveMax.Evaluate(t), lerp) * m_Multiplier;
-					default: return m_Max;
-				}
-			}
+			public MinMaxCurve(float constant) { m_Constant = constant; }
 
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
 		}

@@ -85,12 +85,7 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-		private Mesh m_SharedMesh;
-
-		internal override Bounds LocalBounds() { return m_SharedMesh != null ? m_SharedMesh.bounds : base.LocalBounds(); }
-	}
+	public class SkinnedMeshRenderer : Renderer { }
 
 	public sealed class SpriteRenderer : Renderer
 	{
