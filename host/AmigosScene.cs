@@ -26,10 +26,7 @@ public static class AmigosScene
 		// The microphone objects come before the AppController: the listener hears the app's initialisation from its Start.
 		MicrophoneListener listener = Kit.Add<MicrophoneListener>(Kit.Go("MicrophoneListener"));
 		Kit.Add<MicController>(Kit.Go("MicController"), "_volumeDetected", volumeDetected);
-		GameObject app = Kit.Go("AppController");
-		Kit.Add<AppController>(app, "_arController", arInstance);
-		Kit.Add<CreateDeviceBindingARLayer>(app, "_bindType", 2 /* UseSceneInstance */);
-		Kit.Set(app.GetComponent<CreateDeviceBindingARLayer>().GetBinding(), "_looseInstance", arInstance, "_gyroObject", arLayer);
+		Kit.AppController(arInstance, arLayer);
 
 		StandIn.AddAudioItem("AmigoNoise", Clip("AmigoNoise1", 1f), Clip("AmigoNoise2", 1.5f));
 		StandIn.AddAudioItem("AmigoLaughBaby", Clip("AmigoLaughBaby", 1f));

@@ -38,10 +38,7 @@ public static partial class IslandScene
 		SceneLoader sceneLoader = Kit.Asset<SceneLoader>("Island SceneLoader", "_scenes", new[] { Name });
 
 		ARLayer arLayer = Kit.GyroARLayer();
-		GameObject app = Kit.Go("AppController");
-		Kit.Add<AppController>(app, "_arController", arInstance);
-		Kit.Add<CreateDeviceBindingARLayer>(app, "_bindType", 2 /* UseSceneInstance */);
-		Kit.Set(app.GetComponent<CreateDeviceBindingARLayer>().GetBinding(), "_looseInstance", arInstance, "_gyroObject", arLayer);
+		Kit.AppController(arInstance, arLayer);
 
 		GameObject gameContainer = Kit.Go("GameContainer");
 

@@ -57,6 +57,15 @@ public static class Kit
 		return go.GetComponent<Camera>();
 	}
 
+	// The AppController, with the binding that hands the scene's gyro-session AR layer to its instance asset.
+	public static void AppController(LooseInstanceARLayer arInstance, ARLayer arLayer)
+	{
+		GameObject app = Go("AppController");
+		Add<AppController>(app, "_arController", arInstance);
+		Add<CreateDeviceBindingARLayer>(app, "_bindType", 2 /* UseSceneInstance */);
+		Set(app.GetComponent<CreateDeviceBindingARLayer>().GetBinding(), "_looseInstance", arInstance, "_gyroObject", arLayer);
+	}
+
 	// The gyro-session AR layer: the user camera hangs under the anchor transforms, which bring the placed anchor to the mode's
 	// content (at the world origin), so the camera looks down at it.
 	public static ARLayer GyroARLayer()

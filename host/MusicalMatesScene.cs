@@ -16,10 +16,7 @@ public static class MusicalMatesScene
 		// The user camera of the gyro-session AR layer the app binds, as in the island.
 		LooseInstanceARLayer arInstance = Kit.Asset<LooseInstanceARLayer>("ARLayer Instance");
 		ARLayer arLayer = Kit.GyroARLayer();
-		GameObject app = Kit.Go("AppController");
-		Kit.Add<AppController>(app, "_arController", arInstance);
-		Kit.Add<CreateDeviceBindingARLayer>(app, "_bindType", 2 /* UseSceneInstance */);
-		Kit.Set(app.GetComponent<CreateDeviceBindingARLayer>().GetBinding(), "_looseInstance", arInstance, "_gyroObject", arLayer);
+		Kit.AppController(arInstance, arLayer);
 
 		GameEvent reticleTap = Kit.Asset<GameEvent>("OnReticleTap"), editCell = Kit.Asset<GameEvent>("OnEditCell");
 		GameEvent editStart = Kit.Asset<GameEvent>("OnEditModeStart"), editStop = Kit.Asset<GameEvent>("OnEditModeStop");
