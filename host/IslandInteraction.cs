@@ -70,16 +70,14 @@ public static partial class IslandScene
 		FloorPiano(island, new Vector3(5f, 0f, -14f), grabLogic);
 	}
 
-	// A hint by the button: hidden until opened, joined to its dialog event as a hint made at runtime is.
+	// A hint by the button, joined to its dialog event; it waits closed until opened.
 	private static ButtonAlertDialog Hint(string name, Transform parent, float height)
 	{
-		GameObject go = Kit.UI(name, parent, typeof(UIDialog));
+		GameObject go = Kit.UI(name, parent);
 		go.transform.localPosition = new Vector3(0f, height, 0f);
-		ButtonAlertDialog hint = Kit.Add<ButtonAlertDialog>(go, "_text", Kit.UI("Text", go.transform, typeof(Text)).GetComponent<Text>(),
+		Kit.Add<UIDialog>(go, "_dialog", Kit.Asset<UIDialogEvent>(name));
+		return Kit.Add<ButtonAlertDialog>(go, "_text", Kit.UI("Text", go.transform, typeof(Text)).GetComponent<Text>(),
 			"_background", Kit.UI("Background", go.transform, typeof(Image)).GetComponent<Image>(), "_arrows", new[] { Kit.UI("Arrow1", go.transform), Kit.UI("Arrow2", go.transform) });
-		hint.SetDialog(Kit.Asset<UIDialogEvent>(name));
-		go.SetActive(false);
-		return hint;
 	}
 
 	// A hero prop: the first tap grows it a face that looks at the player, with a poof and a flower; later taps poke it. Alive, it has another name.

@@ -1,7 +1,9 @@
 /*
  * Joins a dialog object to its UIDialogEvent: while the dialog is set, its open and close
  * listeners are handed on to the IOpenDialogHandler and ICloseDialogHandler components of this
- * GameObject. SetDialog moves the listeners to another dialog.
+ * GameObject. SetDialog moves the listeners to another dialog. A dialog held in a scene wakes to
+ * listen, then waits closed from its Start until its event opens it; one opened before its Start
+ * (a UIHierarchyRoot's start dialog) stays open.
  */
 using UnityEngine;
 
@@ -12,11 +14,18 @@ public class UIDialog : MonoBehaviour
 
 	private UIDialogEvent _listenedDialog;
 
+	private bool _opened;
+
 	public UIDialogEvent Dialog { get { return _dialog; } }
 
 	private void Awake()
 	{
 		Listen(_dialog);
+	}
+
+	private void Start()
+	{
+		if (!_opened) gameObject.SetActive(false);
 	}
 
 	private void OnDestroy()
@@ -52,6 +61,7 @@ public class UIDialog : MonoBehaviour
 
 	private void OnOpenDialog(UIEventRaiseData data, UIHierarchyDirection direction)
 	{
+		_opened = true;
 		foreach (var handler in GetComponents<IOpenDialogHandler>())
 			handler.OnOpenDialog(data, direction);
 	}

@@ -225,8 +225,6 @@ public class AchievementTests : GameTest
 			alert = Banner<BadgeAlertDialog>("_badgeImage", badge, "_linesCircleImage", Image("Lines", null));
 			icon = Kit.UI("BadgeIcon", null, typeof(BadgeAlertIcon));
 		});
-		dialog.gameObject.SetActive(false);
-		alert.gameObject.SetActive(false);
 		StandIn.Frame();
 		Assert.False(icon.activeSelf);
 
@@ -299,9 +297,6 @@ public class AchievementTests : GameTest
 			alert = Banner<ScrapbookPhotoAlertDialog>("_polaroid", polaroid.transform, "_photo", polaroid);
 			icon = Kit.UI("PhotoIcon", null, typeof(ScrapbookPhotoAlertIcon));
 		});
-		dialog.gameObject.SetActive(false);
-		alert.gameObject.SetActive(false);
-		viewDialog.gameObject.SetActive(false);
 		StandIn.Frame();
 		Assert.False(icon.activeSelf);
 

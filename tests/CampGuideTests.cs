@@ -51,8 +51,8 @@ public class CampGuideTests : GameTest
 			closed = Kit.Go("BookClosed");
 			Kit.Add<CampGuideNavigation>(Kit.Go("Navigation"), "_bookOpen", open, "_bookClosed", closed, "_bookOpenDialogs", new[] { first, second }, "_bookClosedDialogs", new[] { cover });
 		});
-		foreach (CampGuideBookPage page in new[] { coverPage, firstPage, secondPage }) page.gameObject.SetActive(false);
 		StandIn.Frame();
+		Assert.False(coverPage.gameObject.activeSelf || firstPage.gameObject.activeSelf || secondPage.gameObject.activeSelf);
 
 		List<string> heard = DialogTests.Heard(onAutoOpen);
 		autoOpen.Raise(null);
@@ -169,8 +169,8 @@ public class CampGuideTests : GameTest
 				"_cameraPermissionHandler", Kit.Add<CameraPermissionHandler>(Kit.Go("Permissions"), "_onCameraAccess", access));
 			alert = DialogTests.Banner<NoCameraAccessAlertDialog>(Kit.Asset<UIDialogEvent>("NoCameraAccess"), "_onNoCameraAccess", access);
 		});
-		alert.gameObject.SetActive(false);
 		StandIn.Frame();
+		Assert.False(alert.IsOpen);
 
 		StandIn.Click(button.gameObject);
 		Assert.Equal(0, starts);

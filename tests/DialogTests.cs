@@ -139,7 +139,7 @@ public class DialogTests : GameTest
 
 	public static Image Img(string name = "Image") { return Kit.UI(name, null, typeof(Image)).GetComponent<Image>(); }
 
-	// An alert dialog built inside a scene build; it starts hidden, as its hierarchy keeps it until opened.
+	// An alert dialog built inside a scene build; it wakes, then waits closed until opened.
 	public static T Alert<T>(UIDialogEvent dialog, params object[] fields) where T : AlertDialog
 	{
 		GameObject go = Kit.UI(typeof(T).Name, null);
@@ -173,9 +173,7 @@ public class DialogTests : GameTest
 			placement = Banner<ARPlacementAlertDialog>(Kit.Asset<UIDialogEvent>("Placement"), "_autoClose", false, "_arPlacementStart", start,
 				"_arPlacementStop", Kit.Asset<UIEvent>("ARPlacementStop"), "_arValidPositionFound", found, "_arValidPositionLost", Kit.Asset<UIEvent>("ARValidPositionLost"), "_bookOpen", bookOpen, "_bookClose", bookClose);
 		});
-		banner.gameObject.SetActive(false);
-		placement.gameObject.SetActive(false);
-		tutorial.gameObject.SetActive(false);
+		StandIn.Frame();
 		tutorialStart.Raise(null);
 		StandIn.Frame();
 		Assert.True(tutorial.IsOpen);
@@ -239,7 +237,7 @@ public class DialogTests : GameTest
 				new AlertDialogQueueController.AlertDialogGroup { Behaviour = AlertDialogQueueController.AlertDialogGroup.Behaviours.Override, Dialogs = new AlertDialog[] { hint, other } }
 			});
 		});
-		foreach (AlertDialog dialog in new AlertDialog[] { first, second, hint, other }) dialog.gameObject.SetActive(false);
+		StandIn.Frame();
 
 		first.OpenSelf();
 		second.OpenSelf();
@@ -259,6 +257,30 @@ public class DialogTests : GameTest
 		Assert.False(hint.IsOpen);
 		Assert.True(other.IsOpen);
 		Assert.Equal("TWO", other.GetComponentInChildren<Text>().text);
+	}
+
+	[Fact]
+	public void AlertsHeldInASceneWaitClosedUntilOpenedAndASequentialGroupOpensOneAtATime()
+	{
+		AlertBannerDialog banner = null, first = null, second = null;
+		StandIn.Build(() =>
+		{
+			banner = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("Banner"));
+			first = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("First"));
+			second = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("Second"));
+			Kit.Add<AlertDialogQueueController>(Kit.Go("Queue"), "_dialogGroups", new[] { new AlertDialogQueueController.AlertDialogGroup { Dialogs = new AlertDialog[] { first, second } } });
+		});
+		StandIn.Frame();
+		Assert.False(banner.IsOpen || first.IsOpen || second.IsOpen);
+
+		banner.OpenSelf();
+		first.OpenSelf();
+		second.OpenSelf();
+		Assert.True(banner.IsOpen && first.IsOpen);
+		Assert.False(second.IsOpen);
+		StandIn.Run(3.5f);
+		Assert.False(banner.IsOpen || first.IsOpen);
+		Assert.True(second.IsOpen);
 	}
 
 	// ActiveStateGroup's items, given as state, required state pairs.

@@ -31,7 +31,7 @@ public class SnapshotTests : GameTest
 		return Kit.Add<T>(go, fields);
 	}
 
-	// A notification dialog on its UIDialog; the test hides it once the build has woken it.
+	// A notification dialog on its UIDialog; it wakes, then waits closed until opened.
 	private static T Dialog<T>(params object[] fields) where T : AlertNotificationDialog
 	{
 		GameObject go = Kit.UI(typeof(T).Name, null, typeof(T));
@@ -134,7 +134,6 @@ public class SnapshotTests : GameTest
 				"_parent", effects, "_localPositionZero", true);
 			alert = Dialog<PhotoTakenAlertDialog>("_onPhotoTaken", photo);
 		});
-		alert.gameObject.SetActive(false);
 		StandIn.Frame();
 
 		photo.Raise(null);
@@ -182,8 +181,6 @@ public class SnapshotTests : GameTest
 			Kit.Set(_recording, "_recPulse1", Image("Pulse1", _recording.gameObject), "_recPulse2", Image("Pulse2", _recording.gameObject));
 			_recorded = Dialog<VideoRecordedAlertDialog>("_onVideoRecorded", _stop);
 		});
-		_recording.gameObject.SetActive(false);
-		_recorded.gameObject.SetActive(false);
 		videoRecorded.AddAction(_videoButton, (sender, data) => _videos.Add(data.VideoPath));
 		StandIn.Frame();
 	}
