@@ -576,9 +576,14 @@ public class AmigoGameFlow : MonoBehaviour
         {
             case RecordingState.Idle:
                 _currentRecordingState = RecordingState.Start;
+                _microphoneListener.StartRecording();
+                _currentRecordingState = RecordingState.Recording;
                 break;
             case RecordingState.Recording:
                 _currentRecordingState = RecordingState.End;
+                _microphoneListener.StopRecording();
+                _recordingvailable = true;
+                _currentRecordingState = RecordingState.Idle;
                 break;
         }
 

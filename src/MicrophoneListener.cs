@@ -1,7 +1,7 @@
 /*
  * Reads a microphone through a one-second looping buffer split into two halves, copying each half
- * once the device has written past it. Initialize runs when the app reports that it is
- * initialized; it attaches this object under the user camera and picks the first device.
+ * into the clip of RecordedAudio once the device has written past it. Initialize runs when the app
+ * reports that it is initialized; it attaches this object under the user camera and picks the first device.
  * StartRecording and StopRecording manage _currentlyRecording and the enumerator, and
  * StopRecording also ends the device capture and stops that coroutine.
  */
@@ -98,7 +98,7 @@ public class MicrophoneListener : MonoBehaviour
                 samples = new float[midPoint];
                 _recording.GetData(samples, bFirstBlock ? 0 : midPoint);
 
-                AudioSource micAudioToSend = new AudioSource();
+                AudioSource micAudioToSend = _audio = _audio ?? gameObject.AddComponent<AudioSource>();
                 micAudioToSend.clip = AudioClip.Create("Recording", midPoint, _recording.channels, _recordingHZ, false);
                 micAudioToSend.clip.SetData(samples, 0);
 

@@ -148,7 +148,8 @@ public class AmigosTests : GameTest
 		Assert.Equal(0, placed.Value);
 	}
 
-	private static void Feed(float amplitude) { StandIn.FeedMicrophone(null, Enumerable.Repeat(amplitude, 1024).ToArray()); }
+	// Half a second of voice at the microphone's 44100 Hz.
+	private static void Feed(float amplitude) { StandIn.FeedMicrophone(null, Enumerable.Repeat(amplitude, 22050).ToArray()); }
 
 	[Fact]
 	public void AVoiceAboveTheSensitivityMakesAnAmigoNoiseAtTheCameraOncePerLockoutAndTheOthersAnswer()
@@ -160,16 +161,17 @@ public class AmigosTests : GameTest
 		Assert.Same(Cam, MicController.Instance.transform.parent);
 
 		Feed(0.05f);
-		StandIn.Run(2f);
+		StandIn.Run(0.2f);
 		Assert.Equal(50f, MicController.level, 3);
+		StandIn.Run(2f);
 		Assert.Equal(1, Count(first, "tMakeNoise"));
 		Feed(0.2f);
 		Assert.True(StandIn.RunUntil(() => Count(first, "tMakeNoise") == 2, 1.6f));
 		Assert.Same(Cam, LookTarget(first));
 		StandIn.Run(3f);
 		Assert.Equal(2, Count(first, "tMakeNoise"));
+		Assert.Equal(0f, MicController.level); // the silence after the voice
 
-		Feed(0f);
 		Amigo[] amigos = { first, Spawn(40f), Spawn(-80f) };
 		StandIn.Run(8f);
 		int[] noises = amigos.Select(a => Count(a, "tMakeNoise")).ToArray();
@@ -199,24 +201,32 @@ public class AmigosTests : GameTest
 	}
 
 	[Fact]
-	public void TheRecordButtonDrivesTheRecordingStateAndTheListenerRecordsFromTheDeviceItPicked()
+	public void HoldingTheRecordButtonRecordsTheVoiceFromTheListenersDeviceWhileTheAmigosStayQuiet()
 	{
 		StandIn.Microphones("Headset", "Built-in Microphone");
 		Load(AmigosScene.Name);
 		MicrophoneListener listener = Object.FindObjectOfType<MicrophoneListener>();
 		Assert.Same(Cam, listener.transform.parent);
-		Press("CancelButton");
-		StandIn.Frame();
-		var record = StandIn.PointerDown(GameObject.Find("RecordButton"));
-		StandIn.PointerUp(record);
-		Assert.Equal(new[] { "Recording State: Start", "Recording State: Start" }, StandIn.Logs.Where(l => l.StartsWith("Recording State")));
+		Amigo amigo = Spawn(0f);
+		StandIn.Run(8f);
+		int triggers = StandIn.Triggers(amigo.GetComponent<Animator>()).Count;
 
-		listener.StartRecording();
-		StandIn.Frame();
+		var record = StandIn.PointerDown(GameObject.Find("RecordButton"));
 		Assert.True(Microphone.IsRecording("Headset"));
-		StandIn.FeedMicrophone("Headset", new float[30000]);
-		StandIn.Run(1f);
-		listener.StopRecording();
+		// A second of the player's voice, heard by the listener's device and by MicController's.
+		float[] voice = Enumerable.Range(0, 44100).Select(i => 0.1f + i / 100000f).ToArray();
+		StandIn.FeedMicrophone("Headset", voice);
+		StandIn.FeedMicrophone("Built-in Microphone", voice);
+		StandIn.Run(1.1f);
+		StandIn.PointerUp(record);
 		Assert.False(Microphone.IsRecording("Headset"));
+		StandIn.Run(1f);
+		Assert.Equal(triggers, StandIn.Triggers(amigo.GetComponent<Animator>()).Count);
+		Assert.Equal(new[] { "Recording State: Recording", "Recording State: Idle" }, StandIn.Logs.Where(l => l.StartsWith("Recording State")));
+
+		// The last half of the one-second buffer that the listener copied.
+		float[] recorded = new float[22050];
+		listener.RecordedAudio.clip.GetData(recorded, 0);
+		Assert.Equal(voice.Skip(22050), recorded);
 	}
 }

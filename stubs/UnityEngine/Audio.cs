@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioClip, AudioSource, AudioListener and Microphone: real sample buffers, clips that play for their length of game time, a microphone fed by the host or a test.
+// Stand-in for Unity's AudioClip, AudioSource, AudioListener and Microphone: real sample buffers, clips that play for their length of game time, a microphone that records at its rate as game time passes, silence unless the host or a test feeds it samples.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -168,6 +168,8 @@ namespace UnityEngine
 			public AudioClip Clip;
 			public int Position;
 			public bool Loop, Recording;
+			public float Due;
+			public readonly Queue<float> Fed = new Queue<float>();
 		}
 
 		internal const string DefaultDevice = "Built-in Microphone";
@@ -176,6 +178,7 @@ namespace UnityEngine
 		static Microphone()
 		{
 			Engine.s_Reset += () => SetDevices(new[] { DefaultDevice });
+			Engine.s_ModuleUpdate += Tick;
 			SetDevices(new[] { DefaultDevice });
 		}
 
@@ -208,6 +211,8 @@ namespace UnityEngine
 			}
 			d.Clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
 			d.Position = 0;
+			d.Due = 0f;
+			d.Fed.Clear();
 			d.Loop = loop;
 			d.Recording = true;
 			return d.Clip;
@@ -240,21 +245,28 @@ namespace UnityEngine
 			maxFreq = 0;
 		}
 
-		// Writes samples at the write position, wrapping when looping; a full non-looping clip ends the recording.
+		// Queues samples that a recording device takes in at its rate, ahead of the silence it hears otherwise.
 		internal static void Feed(string deviceName, float[] samples)
 		{
 			Device d = Find(deviceName);
 			if (d == null || !d.Recording || samples == null) return;
-			float[] data = d.Clip.m_Data;
-			foreach (float s in samples)
+			foreach (float s in samples) d.Fed.Enqueue(s);
+		}
+
+		// Each recording device writes its rate's samples for the frame's game time at the write position, wrapping when looping; a full non-looping clip ends the recording.
+		private static void Tick(float dt)
+		{
+			foreach (Device d in s_Devices)
 			{
-				data[d.Position++] = s;
-				if (d.Position < data.Length) continue;
-				if (d.Loop) d.Position = 0;
-				else
+				if (!d.Recording) continue;
+				d.Due += dt * d.Clip.frequency;
+				float[] data = d.Clip.m_Data;
+				for (; d.Due >= 1f && d.Recording; d.Due--)
 				{
-					d.Recording = false;
-					break;
+					data[d.Position++] = d.Fed.Count > 0 ? d.Fed.Dequeue() : 0f;
+					if (d.Position < data.Length) continue;
+					if (d.Loop) d.Position = 0;
+					else d.Recording = false;
 				}
 			}
 		}

@@ -8,7 +8,7 @@ namespace UnityEngine
 		// Replaces the microphone devices (after Reset: one, "Built-in Microphone").
 		public static void Microphones(params string[] deviceNames) { Microphone.SetDevices(deviceNames ?? new string[0]); }
 
-		// Writes samples into the recording clip of a device at its write position, as the hardware would; null means the default device.
+		// Samples that a recording device hears next: it writes them into its clip at its rate as game time passes, as the hardware would; null means the default device.
 		public static void FeedMicrophone(string deviceName, float[] samples) { Microphone.Feed(deviceName, samples); }
 
 		// Clips started by Play and PlayOneShot on the source, in order.
