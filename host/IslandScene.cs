@@ -73,6 +73,7 @@ public static partial class IslandScene
 		Kit.Add<ARPlacementConfirmButton>(confirm, "_progressBar", Kit.UI("ProgressBar", confirm.transform, typeof(Image)).GetComponent<Image>(),
 			"_fillTime", 1.5f, "_onARValidPositionFound", positionFound, "_onARValidPositionLost", positionLost,
 			"_onARPositionConfirm", positionConfirm, "_onARPositionProgress", positionProgress);
+		Kit.Add<ActiveSwitchFadeOnEvent>(confirm, "_onSetActive", placementStart, "_onSetInactive", placementStop);
 
 		BuildIsland(gameContainer.transform, activityManager, arInstance);
 		BuildInteraction(ui.transform, gameContainer.transform, arInstance, grabLogic, reticle, hover, grabStart, grabStop, reticleTap);
@@ -396,6 +397,8 @@ public static partial class IslandScene
 	{
 		TennisActivity tennis = Activity<TennisActivity>("Tennis", parent, position, settings, new[] { new Vector3(0f, 0f, -4f), new Vector3(0f, 0f, 4f) }, false);
 		Transform court = tennis.transform, ball = Kit.Go("Ball", court).transform, board = Kit.UI("Scoreboard", court, typeof(Canvas)).transform;
+		board.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+		board.localScale = Vector3.one * 0.01f;
 		return Kit.Set(tennis, "_tennisAnimController", StandIn.AnimatorController("Tennis"),
 			"_confettiParticleSystem", Particles("Confetti", court), "_tennisField", court,
 			"_servePositionA", Spot("ServeA", court, new Vector3(1f, 0f, -5f), 0f), "_readyPositionA", Spot("ReadyA", court, new Vector3(0f, 0f, -4f), 0f),
@@ -413,6 +416,8 @@ public static partial class IslandScene
 		Kit.Set(settings, "_hatsRequired", new[] { cap, helmet, cap, helmet });
 		SoftballActivity softball = Activity<SoftballActivity>("Softball", parent, position, settings, new[] { new Vector3(-1f, 0f, 2f), new Vector3(1f, 0f, -2f) }, false);
 		Transform field = softball.transform, ball = Kit.Go("Ball", field).transform, board = Kit.UI("Scoreboard", field, typeof(Canvas)).transform;
+		board.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+		board.localScale = Vector3.one * 0.01f;
 		Image[] strikes = new Image[3];
 		GameObject strikeHolder = Kit.UI("Strikes", board);
 		for (int i = 0; i < strikes.Length; i++) strikes[i] = Kit.UI("Strike" + i, strikeHolder.transform, typeof(Image)).GetComponent<Image>();

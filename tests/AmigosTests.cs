@@ -61,13 +61,12 @@ public class AmigosTests : GameTest
 		Assert.True(GameObject.Find("NothingState") && !GameObject.Find("SpawningState"));
 	}
 
-	// A short tap with the mouse (a finger as the device passes it on) on a screen point.
+	// A short tap of a finger on a screen point.
 	private static void Tap(Vector2 screen)
 	{
-		StandIn.MousePosition(screen);
-		StandIn.Press(KeyCode.Mouse0);
+		StandIn.Touches(StandIn.MakeTouch(0, screen, TouchPhase.Began));
 		StandIn.Frame();
-		StandIn.Release(KeyCode.Mouse0);
+		StandIn.Touches(StandIn.MakeTouch(0, screen, TouchPhase.Ended));
 		StandIn.Frame();
 		StandIn.Frame();
 	}

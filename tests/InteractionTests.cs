@@ -348,7 +348,9 @@ public class InteractionTests : GameTest
 			e.AddAction(GameController.Instance, sender => raised[e.name] = raised.GetValueOrDefault(e.name) + 1);
 		Transform turn = AppController.Instance.ArLayer.ArTransformRotation;
 		Quaternion facing = turn.rotation;
-		Swipe(new Vector2(540f, 900f), new Vector2(30f, 0f));
+		// Through the screen centre, where the placement confirm button stood.
+		StandIn.Run(0.5f);
+		Swipe(new Vector2(240f, 960f), new Vector2(50f, 0f));
 		Assert.True(Quaternion.Angle(facing, turn.rotation) > 10f);
 		Assert.Equal(1, raised["OnIslandRotateStart"]);
 		Assert.Equal(1, raised["OnIslandRotateStop"]);

@@ -214,7 +214,7 @@ public class SnapshotTests : GameTest
 	}
 
 	[Fact]
-	public void ARecordingStopsByItselfAfterItsTimeoutAndTheNextTapRecordsAgain()
+	public void ARecordingStopsByItselfAfterItsTimeoutAndTheNextTapRecordsASecondVideoBesideIt()
 	{
 		BuildVideo();
 
@@ -228,5 +228,9 @@ public class SnapshotTests : GameTest
 		Assert.True(_recorded.IsOpen);
 		StandIn.Click(_videoButton.Button.gameObject);
 		Assert.True(Replay.IsRecording);
+		StandIn.Run(5f);
+		StandIn.Click(_videoButton.Button.gameObject);
+		Assert.True(StandIn.RunUntil(() => _videos.Count == 2, 1f));
+		Assert.Equal(2, Directory.GetFiles(Album).Length);
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for NatCorder (NatCorderU.Core): Replay counts the frames of game time it records and, when stopped, writes a placeholder video file and reports its path on a later frame.
+// Stand-in for NatCorder (NatCorderU.Core): Replay counts the frames of game time it records and, when stopped, writes a placeholder video file under a name of its own and reports its path on a later frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,10 +70,7 @@ namespace NatCorderU.Core
 			if (!IsRecording) return;
 			IsRecording = false;
 			Directory.CreateDirectory(Application.persistentDataPath);
-			string path;
-			int n = 0;
-			do path = Path.Combine(Application.persistentDataPath, "recording_" + (++n) + ".mp4");
-			while (File.Exists(path));
+			string path = Path.Combine(Application.persistentDataPath, "recording_" + Guid.NewGuid().ToString("N") + ".mp4");
 			File.WriteAllText(path, "stand-in video\ncamera=" + s_Camera.name + "\nwidth=" + s_Configuration.width + "\nheight=" + s_Configuration.height
 				+ "\nframerate=" + s_Configuration.framerate + "\nbitrate=" + s_Configuration.bitrate + "\nkeyframeInterval=" + s_Configuration.keyframeInterval
 				+ "\nframes=" + s_Frames + "\nduration=" + s_Duration.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\naudio=" + s_Audio + "\n");

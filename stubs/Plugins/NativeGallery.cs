@@ -1,41 +1,36 @@
-// Stand-in for the NativeGallery plug-in: saving copies the file into a gallery folder (StandIn.GalleryPath/<album>/), if the permission answer set through StandIn allows it.
+// Stand-in for the NativeGallery plug-in: saving copies the file into a gallery folder (StandIn.GalleryPath/<album>/). It asks no permission: the game asks NativePermissionChecks for photo access.
 using System;
 using System.IO;
 using UnityEngine;
 
 public static class NativeGallery
 {
-	public enum Permission { Denied = 0, Granted = 1, ShouldAsk = 2 }
-
 	public delegate void MediaSaveCallback(string error);
 
 	internal static string s_GalleryPath;
-	internal static Permission s_Permission = Permission.Granted;
 
 	static NativeGallery()
 	{
-		Engine.s_Reset += () => { s_GalleryPath = null; s_Permission = Permission.Granted; };
+		Engine.s_Reset += () => { s_GalleryPath = null; };
 	}
 
 	internal static string GalleryPath { get { return s_GalleryPath ?? Path.Combine(StandIn.PersistentDataPath, "Gallery"); } }
 
-	public static Permission SaveImageToGallery(string existingMediaPath, string album, string filenameFormatted, MediaSaveCallback callback = null)
+	public static void SaveImageToGallery(string existingMediaPath, string album, string filenameFormatted, MediaSaveCallback callback = null)
 	{
-		return SaveToGallery(existingMediaPath, album, filenameFormatted, callback);
+		SaveToGallery(existingMediaPath, album, filenameFormatted, callback);
 	}
 
-	public static Permission SaveVideoToGallery(string existingMediaPath, string album, string filenameFormatted, MediaSaveCallback callback = null)
+	public static void SaveVideoToGallery(string existingMediaPath, string album, string filenameFormatted, MediaSaveCallback callback = null)
 	{
-		return SaveToGallery(existingMediaPath, album, filenameFormatted, callback);
+		SaveToGallery(existingMediaPath, album, filenameFormatted, callback);
 	}
 
-	private static Permission SaveToGallery(string existingMediaPath, string album, string filenameFormatted, MediaSaveCallback callback)
+	private static void SaveToGallery(string existingMediaPath, string album, string filenameFormatted, MediaSaveCallback callback)
 	{
 		if (string.IsNullOrEmpty(existingMediaPath)) throw new ArgumentException("Parameter 'existingMediaPath' is null or empty!");
 		if (string.IsNullOrEmpty(album)) throw new ArgumentException("Parameter 'album' is null or empty!");
 		if (string.IsNullOrEmpty(filenameFormatted)) throw new ArgumentException("Parameter 'filenameFormatted' is null or empty!");
-		Permission result = s_Permission == Permission.Granted ? Permission.Granted : Permission.Denied;
-		if (result != Permission.Granted) return result;
 		string error = null;
 		try
 		{
@@ -56,6 +51,5 @@ public static class NativeGallery
 			error = e.Message;
 		}
 		if (callback != null) callback(error);
-		return result;
 	}
 }

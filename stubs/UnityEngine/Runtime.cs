@@ -1,4 +1,4 @@
-// Stand-in for Unity's runtime services: Time, Debug, Application, PlayerPrefs, Screen, Input, LayerMask, Resources and the yield instructions.
+// Stand-in for Unity's runtime services: Time, Debug, Application, PlayerPrefs, Screen, Input (the first touch also drives the mouse, as Unity does by default), LayerMask, Resources and the yield instructions.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -167,6 +167,7 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> s_NextDown = new HashSet<KeyCode>(), s_NextUp = new HashSet<KeyCode>();
 		private static readonly Gyroscope s_Gyro = new Gyroscope();
+		private static bool s_TouchHeld;
 
 		public static Vector3 mousePosition { get; internal set; }
 		public static int touchCount { get { return s_Touches.Length; } }
@@ -187,6 +188,11 @@ namespace UnityEngine
 			s_NextTouches = null;
 			s_Down.Clear();
 			s_Up.Clear();
+			// As Unity's simulateMouseWithTouches (on by default): the first touch moves the mouse and holds button 0 until it ends.
+			bool touchHeld = s_Touches.Length > 0 && s_Touches[0].phase < TouchPhase.Ended;
+			if (touchHeld != s_TouchHeld) (touchHeld ? s_NextDown : s_NextUp).Add(KeyCode.Mouse0);
+			s_TouchHeld = touchHeld;
+			if (s_Touches.Length > 0) mousePosition = s_Touches[0].position;
 			foreach (KeyCode k in s_NextDown) { s_Down.Add(k); s_Held.Add(k); }
 			foreach (KeyCode k in s_NextUp) { s_Up.Add(k); s_Held.Remove(k); }
 			s_NextDown.Clear();
@@ -201,6 +207,7 @@ namespace UnityEngine
 			s_NextTouches = null;
 			s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_NextDown.Clear(); s_NextUp.Clear();
 			mousePosition = Vector3.zero;
+			s_TouchHeld = false;
 			s_Gyro.attitude = Quaternion.identity;
 			s_Gyro.enabled = false;
 		}
