@@ -355,6 +355,7 @@ public class IslandNPC : MonoBehaviour
     {
         _paused = true;
         _movement.Pause();
+        _pausedStartTime = -1;
         if (duration > 0)
         {
             _pausedStartTime = Time.time;

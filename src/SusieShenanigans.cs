@@ -61,7 +61,7 @@ public class SusieShenanigans : MonoBehaviour
 		}
 
 		if (_susieNPC.CurrentState != IslandNPC.State.GoToActivity
-			&& _susieNPC.CurrentState != IslandNPC.State.JoinedActivity)
+			&& _susieNPC.CurrentState != IslandNPC.State.ActivityBehaviour)
 		{
 			return;
 		}
@@ -87,7 +87,7 @@ public class SusieShenanigans : MonoBehaviour
 			}
 
 			if (npc.CurrentState != IslandNPC.State.GoToActivity
-				&& npc.CurrentState != IslandNPC.State.JoinedActivity)
+				&& npc.CurrentState != IslandNPC.State.ActivityBehaviour)
 			{
 				continue;
 			}

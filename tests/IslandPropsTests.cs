@@ -55,6 +55,7 @@ public class IslandPropsTests : GameTest
 		LoadIsland();
 		IslandNPC susie = NPC("Susie"), target = null;
 		susie.GetComponent<SusieShenanigans>().enabled = true;
+		ActivityManager.Instance.enabled = false; // no conversation takes the two off their way
 		susie.transform.position = new Vector3(18f, 0f, -18f);
 		NPC("Camper2").transform.position = new Vector3(19f, 0f, -18f);
 		susie.GoToActivity(Activity<IslandActivity>("Slide"));
@@ -71,6 +72,24 @@ public class IslandPropsTests : GameTest
 		}, 6f));
 		Assert.True(top - target.transform.position.y > 1.49f);
 		Assert.True(target.Interactable.IsGrabbable());
+	}
+
+	[Fact]
+	public void SusiesTrickOnAWalkerNearAJoinedCamperLeavesNoActivityListingACamperThatHasLeftIt()
+	{
+		LoadIsland();
+		IslandNPC susie = NPC("Susie"), joined = null, walker = null, target = null;
+		StandIn.Run(20f - Time.time);
+		Assert.True(StandIn.RunUntil(() => susie.AvaliableForNewActivity()
+			&& (joined = DataManager.Instance.IslandNPCs.Find(n => n.CurrentState == IslandNPC.State.JoinedActivity && !(n.CurrentActivity is OnRailsActivity))) != null
+			&& (walker = DataManager.Instance.IslandNPCs.Find(n => n != susie && n.AvaliableForNewActivity())) != null, 120f));
+		susie.GetComponent<SusieShenanigans>().enabled = true;
+		susie.transform.position = walker.transform.position = joined.transform.position + new Vector3(1.5f, 0f, 1.5f);
+		susie.GoToActivity(Activity<IslandActivity>("Slide"));
+		walker.GoToActivity(Activity<IslandActivity>("Slide"));
+		Assert.True(StandIn.RunUntil(() => (target = DataManager.Instance.IslandNPCs.Find(n => n.CurrentState == IslandNPC.State.Grabbed)) != null, 3f));
+		Assert.NotSame(joined, target);
+		Assert.False(StandIn.RunUntil(() => DataManager.Instance.Activities.Any(a => DataManager.Instance.IslandNPCs.Any(n => a.NPCIsConnected(n) && !Joined(n, a))), 180f));
 	}
 
 	[Fact]
