@@ -22,7 +22,7 @@ public static class AmigosScene
 		AchievementStatistic amigosStatistic = Kit.Asset<AchievementStatistic>("AmigosPlaced");
 		UIDialogEvent micInfoDialog = Kit.Asset<UIDialogEvent>("MicrophoneSettingsDialog");
 
-		ARLayer arLayer = Kit.GyroARLayer();
+		ARLayer arLayer = Kit.ARLayer();
 		// The microphone objects come before the AppController: the listener hears the app's initialisation from its Start.
 		MicrophoneListener listener = Kit.Add<MicrophoneListener>(Kit.Go("MicrophoneListener"));
 		Kit.Add<MicController>(Kit.Go("MicController"), "_volumeDetected", volumeDetected);

@@ -37,7 +37,7 @@ public static partial class IslandScene
 		GameEventFloat positionProgress = Kit.Asset<GameEventFloat>("ARPositionProgress");
 		SceneLoader sceneLoader = Kit.Asset<SceneLoader>("Island SceneLoader", "_scenes", new[] { Name });
 
-		ARLayer arLayer = Kit.GyroARLayer();
+		ARLayer arLayer = Kit.ARLayer();
 		Kit.AppController(arInstance, arLayer);
 
 		GameObject gameContainer = Kit.Go("GameContainer");

@@ -1,5 +1,6 @@
 // Small helpers the scene builders share: objects, components with their serialized fields, assets and blank placeholder art.
 using System;
+using GoogleARCore.Examples.Common;
 using UnityEngine;
 
 public static class Kit
@@ -57,20 +58,21 @@ public static class Kit
 		return go.GetComponent<Camera>();
 	}
 
-	// The AppController, with the binding that hands the scene's gyro-session AR layer to its instance asset.
+	// The AppController, with the binding that hands the scene's AR layer to its instance asset in either session.
 	public static void AppController(LooseInstanceARLayer arInstance, ARLayer arLayer)
 	{
 		GameObject app = Go("AppController");
 		Add<AppController>(app, "_arController", arInstance);
 		Add<CreateDeviceBindingARLayer>(app, "_bindType", 2 /* UseSceneInstance */);
-		Set(app.GetComponent<CreateDeviceBindingARLayer>().GetBinding(), "_looseInstance", arInstance, "_gyroObject", arLayer);
+		Set(app.GetComponent<CreateDeviceBindingARLayer>().GetBinding(), "_looseInstance", arInstance, "_gyroObject", arLayer, "_androidARCoreObject", arLayer);
 	}
 
-	// The gyro-session AR layer: the user camera hangs under the anchor transforms, which bring the placed anchor to the mode's
-	// content (at the world origin), so the camera looks down at it.
-	public static ARLayer GyroARLayer()
+	// The AR layer, one for both sessions since it branches on the session itself: the user camera hangs under the anchor transforms,
+	// which bring the placed anchor to the mode's content (at the world origin), so the camera looks down at it. The camera feed
+	// under the camera hides itself in the AR session; the plane handler shows the detected planes while placing.
+	public static ARLayer ARLayer()
 	{
-		GameObject root = Kit.Go("ARLayer (Gyro)");
+		GameObject root = Kit.Go("ARLayer");
 		Transform orientation = Kit.Go("OrientationControl", root.transform).transform;
 		Transform arTransform = Kit.Go("ARTransform", orientation).transform;
 		Transform anchorRotation = Kit.Go("AnchorRotation", arTransform).transform;
@@ -80,7 +82,10 @@ public static class Kit
 		userCamera.transform.localRotation = Quaternion.Euler(35f, 0f, 0f);
 		Camera selectionCamera = Kit.Camera("SelectionCamera", userCamera.transform, false);
 		CameraScaledMovement scaledMovement = Kit.Add<CameraScaledMovement>(Kit.Go("CameraScaledMovement", anchorOffset));
-		ARDetectionPlaneHandler planeHandler = Kit.Add<ARDetectionPlaneHandler>(Kit.Go("PlaneHandler", root.transform));
+		GameObject feed = Kit.Go("CameraFeed", userCamera.transform, typeof(MeshFilter), typeof(MeshRenderer));
+		feed.GetComponent<MeshRenderer>().sharedMaterial = Kit.Material("CameraFeed");
+		Kit.Add<CameraFeedToggle>(feed);
+		ARDetectionPlaneHandler planeHandler = Kit.Add<ARDetectionPlaneHandler>(Kit.Go("PlaneHandler", root.transform), "_detectionPlanePrefabAndroid", PlanePrefab());
 		GameObject fade = Kit.Go("ScreenFade", userCamera.transform, typeof(MeshFilter), typeof(MeshRenderer));
 		fade.GetComponent<MeshRenderer>().sharedMaterial = Kit.Material("ScreenFade");
 		ScreenFadeTransition transition = Kit.Add<ScreenFadeTransition>(fade, "_renderer", fade.GetComponent<MeshRenderer>(),
@@ -88,5 +93,17 @@ public static class Kit
 		return Kit.Add<ARLayer>(root, "_anchorRotation", anchorRotation, "_rotationControl", rotationControl, "_anchorPosOffSetControl", anchorOffset,
 			"_orientationControl", orientation, "_arTransform", arTransform, "_userCam", userCamera, "_selectionCamera", selectionCamera,
 			"_cameraScaledMovement", scaledMovement, "_planeHandler", planeHandler, "_screenTransition", transition);
+	}
+
+	// The detected-plane prefab: visualiser, ARPlane and the sparkles over its mesh, with a particle system that only emits what it is told to.
+	public static GameObject PlanePrefab()
+	{
+		ParticleSystem sparkles = StandIn.Prefab("Sparkles", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		ParticleSystem.MainModule main = sparkles.main;
+		main.playOnAwake = false;
+		GameObject prefab = StandIn.Prefab("DetectedPlane", typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider), typeof(DetectedPlaneVisualizer), typeof(ARPlane));
+		prefab.GetComponent<MeshRenderer>().sharedMaterial = Material("DetectedPlane");
+		Add<ARDetectionParticle>(prefab, "_particlePrefab", sparkles, "_meshFilter", prefab.GetComponent<MeshFilter>(), "_collider", prefab.GetComponent<MeshCollider>());
+		return prefab;
 	}
 }

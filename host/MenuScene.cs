@@ -32,6 +32,9 @@ public static class MenuScene
 		Choice(dialog.transform, IslandScene.Name, () => main.OnIslandButtonClicked(false));
 		Choice(dialog.transform, "Amigos", () => main.OnAmigosButtonClicked(false));
 		Choice(dialog.transform, "MusicalMates", () => main.OnMusicalMatesClicked(false));
+		Choice(dialog.transform, IslandScene.Name + " AR", () => main.OnIslandButtonClicked(true));
+		Choice(dialog.transform, "Amigos AR", () => main.OnAmigosButtonClicked(true));
+		Choice(dialog.transform, "MusicalMates AR", () => main.OnMusicalMatesClicked(true));
 	}
 
 	private static SceneLoader Loader(string scene, SceneTransitionBase transition)

@@ -13,9 +13,9 @@ public static class MusicalMatesScene
 
 	public static void Build()
 	{
-		// The user camera of the gyro-session AR layer the app binds, as in the island.
+		// The user camera of the AR layer the app binds, as in the island.
 		LooseInstanceARLayer arInstance = Kit.Asset<LooseInstanceARLayer>("ARLayer Instance");
-		ARLayer arLayer = Kit.GyroARLayer();
+		ARLayer arLayer = Kit.ARLayer();
 		Kit.AppController(arInstance, arLayer);
 
 		GameEvent reticleTap = Kit.Asset<GameEvent>("OnReticleTap"), editCell = Kit.Asset<GameEvent>("OnEditCell");

@@ -1,6 +1,8 @@
 // The start: registers the game's scenes, loads one, and runs the frame loop for some game time, pressing on where the game waits for the player.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using GoogleARCore;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -19,6 +21,7 @@ public static class Program
 	{
 		string scene = args.Length > 0 ? args[0] : IslandScene.Name;
 		float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 60f;
+		bool ar = args.Length > 2 && args[2] == "AR";
 		StandIn.Reset();
 		RegisterScenes();
 		if (SceneUtility.GetBuildIndexByScenePath(scene) < 0)
@@ -26,14 +29,15 @@ public static class Program
 			Console.Error.WriteLine("Unknown scene '" + scene + "'.");
 			return 2;
 		}
-		// Started directly, a mode runs in the gyro session, as the camp guide asks for it on a device without AR.
-		ARSessionHandler.RequestARSession(ARSessionType.GyroSession, null);
+		// Started directly, a mode runs in the session the start names, as the camp guide asks for it; the Menu's Player picks the same.
+		ARSessionHandler.RequestARSession(ar ? ARSessionType.ARSession : ARSessionType.GyroSession, null);
 		SceneManager.LoadScene(scene);
 		float end = seconds;
 		while (Time.time < end && !StandIn.QuitRequested)
 		{
 			StandIn.Frame();
-			Player.Act();
+			Room.Act();
+			Player.Act(ar);
 		}
 		StandIn.Quit();
 		Console.WriteLine("Ran " + Time.frameCount + " frames, " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + " s of game time, " + StandIn.Exceptions.Count + " exceptions.");
@@ -41,16 +45,18 @@ public static class Program
 	}
 }
 
-// Does what a player does where the game waits on one: chooses the island in the camp guide once its dialog is open, confirms the placement once the button turns interactable, and the first Amigo's spawn.
+// Does what a player does where the game waits on one: chooses the island in the camp guide once its dialog is open (its AR
+// choice if asked), confirms the placement once the button turns interactable, and the first Amigo's spawn.
 public static class Player
 {
-	public static void Act()
+	public static void Act(bool ar = false)
 	{
 		CampGuideMainDialog main = UnityEngine.Object.FindObjectOfType<CampGuideMainDialog>();
 		if (main && main.GetComponent<CanvasGroup>().interactable && !UnityEngine.Object.FindObjectOfType<SceneTransitionBase>())
 		{
-			Debug.Log("[Player] Choosing " + IslandScene.Name);
-			StandIn.Click(main.transform.Find(IslandScene.Name + "Button").gameObject);
+			string choice = IslandScene.Name + (ar ? " AR" : "") + "Button";
+			Debug.Log("[Player] Choosing " + choice);
+			StandIn.Click(main.transform.Find(choice).gameObject);
 		}
 		ARPlacementConfirmButton confirm = UnityEngine.Object.FindObjectOfType<ARPlacementConfirmButton>();
 		StandardButton button = confirm ? confirm.GetComponentInChildren<StandardButton>() : null;
@@ -66,6 +72,28 @@ public static class Player
 		{
 			Debug.Log("[Player] Pressing " + spawn.name);
 			StandIn.Click(spawn);
+		}
+	}
+}
+
+// Does the room's part in the AR session: once a camera looks into it, ARCore detects the floor it looks at, FloorDepth below the
+// camera, as one plane.
+public static class Room
+{
+	public const float FloorDepth = 1.2f, FloorSize = 3f;
+	private static readonly List<TrackedPlane> s_Planes = new List<TrackedPlane>();
+
+	public static void Act()
+	{
+		Session.GetTrackables(s_Planes);
+		if (ARSessionHandler.CurrentSession != ARSessionType.ARSession || !Camera.main || s_Planes.Count > 0)
+			return;
+		Ray ray = Camera.main.ScreenPointToRay(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
+		float enter;
+		if (new Plane(Vector3.up, Camera.main.transform.position + Vector3.down * FloorDepth).Raycast(ray, out enter))
+		{
+			Debug.Log("[Room] ARCore detects the floor at " + ray.GetPoint(enter));
+			StandIn.AddPlane(ray.GetPoint(enter), Quaternion.identity, FloorSize, FloorSize);
 		}
 	}
 }

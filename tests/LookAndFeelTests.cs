@@ -32,7 +32,7 @@ public class LookAndFeelTests : GameTest
 	private static void CheckScreenFadeTransition()
 	{
 		ARLayer layer = null;
-		StandIn.Build(() => layer = Kit.GyroARLayer());
+		StandIn.Build(() => layer = Kit.ARLayer());
 		StandIn.Frame();
 		Material fade = layer.ScreenTransition.GetComponent<Renderer>().material;
 		Assert.Equal(0f, fade.GetFloat("_Alpha"));

@@ -1,6 +1,7 @@
 // The start: the phase flow, the island reset, the singletons, the loose-instance bindings and the event assets.
 using System.Collections.Generic;
 using DG.Tweening;
+using GoogleARCore;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -50,6 +51,32 @@ public class StartTests : GameTest
 		Assert.All(DataManager.Instance.IslandNPCs, npc => Assert.NotNull(npc.Animation.Animator));
 		Assert.NotEmpty(DataManager.Instance.Activities);
 		Assert.All(DataManager.Instance.Activities, activity => Assert.Same(activity, activity.AttachmentRules.Activity));
+	}
+
+	[Fact]
+	public void TheMenusARIslandChoicePlacesTheIslandOnTheFloorARCoreDetects()
+	{
+		Load(MenuScene.Name);
+		ARDetectionPlaneHandler handler = null;
+		Assert.True(StandIn.RunUntil(() =>
+		{
+			Room.Act();
+			Player.Act(true);
+			handler = Object.FindObjectOfType<ARDetectionPlaneHandler>();
+			return handler && handler.DetectedPlanes.Count > 0;
+		}, 10f));
+		Assert.Equal(ARSessionType.ARSession, ARSessionHandler.CurrentSession);
+		List<TrackedPlane> planes = new List<TrackedPlane>();
+		Session.GetTrackables(planes);
+		Vector3 floor = Assert.Single(planes).CenterPose.position;
+		Transform visualiser = Assert.Single(handler.DetectedPlanes).transform;
+		Assert.True(visualiser.GetComponent<Renderer>().enabled);
+		Assert.Equal(floor, visualiser.position);
+		Assert.Equal(Camera.main.transform.position.y - Room.FloorDepth, floor.y, 3);
+
+		Assert.True(StandIn.RunUntil(() => { Room.Act(); Player.Act(true); return GameController.Instance.IslandInitialised; }, 10f));
+		Assert.Equal(floor.y, ARSessionHandler.PlacedPosition.Value.y, 3);
+		Assert.Empty(handler.DetectedPlanes);
 	}
 
 	[Fact]
