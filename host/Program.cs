@@ -85,15 +85,18 @@ public static class Room
 
 	public static void Act()
 	{
+		if (ARSessionHandler.CurrentSession != ARSessionType.ARSession || !Camera.main)
+			return;
 		Session.GetTrackables(s_Planes);
-		if (ARSessionHandler.CurrentSession != ARSessionType.ARSession || !Camera.main || s_Planes.Count > 0)
+		if (s_Planes.Count > 0)
 			return;
 		Ray ray = Camera.main.ScreenPointToRay(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
 		float enter;
 		if (new Plane(Vector3.up, Camera.main.transform.position + Vector3.down * FloorDepth).Raycast(ray, out enter))
 		{
-			Debug.Log("[Room] ARCore detects the floor at " + ray.GetPoint(enter));
-			StandIn.AddPlane(ray.GetPoint(enter), Quaternion.identity, FloorSize, FloorSize);
+			Vector3 floor = ray.GetPoint(enter);
+			Debug.Log("[Room] ARCore detects the floor at " + floor);
+			StandIn.AddPlane(floor, Quaternion.identity, FloorSize, FloorSize);
 		}
 	}
 }
