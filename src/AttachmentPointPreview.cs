@@ -60,7 +60,7 @@ public class AttachmentPointPreview : MonoBehaviour
 		else
 		{
 			_ringMaterial.color = b ? _ringColors.ca : _ringColors.cb;
-			_ringTransform.localScale = Vector3.one * (b ? 1.5f : 1f);
+			_ringTransform.localScale = Vector3.one * (b ? 1.2f : 1f);
 			_arrowMaterial.color = b ? _arrowColors.ca : _arrowColors.cb;
 		}	
 	}

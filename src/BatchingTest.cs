@@ -37,6 +37,8 @@ public class BatchingTest : MonoBehaviour
     void RemoveOutline()
     {
         var oldMaterials = _renderer.sharedMaterials;
+        if (oldMaterials.Length == 0 || oldMaterials[0] != _selectMat)
+            return;
         var newMaterials = new Material[oldMaterials.Length - 1];
 
         for (int i = 1; i < _renderer.sharedMaterials.Length; i++)

@@ -89,7 +89,7 @@ public class DataManager : MonoSingleton<DataManager>
 				{
 					continue;
 				}
-				float num7 = Mathf.Clamp(vector2.magnitude, num3, num4) / num5;
+				float num7 = (Mathf.Clamp(vector2.magnitude, num3, num4) - num3) / num5;
 				float num8 = Mathf.Lerp(0.4f, 1f, num7);
 				if (!PointInsideShpere(attachmentPoint.transform.position, attachmentPoint.Radius * num8, vector3))
 				{

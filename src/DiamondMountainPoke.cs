@@ -117,6 +117,7 @@ public class DiamondMountainPoke : MonoBehaviour
         if (_chargeCoroutine != null)
         {
             StopCoroutine(_chargeCoroutine);
+            _chargeCoroutine = null;
         }
 
         _randomlyTriggerTime = Time.time + _randomlyTriggerTimeRange.RandomRange();

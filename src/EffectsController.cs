@@ -26,6 +26,7 @@ public class EffectsController : MonoBehaviour
 		else
 		{
 			Object.Destroy(this);
+			return;
 		}
 		if (_ambientPrefabs.Length > 0)
 		{

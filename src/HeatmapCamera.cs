@@ -74,8 +74,8 @@ public class HeatmapCamera : MonoBehaviour
         }
 
         //Convert points to plot onto thermal map
-        int width = Screen.width;
-        int height = Screen.height;
+        int width = _trackedData.GetLength(0);
+        int height = _trackedData.GetLength(1);
         int length = points.Count;
         // Walks the points from last to first.
         while (--length > -1)
@@ -137,8 +137,8 @@ public class HeatmapCamera : MonoBehaviour
     public Texture2D GetHeatmap()
     {
         //Base data
-        int width = Screen.width;
-        int height = Screen.height;
+        int width = _trackedData.GetLength(0);
+        int height = _trackedData.GetLength(1);
 
         //Iterate data
         for (int x = 0; x < width; x++)

@@ -59,7 +59,7 @@ public class HeroPropGrowsFaceOnInteractableClick : MonoBehaviour  {
     private bool _alive;
     public bool IsAlive { get { return _alive; } }
 	private void OnValidate() {
-        _interactable.Model = (_propTransform != null)? _propTransform.gameObject : null;
+        if (_interactable != null) _interactable.Model = (_propTransform != null)? _propTransform.gameObject : null;
     }
 
     private void Awake() {

@@ -52,7 +52,8 @@ public class InteractablePreviews : MonoBehaviour
     IEnumerator AssignSparklesCoroutine(Interactable i, ParticleSystem p)
     {
         p.transform.parent = i.transform;
-        p.transform.localPosition = p.transform.localEulerAngles = p.transform.localScale = Vector3.one;
+        p.transform.localPosition = p.transform.localEulerAngles = Vector3.zero;
+        p.transform.localScale = Vector3.one;
         p.gameObject.SetActive(true);
         ParticleSystem.EmissionModule mod = p.emission;
         mod.enabled = true;

@@ -62,6 +62,6 @@ public static class ListExt {
     }
 
     private static string ni<T> (T t) {
-        return t.ToString();
+        return t != null ? t.ToString() : "null";
     }
 }

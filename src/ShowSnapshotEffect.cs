@@ -46,6 +46,7 @@ public class ShowSnapshotEffect : MonoBehaviour
         _frame.DOScale(Vector3.zero, kDuration).SetDelay(delay).SetEase(Ease.InBack).OnComplete(
             delegate
             {
+                Destroy(_image.texture);
                 Destroy(gameObject);
             }
         );

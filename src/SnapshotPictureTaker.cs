@@ -122,6 +122,7 @@ public class SnapshotPictureTaker : MonoBehaviour
 		string thumbnailPath = SaveImageToSnapshotFolder( thumbnail,
 			thumbnailFilename,
 			quality );
+		Destroy( thumbnail );
 
 		// Encoding and writing the full-size image is deferred, so this method returns before that
 		// file exists.
@@ -130,6 +131,7 @@ public class SnapshotPictureTaker : MonoBehaviour
 			string snapshotPath = SaveImageToSnapshotFolder( snapshot,
 				snaphotFilename,
 				quality );
+			Destroy( snapshot );
 			NativeGallery.SaveImageToGallery( snapshotPath, "Summer Camp Island", snaphotFilename, delegate( string error )
 			{
 				// The local copy is deleted whether the gallery save succeeded or failed.

@@ -1,9 +1,9 @@
 /*
  * Records a video of a camera's view through NatCorder's Replay between a start and a stop game
  * event. A countdown in Update stops the recording by itself after a timeout. When Replay reports
- * the finished file, it is copied to the device gallery and the local file is deleted in the
- * gallery callback. The stop event is then raised again, along with an event carrying the video
- * path. The frame size is capped at a maximum resolution while keeping the camera's aspect ratio.
+ * the finished file, the stop event is raised again, along with an event carrying the video path;
+ * the file is then copied to the device gallery and the local file is deleted in the gallery
+ * callback. The frame size is capped at a maximum resolution while keeping the camera's aspect ratio.
  */
 using System.IO;
 using NatCorderU.Core;
@@ -96,6 +96,14 @@ public class SnapshotVideoTaker : MonoBehaviour
 	{
 		Debug.Log( "[SnapshotVideoTaker] Stop recording video: " + path );
 		
+		// Re-raising the stop event tells other listeners that recording ended, even after a
+		// timeout; this component's own handler returns early because _isRecording is already
+		// false.
+		_onStopRecording.Raise( this );
+		// The path sent here is the same file that the gallery callback deletes, so listeners hear
+		// of it before the gallery save.
+		_raiseVideoRecorded.Raise( this, new SnapshotVideoData { VideoPath = path } );
+
 		string videoName = Path.GetFileName(path);
 		NativeGallery.SaveVideoToGallery(path, "Summer Camp Island", videoName,
 			delegate(string error)
@@ -106,13 +114,6 @@ public class SnapshotVideoTaker : MonoBehaviour
 				if( error != null )
 					Debug.LogError( error );
 			});
-		
-		// Re-raising the stop event tells other listeners that recording ended, even after a
-		// timeout; this component's own handler returns early because _isRecording is already
-		// false.
-		_onStopRecording.Raise( this );
-		// The path sent here is the same file that the gallery callback deletes.
-		_raiseVideoRecorded.Raise( this, new SnapshotVideoData { VideoPath = path } );
 	}
 
 	[System.Serializable]

@@ -137,7 +137,7 @@ public static class TransformExt {
         // Starting from the parent leaves the transform's own name out of the path.
         var cur = transform.parent;
 
-        if (cur == null) {
+        if (cur == null || cur == parent) {
             return string.Empty;
         }
 

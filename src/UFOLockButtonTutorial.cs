@@ -101,8 +101,8 @@ public class UFOLockButtonTutorial : MonoBehaviour
 
     void Update()
     {
-        // Taps over any UI object, including the grab button and the hints, return here, so only
-        // taps on the scene count as misses.
+        // Clicks over any UI object, including the grab button and the hints, return here, and
+        // touches over one are skipped below, so only taps on the scene count as misses.
         if (EventSystem.current.IsPointerOverGameObject())
             return;
 
@@ -122,7 +122,8 @@ public class UFOLockButtonTutorial : MonoBehaviour
         // Several touches that begin in the same frame still count as a single tap.
         for (int i = 0; i < Input.touchCount; i++)
         {
-            if (Input.GetTouch(i).phase == TouchPhase.Began)
+            if (Input.GetTouch(i).phase == TouchPhase.Began &&
+                !EventSystem.current.IsPointerOverGameObject(Input.GetTouch(i).fingerId))
             {
                 OnReticleTap(default(UIEventRaiseData));
                 return;

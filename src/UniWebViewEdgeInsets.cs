@@ -61,9 +61,8 @@ public class UniWebViewEdgeInsets
 	/// <param name='inset2'></param>
 	public static bool operator == (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2)
 	{
-		// Calls Equals on the left operand, so that operand must not be null; a non-null left
-		// operand compared with null gives false.
-		return inset1.Equals(inset2);
+		// Two nulls are equal, one null is not, and otherwise the left operand's Equals decides.
+		return Equals(inset1, inset2);
 	}
 
 	/// <summary>
@@ -73,7 +72,7 @@ public class UniWebViewEdgeInsets
 	/// <param name='inset2'></param>
 	public static bool operator != (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2)
 	{
-		return !inset1.Equals(inset2);
+		return !Equals(inset1, inset2);
 	}
 
 	/// <summary>

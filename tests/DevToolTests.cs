@@ -109,7 +109,7 @@ public class DevToolTests : GameTest
 	}
 
 	[Fact]
-	public void TheHeatmapWarmsTheScreenAroundEachTrackableUntilItStops()
+	public void TheHeatmapWarmsTheScreenAroundEachTrackableUntilItStopsAndKeepsItsSizeWhenTheScreenGrows()
 	{
 		StandIn.SetScreen(40, 40, 100f);
 		Transform ball = null;
@@ -127,6 +127,8 @@ public class DevToolTests : GameTest
 			heatmapCamera = Kit.Add<HeatmapCamera>(Kit.Go("HeatmapCamera", heatmap.transform, typeof(Camera)), "_image", view);
 		});
 		StandIn.Run(0.1f);
+		StandIn.SetScreen(80, 80, 100f);
+		StandIn.Frame();
 		heatmapCamera.StopRecording();
 		ball.position = new Vector3(1f, 1f, 5f);
 		StandIn.Run(0.1f);

@@ -201,10 +201,10 @@ public class InteractionTests : GameTest
 		Assert.Equal(StandIn.AudioPlayed.Count(id => id.StartsWith("piano_note_")), Statistic("FloorPianoKeys"));
 	}
 
-	// A finger tapping the scene, away from the UI.
-	private static void TapScene()
+	// A finger tapping the scene, away from the UI, or the given point.
+	private static void TapScene(Vector2? at = null)
 	{
-		StandIn.Touches(StandIn.MakeTouch(0, new Vector2(540f, 1300f), TouchPhase.Began));
+		StandIn.Touches(StandIn.MakeTouch(0, at ?? new Vector2(540f, 1300f), TouchPhase.Began));
 		StandIn.Frame();
 	}
 
@@ -254,10 +254,11 @@ public class InteractionTests : GameTest
 		StandIn.Run(0.2f);
 		Assert.Equal(1f, lockArea.alpha);
 
-		// A tap of the button resets the missed taps; five in a row start the tutorial over.
+		// A tap of the button resets the missed taps, and a touch on the lock area is none; five in a row start the tutorial over.
 		for (int i = 0; i < 4; i++) TapScene();
 		StandIn.Click(root.Find("HoldButton").gameObject);
 		for (int i = 0; i < 4; i++) TapScene();
+		TapScene(lockArea.transform.position);
 		Assert.True(tutorial.IsTutorialFinished());
 		TapScene();
 		Assert.False(tutorial.IsTutorialFinished() || PlayerPrefs.HasKey("ufo_tutorial:button_info"));

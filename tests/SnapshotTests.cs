@@ -46,7 +46,7 @@ public class SnapshotTests : GameTest
 	}
 
 	[Fact]
-	public void APhotoTapAsksForThePermissionThenSavesTheThumbnailAndPutsThePictureInTheGallery()
+	public void APhotoTapAsksForThePermissionThenSavesTheThumbnailAndPutsThePictureInTheGalleryLettingGoOfItsTextures()
 	{
 		GameEvent photo = null;
 		GameEventSnapshot taken = null;
@@ -66,6 +66,7 @@ public class SnapshotTests : GameTest
 		Assert.Equal(AuthorizationStatus.Authorized, NativePermissionChecks.GetPhotosAuthorizationStatus());
 		Assert.True(StandIn.RunUntil(() => heard.Count > 0, 1f));
 
+		Assert.Empty(Resources.FindObjectsOfTypeAll<Texture2D>());
 		string thumbnailPath = Assert.Single(heard).ThumbnailPath;
 		Assert.Equal(Application.persistentDataPath, Path.GetDirectoryName(thumbnailPath));
 		Texture2D thumbnail = new Texture2D(2, 2);
@@ -161,7 +162,7 @@ public class SnapshotTests : GameTest
 	private Sprite _record, _stopSprite;
 	private VideoRecordingAlertDialog _recording;
 	private VideoRecordedAlertDialog _recorded;
-	private readonly List<string> _videos = new List<string>();
+	private readonly List<string> _videos = new List<string>(), _heardVideos = new List<string>();
 
 	private void BuildVideo()
 	{
@@ -181,12 +182,12 @@ public class SnapshotTests : GameTest
 			Kit.Set(_recording, "_recPulse1", Image("Pulse1", _recording.gameObject), "_recPulse2", Image("Pulse2", _recording.gameObject));
 			_recorded = Dialog<VideoRecordedAlertDialog>("_onVideoRecorded", _stop);
 		});
-		videoRecorded.AddAction(_videoButton, (sender, data) => _videos.Add(data.VideoPath));
+		videoRecorded.AddAction(_videoButton, (sender, data) => { _videos.Add(data.VideoPath); _heardVideos.Add(File.ReadAllText(data.VideoPath)); });
 		StandIn.Frame();
 	}
 
 	[Fact]
-	public void TwoVideoTapsRecordWithACountdownAndPutTheVideoInTheGallery()
+	public void TwoVideoTapsRecordWithACountdownHandTheVideoOnAndPutItInTheGallery()
 	{
 		BuildVideo();
 
@@ -205,6 +206,7 @@ public class SnapshotTests : GameTest
 		string saved = Assert.Single(Directory.GetFiles(Album));
 		Assert.Equal(Path.GetFileName(Assert.Single(_videos)), Path.GetFileName(saved));
 		Assert.Contains("height=720", File.ReadAllText(saved));
+		Assert.Equal(File.ReadAllText(saved), Assert.Single(_heardVideos));
 		Assert.False(File.Exists(_videos[0]));
 		StandIn.Run(1f);
 		Assert.False(_recording.IsOpen);

@@ -12,6 +12,8 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> s_GameObjects = new List<GameObject>();
 		internal static readonly List<ScriptableObject> s_Assets = new List<ScriptableObject>();
+		// Loaded textures, until destroyed: Resources.FindObjectsOfTypeAll lists them, as Unity's does.
+		internal static readonly List<Texture> s_Textures = new List<Texture>();
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		private static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
@@ -62,6 +64,10 @@ namespace UnityEngine
 			if (typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Object))
 			{
 				foreach (ScriptableObject so in s_Assets.ToList()) if (!so.m_Destroyed && type.IsInstanceOfType(so)) yield return so;
+			}
+			if (includeInactiveAndAssets && (typeof(Texture).IsAssignableFrom(type) || type == typeof(Object)))
+			{
+				foreach (Texture t in s_Textures.ToList()) if (!t.m_Destroyed && type.IsInstanceOfType(t)) yield return t;
 			}
 			foreach (GameObject go in s_GameObjects.ToList())
 			{
@@ -374,7 +380,11 @@ namespace UnityEngine
 				so.m_Destroyed = true;
 				s_Assets.Remove(so);
 			}
-			else obj.m_Destroyed = true;
+			else
+			{
+				obj.m_Destroyed = true;
+				s_Textures.Remove(obj as Texture);
+			}
 		}
 
 		private static void DestroyHierarchy(GameObject go)
@@ -455,6 +465,7 @@ namespace UnityEngine
 			foreach (ScriptableObject so in s_Assets.ToList()) DestroyNow(so);
 			s_GameObjects.Clear();
 			s_Assets.Clear();
+			s_Textures.Clear();
 			s_Behaviours.Clear();
 			s_Coroutines.Clear();
 			s_DestroyQueue.Clear();
