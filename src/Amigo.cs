@@ -211,7 +211,7 @@ public class Amigo : MonoBehaviour
 		var audio = AudioController.Play("AmigoGreet", transform.position, transform);
 		audio.pitch = _pitch;
 		Animate(Animations.Talk);
-		_stateDuration = audio.clipLength;
+		_stateDuration = audio.clipLength / audio.pitch;
 	}
 	
 	public void DoParrot(AudioClip recordedAudio, Transform targetTransform, bool pitch = false)
@@ -222,7 +222,7 @@ public class Amigo : MonoBehaviour
 		// Unpitched playback resets the source to normal speed, undoing any earlier pitched call.
 		if(pitch) _audioSource.pitch = _pitch;
 		else _audioSource.pitch = 1;
-		_stateDuration = _audioSource.clip.length;
+		_stateDuration = _audioSource.clip.length / _audioSource.pitch;
 		_audioSource.Play();
 		Animate(Animations.Talk);
 		GetComponentInParent<AmigoLookAt>().Target = targetTransform;

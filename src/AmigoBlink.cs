@@ -87,6 +87,6 @@ public class AmigoBlink : MonoBehaviour
 			item.SetSprite(item.StartSprite);
 		}
 
-		StartCoroutine(BlinkCoroutine());
+		_blinkCoroutine = StartCoroutine(BlinkCoroutine());
 	}
 }

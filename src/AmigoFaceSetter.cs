@@ -43,8 +43,8 @@ public class AmigoFaceSetter : MonoBehaviour
 	void OnEnable()
 	{
 		// Random.Range with int arguments excludes the upper bound, so with four presets the index
-		// is 1, 2 or 3 and the first element is never picked.
-		SetupFace(_faceConfigs[Random.Range(1, _faceConfigs.Length)]);
+		// is 0, 1, 2 or 3.
+		SetupFace(_faceConfigs[Random.Range(0, _faceConfigs.Length)]);
 	}
 
 	private void SetupFace(AmigoFaceConfiguration f)

@@ -232,7 +232,7 @@ public class MicController : MonoSingleton<MicController> {
 
             float[] data = new float[512];
             // Reads the 512 samples that end just before the current write position.
-            int offset = lastPosition - 513;
+            int offset = lastPosition - 512;
 
             mAudioClip.GetData (data, offset);
             float sample = GetVolume (data);

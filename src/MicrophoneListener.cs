@@ -99,7 +99,7 @@ public class MicrophoneListener : MonoBehaviour
                 _recording.GetData(samples, bFirstBlock ? 0 : midPoint);
 
                 AudioSource micAudioToSend = _audio = _audio ?? gameObject.AddComponent<AudioSource>();
-                micAudioToSend.clip = AudioClip.Create("Recording", midPoint, _recording.channels, _recordingHZ, false);
+                micAudioToSend.clip = micAudioToSend.clip ?? AudioClip.Create("Recording", midPoint, _recording.channels, _recordingHZ, false);
                 micAudioToSend.clip.SetData(samples, 0);
 
                 bFirstBlock = !bFirstBlock;

@@ -72,6 +72,10 @@ public class MusicalMatesActionButton : MonoBehaviour
 
     private void OnDestroy()
     {
+        _editModeStart.RemoveAction(this, OnEditModeStart);
+        _editModeStop.RemoveAction(this, OnEditModeStop);
+        _radialMenu.OnSelectedChanged -= _radialMenu_OnSelectedChanged;
+
         _actionButton = null;
         _radialMenu = null;
 

@@ -48,6 +48,7 @@ public class MusicalMatesRadialMenu : MonoBehaviour
     private void Start()
     {
         SetButtons();
+        _enabled = _enabledOnStart;
 
         if (_placeButton)
         {

@@ -40,7 +40,7 @@ public class AmigosTests : GameTest
 		Assert.True(GameObject.Find("NothingState") && !GameObject.Find("SpawningState"));
 		AmigoFaceConfiguration[] faces = Resources.FindObjectsOfTypeAll<AmigoFaceConfiguration>();
 		SpriteRenderer leftEye = first.transform.Find("Root/FacePivot/LeftEye").GetComponent<SpriteRenderer>();
-		Assert.Contains(leftEye.sprite, faces.Where(f => f.name != "AmigoFace0").Select(f => f.LeftEyeSprite));
+		Assert.Contains(leftEye.sprite, faces.Select(f => f.LeftEyeSprite));
 		Assert.True(StandIn.RunUntil(() => leftEye.sprite.name.StartsWith("Blink"), 6f));
 		Assert.True(StandIn.RunUntil(() => leftEye.sprite.name.StartsWith("Eye"), 1f));
 		Assert.NotEqual(Vector3.zero, leftEye.transform.Find("Iris").localPosition);
@@ -59,6 +59,11 @@ public class AmigosTests : GameTest
 		Press("CancelButton");
 		StandIn.Frame();
 		Assert.True(GameObject.Find("NothingState") && !GameObject.Find("SpawningState"));
+
+		// A prefab with a single face preset wears that one.
+		GameObject prefab = (GameObject)typeof(AmigoGameFlow).GetField("_amigoPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Flow);
+		StandIn.Set(prefab.GetComponent<AmigoFaceSetter>(), "_faceConfigs", faces.Where(f => f.name == "AmigoFace0").ToArray());
+		Assert.Equal("Mouth0", Spawn(80f).transform.Find("Root/FacePivot/Mouth").GetComponent<SpriteRenderer>().sprite.name);
 	}
 
 	// A short tap of a finger on a screen point.
@@ -216,14 +221,17 @@ public class AmigosTests : GameTest
 		float[] voice = Enumerable.Range(0, 44100).Select(i => 0.1f + i / 100000f).ToArray();
 		StandIn.FeedMicrophone("Headset", voice);
 		StandIn.FeedMicrophone("Built-in Microphone", voice);
-		StandIn.Run(1.1f);
+		StandIn.Run(0.6f);
+		AudioClip clip = listener.RecordedAudio.clip;
+		StandIn.Run(0.5f);
 		StandIn.PointerUp(record);
 		Assert.False(Microphone.IsRecording("Headset"));
 		StandIn.Run(1f);
 		Assert.Equal(triggers, StandIn.Triggers(amigo.GetComponent<Animator>()).Count);
 		Assert.Equal(new[] { "Recording State: Recording", "Recording State: Idle" }, StandIn.Logs.Where(l => l.StartsWith("Recording State")));
 
-		// The last half of the one-second buffer that the listener copied.
+		// The last half of the one-second buffer that the listener copied, into the clip that took the first.
+		Assert.Same(clip, listener.RecordedAudio.clip);
 		float[] recorded = new float[22050];
 		listener.RecordedAudio.clip.GetData(recorded, 0);
 		Assert.Equal(voice.Skip(22050), recorded);

@@ -26,6 +26,11 @@ namespace MusicalMates {
 		}
 
 		private void OnDestroy() {
+			if (_fileSlotsController && _fileSlotsController.NotesPlayer) {
+				for (int i = 0; i < _fileSlotsController.NotesPlayer.NoteGrids.Length; i++) {
+					_fileSlotsController.NotesPlayer.NoteGrids[i].OnGridUpdated -= _fileSlotsController_NotesGrid_OnGridUpdated;
+				}
+			}
 			_fileSlotsController = null;
 			_clearButton = null;
 			_saveButton = null;

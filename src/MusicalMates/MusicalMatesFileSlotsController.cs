@@ -40,6 +40,11 @@ namespace MusicalMates {
 			OnFileSlotSaved = null;
 			OnFileSlotLoaded = null;
 
+			if (_notesPlayer) {
+				for (int i = 0; i < _notesPlayer.NoteGrids.Length; i++) {
+					_notesPlayer.NoteGrids[i].OnGridUpdated -= _notesPlayerNoteGrid_OnGridUpdated;
+				}
+			}
 			_notesPlayer = null;
 			_saveFileSlotAction.RemoveAction(this, GameEvent_SaveFileSlot);
 			_saveFileSlotAction = null;

@@ -24,6 +24,10 @@ namespace MusicalMates {
 		}
 
 		private void OnDestroy() {
+			if (_notesPlayer) {
+				_notesPlayer.NoteGrids[_notesGridIndex].OnGridUpdated -= NotesGrid_OnGridUpdated;
+				_notesPlayer.OnPlayNote -= _notesPlayer_OnPlayNote;
+			}
 			_notesPlayer = null;
 			_cellsContainer = null;
 			_cells = null;

@@ -21,6 +21,9 @@ namespace MusicalMates {
 		}
 
 		private void OnDestroy() {
+			if (_raycaster) {
+				_raycaster.OnInteractableRaycast -= _raycaster_OnInteractableRaycast;
+			}
 			_raycaster = null;
 			_currentSelectedCell = null;
 			_editModeStart = null;

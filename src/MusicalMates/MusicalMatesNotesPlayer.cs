@@ -122,6 +122,12 @@ namespace MusicalMates
             OnBeat = null;
             OnPlayNote = null;
 
+            _metronome.OnTick -= _metronome_OnTick;
+            for ( int index = 0; index < _noteGrids.Length; index++ )
+            {
+                _noteGrids[index].OnGridUpdated -= MusicalMatesNotesPlayer_OnGridUpdated;
+            }
+
             _metronome = null;
             _noteGrids = null;
 
