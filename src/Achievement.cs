@@ -247,7 +247,7 @@ public class Achievement : ScriptableObject, IAchievementSerializable
 		// store achievement information, that are independent of config file!
 		dict.Add("IsAchieved", this.IsAchieved.ToString() );
 		dict.Add("IsNew", this.IsNew.ToString() );
-		dict.Add("AchievedDateTime", this.AchievedDateTime.ToString() );
+		dict.Add("AchievedDateTime", this.AchievedDateTime.ToString( "o", System.Globalization.CultureInfo.InvariantCulture ) );
 		
 		//	return the completely filled dictionary
 		return dict;
@@ -269,7 +269,7 @@ public class Achievement : ScriptableObject, IAchievementSerializable
 
 		if (dict.TryGetValue("AchievedDateTime", out val ) )
 		{
-			this.AchievedDateTime = System.DateTime.Parse( val );
+			this.AchievedDateTime = System.DateTime.Parse( val, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind );
 		}
 	}
 	

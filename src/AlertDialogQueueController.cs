@@ -70,6 +70,12 @@ public class AlertDialogQueueController : MonoBehaviour, IAlertDialogQueue
         }
     }
 
+    private void OnEnable()
+    {
+        // A controller that starts disabled sets up its queues once it is enabled.
+        if (_queues == null) Awake();
+    }
+
     private void OnDestroy()
     {
         for (int i = 0; i < _dialogGroups.Length; i++)
@@ -136,7 +142,10 @@ public class AlertDialogQueueController : MonoBehaviour, IAlertDialogQueue
 				{
 			        for (int j = _dialogGroups[i].Dialogs.Length - 1; j >= 0; j--)
 			        {
-				        _dialogGroups[i].Dialogs[j].CloseSelf();
+				        if (_dialogGroups[i].Dialogs[j])
+				        {
+					        _dialogGroups[i].Dialogs[j].CloseSelf();
+				        }
 			        }
 				}
 		        _queues[i].Add(queueItem);

@@ -57,7 +57,8 @@ public class UIHierarchyRoot : MonoBehaviour
             }
 
             _isActive = false;
-            _UIDisabledRaise.Raise(this);
+            if (_UIDisabledRaise)
+                _UIDisabledRaise.Raise(this);
         }
     }
 

@@ -143,18 +143,23 @@ public class AchievementTests : GameTest
 			later = Kit.Asset<Achievement>("Later", "_statisticConditions", new[] { Condition(taps, 10) });
 			manager = Manager(new[] { tapper, later }, taps, session);
 		});
+		// The device's region changes between the save and the restart.
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		start();
 		taps.Value = 3;
 		session.Value = 4;
-		string achievedAt = tapper.AchievedDateTime.ToString();
+		System.DateTime achievedAt = tapper.AchievedDateTime;
 		tapper.MarkAsOld();
 
 		StandIn.Reset();
-		start();
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+		try { start(); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 		Assert.Equal(new[] { 3, 0 }, new[] { taps.Value, session.Value });
 		Assert.True(tapper.IsAchieved);
 		Assert.False(tapper.IsNew);
-		Assert.Equal(achievedAt, tapper.AchievedDateTime.ToString());
+		Assert.Equal(achievedAt, tapper.AchievedDateTime);
 		Assert.False(later.IsAchieved);
 
 		manager.ResetAchievements();

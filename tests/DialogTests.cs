@@ -38,6 +38,8 @@ public class DialogTests : GameTest
 		UIEvent closeSide = Kit.Asset<UIEvent>("CloseSide");
 		UIEvent enabled = Kit.Asset<UIEvent>("UIEnabled");
 		UIEvent disabled = Kit.Asset<UIEvent>("UIDisabled");
+		UIDialogEvent other = Kit.Asset<UIDialogEvent>("Other");
+		UIEvent closeOther = Kit.Asset<UIEvent>("CloseOther");
 		AchievementStatistic opens = Kit.Asset<AchievementStatistic>("MainOpens");
 		GameObject mainDialog = null, childDialog = null, sideDialog = null;
 		StandIn.Build(() =>
@@ -47,6 +49,8 @@ public class DialogTests : GameTest
 			Kit.Add<UIHierarchyRoot>(root, "_startEvents", new[] { main }, "_UIEnabledRaise", enabled, "_UIDisabledRaise", disabled);
 			Node(Node(root.transform, main, null).transform, child, closeChild);
 			Node(root.transform, side, closeSide);
+			// A second root raises only its enabled event.
+			Node(Kit.Add<UIHierarchyRoot>(Kit.UI("OtherRoot", canvas.transform), "_UIEnabledRaise", enabled).transform, other, closeOther);
 			mainDialog = Dialog("MainDialog", canvas.transform, main, typeof(DefaultDialogOpener), typeof(DefaultDialogCloser), typeof(AchievementStatOnDialogOpen));
 			Kit.Add<DefaultDialogOpener>(mainDialog, "_ignoreHierarchyUp", true);
 			Kit.Add<DefaultDialogCloser>(mainDialog, "_ignoreHierarchyDown", true);
@@ -79,6 +83,12 @@ public class DialogTests : GameTest
 		StandIn.Run(0.6f);
 		Assert.False(sideDialog.activeSelf);
 		Assert.Equal(new[] { "UIEnabled", "UIDisabled" }, heard);
+
+		other.Raise(null);
+		StandIn.Frame();
+		closeOther.Raise(null);
+		StandIn.Frame();
+		Assert.Equal(new[] { "UIEnabled", "UIDisabled", "UIEnabled" }, heard);
 	}
 
 	[Fact]
@@ -234,7 +244,7 @@ public class DialogTests : GameTest
 			Kit.Add<AlertDialogQueueController>(Kit.Go("Queue"), "_dialogGroups", new[]
 			{
 				new AlertDialogQueueController.AlertDialogGroup { Dialogs = new AlertDialog[] { first, second } },
-				new AlertDialogQueueController.AlertDialogGroup { Behaviour = AlertDialogQueueController.AlertDialogGroup.Behaviours.Override, Dialogs = new AlertDialog[] { hint, other } }
+				new AlertDialogQueueController.AlertDialogGroup { Behaviour = AlertDialogQueueController.AlertDialogGroup.Behaviours.Override, Dialogs = new AlertDialog[] { hint, null, other } }
 			});
 		});
 		StandIn.Frame();
@@ -263,13 +273,18 @@ public class DialogTests : GameTest
 	public void AlertsHeldInASceneWaitClosedUntilOpenedAndASequentialGroupOpensOneAtATime()
 	{
 		AlertBannerDialog banner = null, first = null, second = null;
+		AlertDialogQueueController queue = null;
 		StandIn.Build(() =>
 		{
 			banner = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("Banner"));
 			first = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("First"));
 			second = Banner<AlertBannerDialog>(Kit.Asset<UIDialogEvent>("Second"));
-			Kit.Add<AlertDialogQueueController>(Kit.Go("Queue"), "_dialogGroups", new[] { new AlertDialogQueueController.AlertDialogGroup { Dialogs = new AlertDialog[] { first, second } } });
+			queue = Kit.Add<AlertDialogQueueController>(Kit.Go("Queue"), "_dialogGroups", new[] { new AlertDialogQueueController.AlertDialogGroup { Dialogs = new AlertDialog[] { first, second } } });
+			queue.enabled = false;
 		});
+		StandIn.Frame();
+		// The queue starts disabled, as a scene may leave it, and is enabled later.
+		queue.enabled = true;
 		StandIn.Frame();
 		Assert.False(banner.IsOpen || first.IsOpen || second.IsOpen);
 
