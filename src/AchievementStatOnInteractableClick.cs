@@ -22,6 +22,8 @@ public class AchievementStatOnInteractableClick : MonoBehaviour
         if (!_interactable)
         {
             _interactable = GetComponent<Interactable>();
+            // OnEnable already ran without it, so it subscribes now.
+            OnEnable();
         }
 
         if (!_interactable)

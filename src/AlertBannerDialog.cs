@@ -54,7 +54,7 @@ public class AlertBannerDialog : AlertDialog
 
         //Background
         sequence.Join(_background.transform
-            .DOLocalMoveY(backgroundOffset, 0.25f)
+            .DOLocalMoveY(_backgroundY + backgroundOffset, 0.25f)
             .SetEase(Ease.InCirc));
 
         //Border

@@ -44,6 +44,11 @@ public class AudioToggleButton : MonoBehaviour
         _onIcon = null;
         _offIcon = null;
 
+        if (_activeState)
+        {
+            _activeState.OnStateChanged -= _activeState_OnStateChanged;
+        }
+
         KillAudioTween();
     }
 

@@ -56,6 +56,11 @@ public class CameraButtonsTutorial : MonoBehaviour
         _videoButton = null;
 
 		_dialogQueue = null;
+		if (_ufoLockButtonTutorial)
+		{
+			_ufoLockButtonTutorial.OnTutorialReactivated -= _ufoLockButtonTutorial_OnTutorialReactivated;
+			_ufoLockButtonTutorial.OnTutorialCompleted -= _ufoLockButtonTutorial_OnTutorialCompleted;
+		}
 		_ufoLockButtonTutorial = null;
 		_currentInfoDialog = null;
     }

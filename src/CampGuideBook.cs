@@ -143,7 +143,7 @@ public class CampGuideBook : MonoBehaviour
                 bool isAnimating = DOTween.IsTweening(GetInstanceID(), true) || DOTween.IsTweening(_animator.GetInstanceID(), true);
                 if (isAnimating) { return; }
                 
-                _overrideOnAutoOpen = _pagesDialogs[i].GetComponent<UIDialog>().Dialog;
+                _overrideOnAutoOpen = null;
                 if (_bookOpened)
                 {
                     _pagesDialogs[i].GetComponent<UIDialog>().Dialog.Raise(this);
@@ -267,7 +267,7 @@ public class CampGuideBook : MonoBehaviour
             _book.localPosition = new Vector3(0f, _campGuidePosition.y - bookHeight, 0f);
             seq.Append(_book.DOLocalMoveY(_campGuidePosition.y, 0.25f).SetEase(Ease.OutQuad));
         }
-        seq.Append(_book.DOLocalMoveY(_campGuidePosition.y, 0.25f).SetEase(Ease.OutQuad));
+        seq.Append(_book.DOLocalMoveY(_rotateBook ? _bookRotatedRef.localPosition.y : _campGuidePosition.y, 0.25f).SetEase(Ease.OutQuad));
         seq.Append(logoCg.DOFade(1f, 0.25f).SetEase(Ease.OutQuad));
 
         // This will only be caused at first time the Camp Guide Book is opened, automatically by code

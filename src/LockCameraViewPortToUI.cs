@@ -36,7 +36,7 @@ public class LockCameraViewPortToUI : MonoBehaviour {
         var vp = _camera.rect;
         // Example: a UI element at 30% of the screen height gives y 0.3 and height 0.7.
         vp.height = Mathf.Max(1 - normalizedScreenPos.y, _minHeight);
-        vp.y = normalizedScreenPos.y;
+        vp.y = 1 - vp.height;
 
         // apply viewport to camera
         if (vp.height >= _minHeight && _camera.rect.height != vp.height)

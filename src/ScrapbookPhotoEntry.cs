@@ -139,7 +139,7 @@ public class ScrapbookPhotoEntry : MonoBehaviour
         _sequence.AppendCallback(
             delegate
             {
-                _emptyPhoto.gameObject.SetActive(true);
+                _emptyPhoto.gameObject.SetActive(false);
                 thisCG.blocksRaycasts = true;
                 
                 if (onFinished != null)

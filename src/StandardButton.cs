@@ -159,8 +159,9 @@ public class StandardButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
 	public void OrientArrow(Vector2 pos) 
 	{
-		// Unsigned angle from straight up, 0 to 180; e.g. (1, 0) and (-1, 0) both give 90 degrees.
-		float angle = Vector2.Angle (pos.normalized, Vector2.up);
+		// Signed angle from straight up, counterclockwise positive; e.g. (-1, 0) gives 90 degrees and
+		// (1, 0) gives -90.
+		float angle = Vector2.SignedAngle (Vector2.up, pos.normalized);
 		_arrowImage.rectTransform.localEulerAngles = new Vector3 (0f, 0f, angle);
 	}
 
@@ -232,8 +233,8 @@ public class StandardButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     void OnButtonClick()
     {
-        // Only the serialized down event is checked here, not the OnButtonDown event.
-        if (_onButtonDown == null)
+        // Feedback already played on press when either down event has a listener.
+        if (_onButtonDown == null && OnButtonDown == null)
         {
             ShowClickFeedback();
         }
@@ -279,11 +280,13 @@ public class StandardButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
 	public void Show(bool instant)
 	{
-		// Ends any feedback run so it stops changing the button once it is shown or hidden.
+		// Ends any feedback run so it stops changing the button once it is shown or hidden, and
+		// any earlier fade so it cannot override this one.
 		if (_clickFeedbackTweenSequence != null)
 		{
 			_clickFeedbackTweenSequence.Kill(true);
 		}
+		_canvasGroup.DOKill();
 
 		if (instant)
 		{
@@ -305,6 +308,7 @@ public class StandardButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 		{
 			_clickFeedbackTweenSequence.Kill(true);
 		}
+		_canvasGroup.DOKill();
 
 		if (instant)
 		{
@@ -321,6 +325,7 @@ public class StandardButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
 	public void Interactable(bool canInteract)
 	{
+		_canvasGroup.DOKill();
 		_canvasGroup.interactable = canInteract;
 		_canvasGroup.blocksRaycasts = canInteract;
 

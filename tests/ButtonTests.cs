@@ -62,6 +62,10 @@ public class ButtonTests : GameTest
 		Assert.Equal(0f, group.alpha);
 		button.Interactable(false);
 		Assert.Equal(0.5f, group.alpha);
+		button.Hide(false);
+		button.Show(true);
+		StandIn.Run(0.3f);
+		Assert.Equal(1f, group.alpha);
 	}
 
 	private static void Press(GameObject button, float seconds)

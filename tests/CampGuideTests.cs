@@ -81,6 +81,27 @@ public class CampGuideTests : GameTest
 		Assert.Equal(new[] { "OnAutoOpen" }, heard);
 	}
 
+	[Fact]
+	public void TheBookShownWithoutAutoOpenRisesToItsRotatedPlace()
+	{
+		UIDialogEvent cover = Kit.Asset<UIDialogEvent>("Cover");
+		Transform book = null, rotated = null;
+		StandIn.Build(() =>
+		{
+			DialogTests.Node(Kit.Add<UIHierarchyRoot>(Kit.UI("Root", null)).transform, cover, null);
+			book = Kit.UI("Book", null).transform;
+			((RectTransform)book).sizeDelta = new Vector2(100f, 400f);
+			rotated = Kit.UI("Rotated", null).transform;
+			rotated.localPosition = new Vector3(0f, -100f, 0f);
+			Kit.Add<CampGuideBook>(Kit.Go("CampGuideBook"), "_book", book, "_logo", Kit.UI("Logo", null, typeof(Image)).GetComponent<Image>(),
+				"_coverDialog", Page(book, cover, null, true), "_pagesDialogs", new CampGuideBookPage[0], "_bookRotatedRef", rotated);
+		});
+		StandIn.Frame();
+		cover.Raise(null);
+		StandIn.Run(1.5f);
+		Assert.Equal(rotated.localPosition, book.localPosition);
+	}
+
 	private static AchievementStatistic Statistic(string name)
 	{
 		return Array.Find(Resources.FindObjectsOfTypeAll<AchievementStatistic>(), a => a.name == name);

@@ -69,6 +69,11 @@ public class LookAndFeelTests : GameTest
 		Near(0.3f, cam.rect.y);
 		Near(0.7f, cam.rect.height);
 		Near(48f, cam.fieldOfView);
+		// Above the minimum height's reach the viewport keeps to the screen top.
+		bar.position = new Vector3(540f, Screen.height * 0.7f, 0f);
+		StandIn.Frame();
+		Near(0.5f, cam.rect.y);
+		Near(0.5f, cam.rect.height);
 	}
 
 	private static void CheckAFXAnimationCamera()
