@@ -24,7 +24,7 @@ public class BeachPianoSequence : ScriptableObject
             return;
         }
 
-        string[] sequences = _sequenceString.Split(char.Parse(" "));
+        string[] sequences = _sequenceString.Split(new[] { char.Parse(" ") }, System.StringSplitOptions.RemoveEmptyEntries);
         var newSequence = new System.Collections.Generic.List<BeachPianoNotes>();
 
         for (int i = 0; i < sequences.Length; i++)

@@ -60,7 +60,7 @@ public class CelestialBodyNPC : MonoBehaviour
 		}
 
 		Transform oldTarget = _target;
-		while (_target == oldTarget)
+		while (_target == oldTarget && _targets.Any(t => t != oldTarget))
 		{
 			_target = _targets[Random.Range(0, _targets.Count)];
 		}

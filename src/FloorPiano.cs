@@ -67,7 +67,7 @@ public class FloorPiano : MonoBehaviour
 
     public void PlayKeyByHit(Transform t, RaycastHit hit)
     {
-        int key = Mathf.RoundToInt(hit.textureCoord.x * _keyAmount);
+        int key = Mathf.FloorToInt(hit.textureCoord.x * _keyAmount);
 
         int lastKey;
         if (!_keyLogger.TryGetValue(t, out lastKey) || lastKey != key)

@@ -51,7 +51,7 @@ public class HumanoidEyelidController : MonoBehaviour
         // Reading Renderer.materials gives this renderer its own material instances, so offsets
         // here do not change other characters.
         _mat = _eyelidRenderer.materials[_eyelidMaterialID];
-        UpdateEyelid(0);
+        UpdateEyelid(_eyelidIndex);
     }
 
     private void OnEnable()

@@ -238,7 +238,7 @@ public class IslandActivity : MonoBehaviour
         {
             if (_settings.HatsRequired.Length != 0)
             {
-                int setsRequired = Mathf.Min(_connectedNPCs.Count, _settings.HatsRequired.Length - 1);
+                int setsRequired = Mathf.Min(_connectedNPCs.Count - 1, _settings.HatsRequired.Length - 1);
                 npc.Wearables.AdjustToRequirements(_settings.HatsRequired[setsRequired]);
             }
         }

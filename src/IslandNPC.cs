@@ -630,7 +630,7 @@ public class IslandNPC : MonoBehaviour
         IslandActivity randomLegitActivity = MonoSingleton<ActivityManager>.Instance.GetRandomLegitActivity(this, _pastActivities[0]);
         if (randomLegitActivity == null)
         {
-            StartCoroutine(IdleRoutine());
+            SwitchState(IslandNPC.State.Idle, null);
         }
         else
         {

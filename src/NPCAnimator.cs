@@ -77,7 +77,10 @@ public class NPCAnimator : MonoBehaviour
 
     public void Dizzy(bool value)
     {
-        _audio.PlayVoiceLine(NPCAudio.VoiceLine.Suffering);
+        if (value)
+        {
+            _audio.PlayVoiceLine(NPCAudio.VoiceLine.Suffering);
+        }
         _animator.SetBool("bDizzy", value);
     }
 
@@ -107,13 +110,19 @@ public class NPCAnimator : MonoBehaviour
 
     public void SetTalking(bool value)
     {
-        _audio.PlayVoiceLine(NPCAudio.VoiceLine.Talking);
+        if (value)
+        {
+            _audio.PlayVoiceLine(NPCAudio.VoiceLine.Talking);
+        }
         _animator.SetBool("bTalking", value);
     }
 
     public void SetListening(bool value)
     {
-        _audio.PlayVoiceLine(NPCAudio.VoiceLine.Listening);
+        if (value)
+        {
+            _audio.PlayVoiceLine(NPCAudio.VoiceLine.Listening);
+        }
         _animator.SetBool("bListening", value);
     }
 

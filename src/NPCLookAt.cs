@@ -88,6 +88,12 @@ public class NPCLookAt : MonoBehaviour
 	{
 		MonoSingleton<DataManager>.Instance.SearchLookables(_npc.HeadJoint.position, 15f);
 
+		if (MonoSingleton<DataManager>.Instance.SearchAmount == 0)
+		{
+			SetTarget(null);
+			return;
+		}
+
 		Transform randomTransform = MonoSingleton<DataManager>.Instance.SearchResults[Random.Range(0, MonoSingleton<DataManager>.Instance.SearchAmount)].transform;
 
 		while(randomTransform == _npc.HeadJoint.transform 

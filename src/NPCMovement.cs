@@ -20,7 +20,7 @@ public class NPCMovement : MonoBehaviour
 		get{ return _agent; }
 	}
 
-	private static float _runSpeed = 3.5f;
+	private float _runSpeed = 3.5f;
 	private static float _walkSpeedModifier = 0.5f;
 
 	private IslandNPC _npcLogic;

@@ -182,6 +182,7 @@ public class NPCWearable : MonoBehaviour
 			{
 				_storedHat.TopTranform.gameObject.SetActive(true);
 				_headAttachment.DoAdd(_storedHat, _headAttachment.AttachPointsOthers[0]);
+				_storedHat = null;
 			}
 		}
 

@@ -90,14 +90,14 @@ public class OnRailsActivity : IslandActivity
         }
         else
         {
+            if(_lookAtTarget != null)
+            {
+                npc.Animation.LookAt.SetTarget(null);
+                npc.Animation.LookAt.Lock(false);
+            }
+
             if(_active)
             {
-                if(_lookAtTarget != null)
-                {
-                    npc.Animation.LookAt.SetTarget(null);
-                    npc.Animation.LookAt.Lock(false);
-                }
-
                 ResetRails();
             }
         }
@@ -174,6 +174,7 @@ public class OnRailsActivity : IslandActivity
         if(!_pathStarted)
         {
             StopCoroutine(_startRoutine);
+            SetActiveParticles(false);
             StopRailsActivity();
         }
         else

@@ -144,7 +144,7 @@ public class RandomNavigation : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
 
         //Wait for movement to end
-        while (_agent.remainingDistance >= _agent.stoppingDistance)
+        while (_agent.remainingDistance > _agent.stoppingDistance)
         {
             // The 0.5 second wait above keeps this check from reading the distance before the new
             // path is in place; the loop then polls once per frame until arrival.

@@ -212,7 +212,7 @@ public class SoftballActivity : IslandActivity
             {
                 _ballHitFX.Play();
                 AudioController.Play("SoftballHit", _ball.position);
-                DOTween.Kill(_ballTween);
+                _ballTween.Kill();
                 pos = _batterTarget.position + new Vector3(Random.Range(-_batterTargetRadius, _batterTargetRadius), 0, Random.Range(-_batterTargetRadius, _batterTargetRadius));
                 dist = Vector3.Distance(_ball.position, pos);
                 time = dist / _batterBallSpeedRange.RandomRange();
@@ -360,7 +360,7 @@ public class SoftballActivity : IslandActivity
         AudioController.Stop("SoftballOrgan");
         StopAllCoroutines();
         _softballGameCoroutine = null;
-        DOTween.Kill(_ballTween, true);
+        _ballTween?.Kill(true);
 
         ShowBall(false);
 

@@ -95,7 +95,7 @@ public class SoftballTest : MonoBehaviour
             StopCoroutine(_softballGameCoroutine);
         }
         _softballGameCoroutine = null;
-        DOTween.Kill(_ballTween, true);
+        _ballTween.Kill(true);
         ShowBall(false, true);
         _bat.gameObject.SetActive(false);
         _playerA.Animator.runtimeAnimatorController = _playerAOriginalAnimatorController;
@@ -202,7 +202,7 @@ public class SoftballTest : MonoBehaviour
             if (dist > _batterHitRange.x && dist < _batterHitRange.y)
             {
                 _ballHitFX.Play();
-                DOTween.Kill(_ballTween, false);
+                _ballTween.Kill(false);
                 pos = _batterTarget.position + 
                     new Vector3(Random.Range(-_batterTargetRadius, _batterTargetRadius), 0f, Random.Range(-_batterTargetRadius, _batterTargetRadius));
                 dist = Vector3.Distance(_ball.position, pos);

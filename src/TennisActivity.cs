@@ -107,6 +107,7 @@ public class TennisActivity : IslandActivity
         _gameInProgress = false;
         StopAllCoroutines();
         if (_ballCoroutine != null) StopCoroutine(_ballCoroutine);
+        _ballCoroutine = null;
         ShowBall(false);
         _playerA.LeaveGame();
         _playerB.LeaveGame();

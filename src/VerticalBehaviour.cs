@@ -24,7 +24,7 @@ public class VerticalBehaviour : MonoBehaviour
     private void Connect(AttachmentPoint attachmentPoint)
     {
         Setup(attachmentPoint.Attachment);
-        _active = true;
+        SetActive(_npc != null);
     }
 
     private void Disconnect()
