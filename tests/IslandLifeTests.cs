@@ -8,10 +8,11 @@ using Xunit;
 
 public class IslandLifeTests : GameTest
 {
-	// Loads and places the island, Susie's shenanigans and the abducting UFO held off (their own tests let them go).
-	public static void LoadIsland()
+	// Loads and places the island, Susie's shenanigans and the abducting UFO held off (their own tests let them go); the scene may be set before placing.
+	public static void LoadIsland(System.Action beforePlacing = null)
 	{
 		Load(IslandScene.Name);
+		beforePlacing?.Invoke();
 		PlaceIsland();
 		NPC("Susie").GetComponent<SusieShenanigans>().enabled = false;
 		Object.FindObjectOfType<AbductingUFO>().enabled = false;
@@ -38,7 +39,7 @@ public class IslandLifeTests : GameTest
 	[Fact]
 	public void NPCsSetUpIdleWalkToAnActivityJoinItsPointAndHopBackWhenTheirTimeIsUp()
 	{
-		LoadIsland();
+		LoadIsland(() => StandIn.Set(NPC("Camper3").Settings, "_agentSpeed", 2f));
 		IslandNPC npc = NPC("Camper3");
 		Assert.Equal(IslandNPC.State.Idle, npc.CurrentState);
 		Assert.Same(npc.ModelSlot, npc.Animation.Animator.transform.parent);
@@ -47,8 +48,10 @@ public class IslandLifeTests : GameTest
 		Assert.NotNull(npc.HeadJoint.GetComponent<NPCLookable>());
 		Assert.Equal(0, npc.BodyMaterialIndex);
 		Vector3 start = npc.transform.position;
+		ActivityManager.Instance.AddPrio(Activity<IslandActivity>("MerryGoRound"));
 
 		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.GoToActivity, 10f));
+		Assert.Equal(2f, npc.Movement.Agent.speed); // it runs to a priority activity at its own speed
 		Assert.True(StandIn.RunUntil(() => npc.CurrentState == IslandNPC.State.JoinedActivity, 60f));
 		IslandActivity activity = npc.CurrentActivity;
 		Assert.NotEqual(start, npc.transform.position);
@@ -101,6 +104,8 @@ public class IslandLifeTests : GameTest
 		Assert.Equal(IslandActivity.Phase.Running, conversation.CurrentPhase);
 		Assert.True(StandIn.RunUntil(() => Joined(a, conversation) && Joined(b, conversation), 10f));
 		Assert.NotSame(a.Attachment.ConnectedToPoint, b.Attachment.ConnectedToPoint);
+		Vector3[] spots = conversation.AttachmentRules.AttachPointsOthers.Select(p => p.transform.position).ToArray();
+		Assert.All(spots, s => Assert.Single(spots, o => Vector3.Distance(s, o) < 1f));
 
 		StandIn.Run(2.5f);
 		IslandNPC talker = Bool(a, "bTalking") ? a : b, listener = talker == a ? b : a;
@@ -129,6 +134,19 @@ public class IslandLifeTests : GameTest
 		Assert.True(StandIn.RunUntil(() => relax.CurrentPhase == IslandActivity.Phase.Running, 40.5f - Time.time));
 		Assert.True(Time.time >= 20f);
 		Assert.Contains(relax, ActivityManager.Instance.PrioActivities);
+	}
+
+	[Fact]
+	public void AnNPCWhoseActivityClosesOnItsWayAndFindsNoOtherGoesIdle()
+	{
+		LoadIsland();
+		IslandNPC npc = NPC("Camper3");
+		npc.UnwantedActivities = DataManager.Instance.Activities.ToArray();
+		npc.GoToActivity(Activity<GroupRelaxActivity>("CampfireRelax"));
+		StandIn.Frame();
+		GameObject.Find("Campfire").GetComponent<Interactable>().OnClicked();
+		StandIn.Run(2f); // past a look at the user, which holds the camper for 1.5 s
+		Assert.Equal(IslandNPC.State.Idle, npc.CurrentState);
 	}
 
 	[Fact]
