@@ -88,7 +88,6 @@ public class CharacterTests : GameTest
 			agent = npc.GetComponent<NavMeshAgent>();
 			animator = npc.GetComponent<Animator>();
 			agent.speed = 2f;
-			agent.stoppingDistance = 0.05f;
 			Kit.Add<RandomNavigation>(npc, "_agent", agent, "_animator", animator, "_idleTimeRange", new Vector2(0.5f, 1f));
 		});
 
@@ -103,6 +102,7 @@ public class CharacterTests : GameTest
 		Assert.True(StandIn.RunUntil(() => !animator.GetBool("bMoving"), 5f));
 		Assert.True(Vector3.Distance(agent.transform.position, first) <= 0.05f);
 		StandIn.Frame();
+		Assert.True(StandIn.RunUntil(() => agent.destination != first, 1.5f));
 
 		agent.enabled = false;
 		StandIn.Run(3f);
@@ -229,10 +229,11 @@ public class CharacterTests : GameTest
 		IslandNPC npc = null;
 		Attachment prop = null;
 		AttachmentPoint hand = null;
+		VerticalSettings lift = null;
 		StandIn.Build(() =>
 		{
 			Transform island = GameController.Instance.GameContainer.transform;
-			VerticalSettings lift = Kit.Asset<VerticalSettings>("Lift", "_liftable", true, "_maxLift", 0.5f, "_timeScale", 2f);
+			lift = Kit.Asset<VerticalSettings>("Lift", "_liftable", true, "_maxLift", 0.5f, "_timeScale", 2f);
 			GameObject body = Kit.Go("NPC", island);
 			Transform container = Kit.Go("Container", body.transform).transform;
 			hand = Kit.Add<AttachmentPoint>(Kit.Go("Hand", container));
@@ -259,6 +260,12 @@ public class CharacterTests : GameTest
 
 		prop.DisconnectFromAttachment();
 		StandIn.Frame();
+		Assert.Equal(Vector3.zero, npc.Container.localPosition);
+
+		// An NPC that may not be lifted stays on the ground with it.
+		StandIn.Set(lift, "_liftable", false);
+		prop.ConnectToAttachment(hand);
+		StandIn.Run(1f);
 		Assert.Equal(Vector3.zero, npc.Container.localPosition);
 	}
 }
