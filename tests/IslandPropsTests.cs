@@ -179,6 +179,23 @@ public class IslandPropsTests : GameTest
 	}
 
 	[Fact]
+	public void ACelestialBodyWithNoNPCsAroundKeepsLookingAtTheUser()
+	{
+		LooseInstanceARLayer arInstance = Kit.Asset<LooseInstanceARLayer>("ARLayer Instance");
+		ARLayer arLayer = null;
+		Transform sun = null;
+		StandIn.Build(() =>
+		{
+			arLayer = Kit.ARLayer();
+			Kit.AppController(arInstance, arLayer);
+			sun = Kit.Add<CelestialBodyNPC>(Kit.Go("Sun"), "_arController", arInstance, "_lookTimeMin", 0.1f, "_lookTimeMax", 0.2f, "_lookSpeed", 720f,
+				"prioActivities", new IslandActivity[0]).transform;
+		});
+		StandIn.Run(1f);
+		Assert.True(Vector3.Angle(sun.forward, arLayer.UserCamera.transform.position - sun.position) < 1f);
+	}
+
+	[Fact]
 	public void NPCsLookAtTheUserCameraNearbyAndElsewhereBlinkTalkStepAndKeepTheirShadowsBelow()
 	{
 		LoadIsland();
