@@ -26,7 +26,9 @@ public class IslandPropsTests : GameTest
 		Assert.Same(sailorCap.TypeSettings.PrefferedActivity, sailor.Wearables.PreferredActivity);
 		Assert.True(StandIn.RunUntil(() => sailor.CurrentActivity && sailor.CurrentActivity.name == "BoatRide", 12f));
 
+		// The dirt pit's first player is dressed in its first set.
 		IslandActivity dirt = Activity<IslandActivity>("PlayInTheDirt");
+		StandIn.Set(dirt.Settings, "_hatsRequired", new[] { dirt.Settings.HatsRequired[0], Hat("PitcherCap").TypeSettings });
 		digger.Wearables.GiveHat(partyHat);
 		digger.GoToActivity(dirt);
 		Assert.True(StandIn.RunUntil(() => Joined(digger, dirt), 20f));
@@ -37,6 +39,15 @@ public class IslandPropsTests : GameTest
 		Assert.True(partyHat.gameObject.activeInHierarchy);
 		Assert.Same(partyHat, digger.Wearables.CurrentHat);
 		Assert.False(Wears(digger, "SandHat") || Bool(digger, "bHoldingObject"));
+		// Its hat taken away, it comes back in the pit's costume without it.
+		partyHat.GetComponent<Interactable>().GetGrabbed();
+		partyHat.GetComponent<Interactable>().HasBeenReleased(false);
+		Assert.True(StandIn.RunUntil(() => digger.CurrentState == IslandNPC.State.Idle, 2f));
+		digger.GoToActivity(dirt);
+		Assert.True(StandIn.RunUntil(() => Joined(digger, dirt), 20f));
+		Assert.True(StandIn.RunUntil(() => !Joined(digger, dirt), 15f));
+		StandIn.Frame();
+		Assert.Null(digger.Wearables.CurrentHat);
 
 		WearableAttachment cap = Hat("PitcherCap");
 		AttachmentPoint hook = cap.ConnectedToPoint;
