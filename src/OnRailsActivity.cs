@@ -90,14 +90,14 @@ public class OnRailsActivity : IslandActivity
         }
         else
         {
-            if(_lookAtTarget != null)
-            {
-                npc.Animation.LookAt.SetTarget(null);
-                npc.Animation.LookAt.Lock(false);
-            }
-
             if(_active)
             {
+                if(_lookAtTarget != null)
+                {
+                    npc.Animation.LookAt.SetTarget(null);
+                    npc.Animation.LookAt.Lock(false);
+                }
+
                 ResetRails();
             }
         }

@@ -224,6 +224,12 @@ public class IslandLifeTests : GameTest
 		SlideActivity slide = Activity<SlideActivity>("Slide");
 		Transform boatVehicle = boat.transform.Find("Vehicle"), slideVehicle = slide.transform.Find("Vehicle");
 		Vector3 slideStart = slideVehicle.position;
+		ParticleSystem wake = null;
+		StandIn.Build(() =>
+		{
+			wake = Kit.Go("Wake", boat.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			Kit.Set(boat, "_activeParticles", new[] { wake });
+		});
 		PlaceIsland();
 		IslandNPC rider = NPC("Camper6"), slider = NPC("Camper5");
 		rider.GoToActivity(boat);
@@ -249,6 +255,14 @@ public class IslandLifeTests : GameTest
 		Assert.True(StandIn.RunUntil(() => !Joined(rider, boat), 8f));
 		Assert.Contains("tCheer", Triggers(rider));
 		Assert.Equal(IslandActivity.Phase.Available, boat.CurrentPhase);
+		// A rider pulled off before the boat sets off stops its wake.
+		Assert.True(StandIn.RunUntil(() => rider.CurrentState == IslandNPC.State.Idle, 2f));
+		rider.GoToActivity(boat);
+		Assert.True(StandIn.RunUntil(() => Joined(rider, boat), 20f));
+		Assert.True(wake.emission.enabled);
+		rider.Interactable.GetGrabbed();
+		StandIn.Frame();
+		Assert.False(wake.emission.enabled);
 	}
 
 	[Fact]
