@@ -194,10 +194,12 @@ public class InteractionTests : GameTest
 		Assert.Same(hat.GetComponent<WearableAttachment>(), wearer.Wearables.CurrentHat);
 		Assert.Equal(1, Statistic("PartyHatPlacedByUser"));
 
+		// Set down on the right half of the first key, it plays that key's note.
 		IslandNPC player = NPC("Camper6");
-		ReleaseAt(Grab(player.Interactable), Island.Find("FloorPiano").position);
+		ReleaseAt(Grab(player.Interactable), Island.Find("FloorPiano").position + new Vector3(-3.3f, 0f, 0f));
 		Assert.Equal(1, Statistic("FloorPianoNPCs"));
 		Assert.True(Statistic("FloorPianoKeys") > 0);
+		Assert.Equal("piano_note_1", StandIn.AudioPlayed.First(id => id.StartsWith("piano_note_")));
 		Assert.Equal(StandIn.AudioPlayed.Count(id => id.StartsWith("piano_note_")), Statistic("FloorPianoKeys"));
 	}
 
