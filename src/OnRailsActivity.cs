@@ -174,6 +174,7 @@ public class OnRailsActivity : IslandActivity
         if(!_pathStarted)
         {
             StopCoroutine(_startRoutine);
+            SetActiveParticles(false);
             StopRailsActivity();
         }
         else

@@ -26,7 +26,9 @@ public class IslandPropsTests : GameTest
 		Assert.Same(sailorCap.TypeSettings.PrefferedActivity, sailor.Wearables.PreferredActivity);
 		Assert.True(StandIn.RunUntil(() => sailor.CurrentActivity && sailor.CurrentActivity.name == "BoatRide", 12f));
 
+		// The dirt pit's first player is dressed in its first set.
 		IslandActivity dirt = Activity<IslandActivity>("PlayInTheDirt");
+		StandIn.Set(dirt.Settings, "_hatsRequired", new[] { dirt.Settings.HatsRequired[0], Hat("PitcherCap").TypeSettings });
 		digger.Wearables.GiveHat(partyHat);
 		digger.GoToActivity(dirt);
 		Assert.True(StandIn.RunUntil(() => Joined(digger, dirt), 20f));
@@ -37,6 +39,15 @@ public class IslandPropsTests : GameTest
 		Assert.True(partyHat.gameObject.activeInHierarchy);
 		Assert.Same(partyHat, digger.Wearables.CurrentHat);
 		Assert.False(Wears(digger, "SandHat") || Bool(digger, "bHoldingObject"));
+		// Its hat taken away, it comes back in the pit's costume without it.
+		partyHat.GetComponent<Interactable>().GetGrabbed();
+		partyHat.GetComponent<Interactable>().HasBeenReleased(false);
+		Assert.True(StandIn.RunUntil(() => digger.CurrentState == IslandNPC.State.Idle, 2f));
+		digger.GoToActivity(dirt);
+		Assert.True(StandIn.RunUntil(() => Joined(digger, dirt), 20f));
+		Assert.True(StandIn.RunUntil(() => !Joined(digger, dirt), 15f));
+		StandIn.Frame();
+		Assert.Null(digger.Wearables.CurrentHat);
 
 		WearableAttachment cap = Hat("PitcherCap");
 		AttachmentPoint hook = cap.ConnectedToPoint;
@@ -176,6 +187,23 @@ public class IslandPropsTests : GameTest
 		Transform sun = Island.Find("Sun");
 		Assert.True(StandIn.RunUntil(() => player.CurrentActivity == Activity<IslandActivity>("Tennis"), 12f));
 		Assert.True(StandIn.RunUntil(() => Vector3.Angle(sun.forward, player.transform.position - sun.position) < 1f, 8f));
+	}
+
+	[Fact]
+	public void ACelestialBodyWithNoNPCsAroundKeepsLookingAtTheUser()
+	{
+		LooseInstanceARLayer arInstance = Kit.Asset<LooseInstanceARLayer>("ARLayer Instance");
+		ARLayer arLayer = null;
+		Transform sun = null;
+		StandIn.Build(() =>
+		{
+			arLayer = Kit.ARLayer();
+			Kit.AppController(arInstance, arLayer);
+			sun = Kit.Add<CelestialBodyNPC>(Kit.Go("Sun"), "_arController", arInstance, "_lookTimeMin", 0.1f, "_lookTimeMax", 0.2f, "_lookSpeed", 720f,
+				"prioActivities", new IslandActivity[0]).transform;
+		});
+		StandIn.Run(1f);
+		Assert.True(Vector3.Angle(sun.forward, arLayer.UserCamera.transform.position - sun.position) < 1f);
 	}
 
 	[Fact]
