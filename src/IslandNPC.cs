@@ -296,8 +296,8 @@ public class IslandNPC : MonoBehaviour
     public void Setup()
     {
         _animation.Setup(this);
-        FindParent("SKL_Ankle", _modelSlot, ref _footLeft);
-        FindParent("SKR_Ankle", _modelSlot, ref _footRight);
+        FindDescendant("SKL_Ankle", _modelSlot, ref _footLeft);
+        FindDescendant("SKR_Ankle", _modelSlot, ref _footRight);
         _movement.Setup(this);
         _wearables.Setup(this);
         _npcParent = transform.parent;
@@ -318,22 +318,22 @@ public class IslandNPC : MonoBehaviour
                 _eyeLids.Setup(_renderer.materials[i]);
             }
         }
-        FindParent("SKL_UpperLeg", _modelSlot, ref _legLeft);
-        FindParent("SKR_UpperLeg", _modelSlot, ref _legRight);
-        FindParent("SKL_Hand", _modelSlot, ref _handLeft);
-        FindParent("SKR_Hand", _modelSlot, ref _handRight);
-        FindParent("SK_Head", _modelSlot, ref _headJoint);
+        FindDescendant("SKL_UpperLeg", _modelSlot, ref _legLeft);
+        FindDescendant("SKR_UpperLeg", _modelSlot, ref _legRight);
+        FindDescendant("SKL_Hand", _modelSlot, ref _handLeft);
+        FindDescendant("SKR_Hand", _modelSlot, ref _handRight);
+        FindDescendant("SK_Head", _modelSlot, ref _headJoint);
         if (_settings.AudioSettings != null)
         {
             _audio.Setup(_settings.AudioSettings, _headJoint);
         }
         _headJoint.gameObject.AddComponent<NPCLookable>();
         _interactable.Highlight(false, true);
-        _wearables.OnWearableGiven += new Action(WearableGiven);
-        _wearables.OnWearableChecked += new Action(WearableChecked);
+        _wearables.OnWearableGiven += WearableGiven;
+        _wearables.OnWearableChecked += WearableChecked;
         if (_startActivities == null || _startActivities.Length == 0)
         {
-            SwitchState(IslandNPC.State.Idle, null);
+            SwitchState(State.Idle, null);
         }
         else
         {
@@ -345,7 +345,7 @@ public class IslandNPC : MonoBehaviour
             }
             else
             {
-                SwitchState(IslandNPC.State.Idle, null);
+                SwitchState(State.Idle, null);
             }
         }
         _initialized = true;
@@ -401,27 +401,27 @@ public class IslandNPC : MonoBehaviour
         _currentState = state;
         switch (_currentState)
         {
-            case IslandNPC.State.Idle:
+            case State.Idle:
                 IdleEnter();
                 EnableVerticalBehaviour(true);
                 break;
-            case IslandNPC.State.GoToActivity:
+            case State.GoToActivity:
                 _currentActivity = activity;
                 _movement.GoToActivity(activity);
                 EnableVerticalBehaviour(true);
                 break;
-            case IslandNPC.State.Grabbed:
+            case State.Grabbed:
                 _movement.Stop(false);
                 EnableVerticalBehaviour(false);
                 break;
-            case IslandNPC.State.JoinedActivity:
+            case State.JoinedActivity:
                 _currentActivity = activity;
                 _pastActivities[1] = _pastActivities[0];
                 _pastActivities[0] = _currentActivity;
                 _animation.JoinActivity(activityTrigger, activityBoolean);
                 EnableVerticalBehaviour(false);
                 break;
-            case IslandNPC.State.LeavingActivity:
+            case State.LeavingActivity:
                 _movement.ReturnAgentToPreActivity(spot);
                 break;
         }
@@ -435,14 +435,14 @@ public class IslandNPC : MonoBehaviour
         }
         else
         {
-            SwitchState(IslandNPC.State.Idle, null);
+            SwitchState(State.Idle, null);
         }
     }
 
     private void IdleEnter()
     {
         _movement.Idle();
-        base.StartCoroutine(IdleRoutine());
+        StartCoroutine(IdleRoutine());
     }
 
     private IEnumerator IdleRoutine(float overrideTime = -1F)
@@ -459,15 +459,14 @@ public class IslandNPC : MonoBehaviour
 
     public void JoinedActivity(IslandActivity activity, bool sitting, string activityTrigger = "", string activityBoolean = "")
     {
-        _shadow.gameObject.SetActive(sitting ? false : true);
+        _shadow.gameObject.SetActive(!sitting);
         _movement.Stop(!sitting);
         _animation.JoinActivity(activityTrigger, activityBoolean);
         _animation.SittingDown(sitting);
-        SwitchState(IslandNPC.State.JoinedActivity, activity);
+        SwitchState(State.JoinedActivity, activity);
         if (!activity.Settings.HoldsNPC())
         {
-            DG.Tweening.Sequence setId = DOTween.Sequence().SetId<DG.Tweening.Sequence>(this);
-            setId.InsertCallback(activity.Settings.GetNPCDuration(), delegate ()
+            DOTween.Sequence().SetId(this).InsertCallback(activity.Settings.GetNPCDuration(), delegate ()
             {
                 activity.NPCDisconnect(this, false);
             });
@@ -487,20 +486,20 @@ public class IslandNPC : MonoBehaviour
         if (_currentActivity != null)
         {
             _currentActivity.NPCHasDisconnected(this);
-            Vector3 vector = _currentActivity.GetLeavingPoint(this);
-            vector = MonoSingleton<RaycastControl>.Instance.GetClosestNavmeshPosition(vector, 1f, true);
-            SwitchState(IslandNPC.State.LeavingActivity, null, vector);
+            Vector3 leavingPoint = _currentActivity.GetLeavingPoint(this);
+            leavingPoint = MonoSingleton<RaycastControl>.Instance.GetClosestNavmeshPosition(leavingPoint, 1f, true);
+            SwitchState(State.LeavingActivity, null, leavingPoint);
             _currentActivity = null;
         }
         else
         {
-            SwitchState(IslandNPC.State.Idle, null);
+            SwitchState(State.Idle, null);
         }
     }
 
     public void GoToActivity(IslandActivity activity)
     {
-        SwitchState(IslandNPC.State.GoToActivity, activity);
+        SwitchState(State.GoToActivity, activity);
     }
 
     public void GoToSpot(Vector3 point)
@@ -514,9 +513,9 @@ public class IslandNPC : MonoBehaviour
         {
             OnSpotReachedForActivity();
         }
-        if (_currentState != IslandNPC.State.JoinedActivity)
+        if (_currentState != State.JoinedActivity)
         {
-            SwitchState(IslandNPC.State.Idle, null);
+            SwitchState(State.Idle, null);
             StopAllCoroutines();
             StartCoroutine(IdleRoutine(2F));
         }
@@ -528,7 +527,7 @@ public class IslandNPC : MonoBehaviour
         {
             Resume();
         }
-        SwitchState(IslandNPC.State.Grabbed, null);
+        SwitchState(State.Grabbed, null);
         _shadow.StickToGround(true);
         _animation.Grabbed(true);
     }
@@ -539,7 +538,7 @@ public class IslandNPC : MonoBehaviour
         _animation.Grabbed(false);
         _shadow.StickToGround(false);
         _shadow.gameObject.SetActive(true);
-        SwitchState(IslandNPC.State.Idle, null);
+        SwitchState(State.Idle, null);
         StopAllCoroutines();
         StartCoroutine(IdleRoutine(1F));
     }
@@ -552,7 +551,7 @@ public class IslandNPC : MonoBehaviour
         if (!releasedOnActivity)
         {
             _shadow.gameObject.SetActive(true);
-            SwitchState(IslandNPC.State.Idle, null);
+            SwitchState(State.Idle, null);
             StopAllCoroutines();
             StartCoroutine(IdleRoutine(5F));
             Animation.LookAt.LookAtUser(false);
@@ -599,13 +598,13 @@ public class IslandNPC : MonoBehaviour
     {
         if (activity.AttachmentRules.CanAdd(_attachment, null))
         {
-            SwitchState(IslandNPC.State.GoToActivity, activity);
+            SwitchState(State.GoToActivity, activity);
         }
         else
         {
-            SwitchState(IslandNPC.State.Idle, null);
+            SwitchState(State.Idle, null);
         }
-        if (_currentState == IslandNPC.State.JoinedActivity)
+        if (_currentState == State.JoinedActivity)
         {
             Debug.Log("!!!!! SHOULD NOT HAPPEN");
         }
@@ -613,7 +612,7 @@ public class IslandNPC : MonoBehaviour
 
     public bool AvaliableForNewActivity()
     {
-        if (_currentState == IslandNPC.State.Idle || _currentState == IslandNPC.State.GoToActivity)
+        if (_currentState == State.Idle || _currentState == State.GoToActivity)
         {
             return true;
         }
@@ -630,15 +629,15 @@ public class IslandNPC : MonoBehaviour
         IslandActivity randomLegitActivity = MonoSingleton<ActivityManager>.Instance.GetRandomLegitActivity(this, _pastActivities[0]);
         if (randomLegitActivity == null)
         {
-            SwitchState(IslandNPC.State.Idle, null);
+            SwitchState(State.Idle, null);
         }
         else
         {
-            SwitchState(IslandNPC.State.GoToActivity, randomLegitActivity);
+            SwitchState(State.GoToActivity, randomLegitActivity);
         }
     }
 
-    public static void FindParent(string name, Transform t, ref Transform result)
+    public static void FindDescendant(string name, Transform t, ref Transform result)
     {
         if (t.name == name)
         {
@@ -648,7 +647,7 @@ public class IslandNPC : MonoBehaviour
         {
             for (int i = 0; i < t.childCount; i++)
             {
-                FindParent(name, t.GetChild(i), ref result);
+                FindDescendant(name, t.GetChild(i), ref result);
             }
         }
     }

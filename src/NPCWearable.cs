@@ -33,7 +33,7 @@ public class NPCWearable : MonoBehaviour
 		{
 			WearableSettings settings = npc.Settings.WearableSettings[i];
 
-			IslandNPC.FindParent(settings.ParentName, npc.ModelSlot, ref _wearableParent);
+			IslandNPC.FindDescendant(settings.ParentName, npc.ModelSlot, ref _wearableParent);
 			_wearableSlots[i].transform.SetParent(_wearableParent, false);
 
 			_wearableSlots[i].SetupNPCConnection(this);
