@@ -84,9 +84,9 @@ public class NPCMovement : MonoBehaviour
 		float movementZ = Mathf.Clamp(movementVector.z, -(clamper), clamper);
 		float movementX = Mathf.Clamp(movementVector.x, -(clamper), clamper);
 
-		bool movementMagnitude = movementVector.magnitude > 0.1f;
+		bool isMoving = movementVector.magnitude > 0.1f;
 
-		_animation.UpdateMovementStatus(movementZ, movementX, movementMagnitude);
+		_animation.UpdateMovementStatus(movementZ, movementX, isMoving);
 
 		if (_agent.enabled)
 		{
@@ -117,7 +117,7 @@ public class NPCMovement : MonoBehaviour
 			if (_footstepsEnabled)
 			{
 				if (!_footstepsOnlyWhileMoving
-				  || (_footstepsEnabled && movementMagnitude))
+				  || (_footstepsEnabled && isMoving))
 				{
 					DoFootsteps();
 				}
@@ -238,10 +238,10 @@ public class NPCMovement : MonoBehaviour
 
 	public void ReturnAgentToPreActivity(Vector3 target)
 	{
-		Vector3 targetZero = _agent.transform.position;
-		targetZero.y = target.y;
+		Vector3 agentPosition = _agent.transform.position;
+		agentPosition.y = target.y;
 
-		float distance = Vector3.Distance(targetZero, target);
+		float distance = Vector3.Distance(agentPosition, target);
 
 		float minDistance = 0.1f;
 		float maxDistance = 6f;
