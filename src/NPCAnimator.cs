@@ -35,11 +35,11 @@ public class NPCAnimator : MonoBehaviour
 
     public void Setup(IslandNPC npc)
     {
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(npc.Settings.ModelPrefab, npc.ModelSlot, false);
-        _animator = gameObject.GetComponent<Animator>();
+        GameObject model = UnityEngine.Object.Instantiate(npc.Settings.ModelPrefab, npc.ModelSlot, false);
+        _animator = model.GetComponent<Animator>();
         _animator.runtimeAnimatorController = ((npc.Settings.AnimatorControllerOverride == null) ? _defaultAnimatorController : npc.Settings.AnimatorControllerOverride);
         _animator.applyRootMotion = false;
-        _lookAt = gameObject.AddComponent<NPCLookAt>();
+        _lookAt = model.AddComponent<NPCLookAt>();
         _lookAt.Setup(npc, _animator, this);
         _audio = npc.Audio;
     }
