@@ -49,15 +49,15 @@ public class NPCLookAt : MonoBehaviour
 		if (AppController.Instance.ArLayer == null)
 			return;
 
-		float _distanceToTarget = Vector3.Distance(transform.position, AppController.Instance.ArLayer.CameraScaledMovement.transform.position);
+		float distanceToCamera = Vector3.Distance(transform.position, AppController.Instance.ArLayer.CameraScaledMovement.transform.position);
 
-		if(_distanceToTarget < 10)
+		if(distanceToCamera < 10)
 		{
 			if (!_inRange)
 			{
-				bool waveOptions = ((Time.time - _previousWaveTime) > 15f);
+				bool canWave = ((Time.time - _previousWaveTime) > 15f);
 
-				LookAtUser(waveOptions);
+				LookAtUser(canWave);
 				_inRange = true;
 			}
 
@@ -71,7 +71,7 @@ public class NPCLookAt : MonoBehaviour
 
 			_inRange = false;
 
-			if (_distanceToTarget > 50f)
+			if (distanceToCamera > 50f)
 				_previousWaveTime = -15f;
 
 			if (Time.time - _lastTime > _nextLookAtTime)
@@ -125,8 +125,7 @@ public class NPCLookAt : MonoBehaviour
 
 	public void LookAtNPC(IslandNPC npc, bool wave)
 	{
-		Transform npcHead = npc.transform;
-		LookAt(npcHead, wave);
+		LookAt(npc.transform, wave);
 	}
 
 	private void LookAt(Transform target, bool wave)
