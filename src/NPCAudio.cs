@@ -80,12 +80,12 @@ public class NPCAudio : MonoBehaviour
         {
             return;
         }
-        string text = _voiceLineDict[line];
-        if (text.Length <= 1)
+        string audioId = _voiceLineDict[line];
+        if (audioId.Length <= 1)
         {
             return;
         }
-        AudioController.Play(text, _headJoint);
+        AudioController.Play(audioId, _headJoint);
     }
 
     public void FootStep()

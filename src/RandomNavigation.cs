@@ -161,17 +161,17 @@ public class RandomNavigation : MonoBehaviour
     private Vector3 GetRandomNavPosition()
     {
         //Grab random point
-        Vector3 randomDirection = transform.position + new Vector3(Random.Range(-_wanderRadius, _wanderRadius), 0, Random.Range(-_wanderRadius, _wanderRadius));
+        Vector3 randomPoint = transform.position + new Vector3(Random.Range(-_wanderRadius, _wanderRadius), 0, Random.Range(-_wanderRadius, _wanderRadius));
         // Samples within 10 units of the random point. If sampling fails, the raw, unsnapped point
         // is returned.
         NavMeshHit navHit;
 
         //Make sure its on the navmesh, else grab a point that is
-        if (NavMesh.SamplePosition(randomDirection, out navHit, 10, NavMesh.AllAreas))
+        if (NavMesh.SamplePosition(randomPoint, out navHit, 10, NavMesh.AllAreas))
         {
-            randomDirection = navHit.position;
+            randomPoint = navHit.position;
         }
-        return randomDirection;
+        return randomPoint;
     }
 
     private void OnDrawGizmos()
