@@ -289,7 +289,7 @@ public class NPCMovement : MonoBehaviour
 			(new Vector3(Random.Range(-_wanderRadius, _wanderRadius), 0f, Random.Range(-_wanderRadius, _wanderRadius)));
 
 		NavMeshHit refNavmesh;
-		if(NavMesh.SamplePosition(refRandomNavPosition, out refNavmesh, 10f, -1))
+		if(NavMesh.SamplePosition(refRandomNavPosition, out refNavmesh, 10f, NavMesh.AllAreas))
 		{
 			refRandomNavPosition = refNavmesh.position;
 		}
