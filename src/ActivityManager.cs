@@ -48,14 +48,14 @@ public class ActivityManager : MonoSingleton<ActivityManager>
 	{
 		if (Time.time - _prevRandomConversation > _randomConversationGapTime)
 		{
-			bool flag = false;
+			bool started = false;
 			IslandNPC islandNPC = MonoSingleton<DataManager>.Instance.IslandNPCs[Random.Range(0, MonoSingleton<DataManager>.Instance.IslandNPCs.Count)];
 			if (islandNPC.AvaliableForNewActivity())
 			{
-				flag = TryStartNPCConversation(islandNPC);
+				started = TryStartNPCConversation(islandNPC);
 			}
 			_prevRandomConversation = Time.time;
-			if (flag)
+			if (started)
 			{
 				_randomConversationGapTime = Random.Range(_randomConversationGapMinMax.x, _randomConversationGapMinMax.y);
 			}
@@ -93,39 +93,39 @@ public class ActivityManager : MonoSingleton<ActivityManager>
 			for (int i = 0; i < MonoSingleton<DataManager>.Instance.Activities.Count; i++)
 			{
 				IslandActivity islandActivity = MonoSingleton<DataManager>.Instance.Activities[i];
-				if ((Object)islandActivity.Settings == (Object)npc.Wearables.PreferredActivity && islandActivity.AllowsNPC(npc))
+				if (islandActivity.Settings == npc.Wearables.PreferredActivity && islandActivity.AllowsNPC(npc))
 				{
 					return MonoSingleton<DataManager>.Instance.Activities[i];
 				}
 			}
 		}
-		for (int num = _prioActivities.Count - 1; num > -1; num--)
+		for (int i = _prioActivities.Count - 1; i > -1; i--)
 		{
-			if (_prioActivities[num].CurrentPhase != IslandActivity.Phase.Unavailable && _prioActivities[num].AllowsNPC(npc))
+			if (_prioActivities[i].CurrentPhase != IslandActivity.Phase.Unavailable && _prioActivities[i].AllowsNPC(npc))
 			{
-				if (_prioActivities[num].Full())
+				if (_prioActivities[i].Full())
 				{
 					continue;
 				}
-				if (_prioActivities[num] != prevActivity)
+				if (_prioActivities[i] != prevActivity)
 				{
-					return _prioActivities[num];
+					return _prioActivities[i];
 				}
 			}
 		}
-		bool flag = false;
-		bool flag2 = false;
+		bool lastTwoSameType = false;
+		bool switchToRelax = false;
 		if (npc.PastActivities[0] != null && npc.PastActivities[1] != null && npc.PastActivities[0].Settings.RelaxingType == npc.PastActivities[1].Settings.RelaxingType)
 		{
-			flag = true;
-			flag2 = !npc.PastActivities[0].Settings.RelaxingType;
+			lastTwoSameType = true;
+			switchToRelax = !npc.PastActivities[0].Settings.RelaxingType;
 		}
 		bool searchRelax = Random.value > 0.85f;
-		if (flag)
+		if (lastTwoSameType)
 		{
-			searchRelax = flag2;
+			searchRelax = switchToRelax;
 		}
-		List<IslandActivity> list = (from i in MonoSingleton<DataManager>.Instance.Activities
+		List<IslandActivity> candidates = (from i in MonoSingleton<DataManager>.Instance.Activities
 			where i.CurrentPhase != IslandActivity.Phase.Unavailable
 			where i != prevActivity
 			where i.Settings.RelaxingType == searchRelax
@@ -134,9 +134,9 @@ public class ActivityManager : MonoSingleton<ActivityManager>
 			where i.AttachmentRules.CanAdd(npc.Attachment, null)
 			where !npc.UnwantedActivities.Contains(i)
 			select i).ToList();
-		if (list.Count > 0)
+		if (candidates.Count > 0)
 		{
-			return list[Random.Range(0, list.Count)];
+			return candidates[Random.Range(0, candidates.Count)];
 		}
 		return null;
 	}
@@ -156,30 +156,30 @@ public class ActivityManager : MonoSingleton<ActivityManager>
 		{
 			return false;
 		}
-		Vector3 zero = Vector3.zero;
-		List<IslandNPC> list = new List<IslandNPC>();
+		Vector3 center = Vector3.zero;
+		List<IslandNPC> nearbyNPCs = new List<IslandNPC>();
 		for (int j = 0; j < MonoSingleton<DataManager>.Instance.IslandNPCs.Count; j++)
 		{
 			IslandNPC islandNPC = MonoSingleton<DataManager>.Instance.IslandNPCs[j];
-			float num = Vector3.Distance(islandNPC.transform.position, npcMain.transform.position);
-			if (islandNPC.AvaliableForNewActivity() && num < 4.5f)
+			float distance = Vector3.Distance(islandNPC.transform.position, npcMain.transform.position);
+			if (islandNPC.AvaliableForNewActivity() && distance < 4.5f)
 			{
-				list.Add(islandNPC);
-				zero += islandNPC.transform.position;
+				nearbyNPCs.Add(islandNPC);
+				center += islandNPC.transform.position;
 			}
 		}
-		if (list.Count == 0)
+		if (nearbyNPCs.Count == 0)
 		{
 			return false;
 		}
-		if (list.Count > 1)
+		if (nearbyNPCs.Count > 1)
 		{
-			zero /= (float)list.Count;
-			socializeActivity.SetupAtLocation(zero);
-			int num2 = Mathf.Min(list.Count, 3);
-			for (int k = 0; k < num2; k++)
+			center /= nearbyNPCs.Count;
+			socializeActivity.SetupAtLocation(center);
+			int joiningCount = Mathf.Min(nearbyNPCs.Count, 3);
+			for (int k = 0; k < joiningCount; k++)
 			{
-				list[k].GoToActivity(socializeActivity);
+				nearbyNPCs[k].GoToActivity(socializeActivity);
 			}
 			return true;
 		}
