@@ -140,7 +140,7 @@ public class SocializeActivity : IslandActivity
 
             step.Claimed = false;
 
-            float indexPercent = (float)i / (float)_attachmentRules.AttachPointsOthers.Count;
+            float indexPercent = (float)i / _attachmentRules.AttachPointsOthers.Count;
             float x = Mathf.Cos(Mathf.PI * 2 * indexPercent) * _radius;
             float z = Mathf.Sin(Mathf.PI * 2 * indexPercent) * _radius;
 
