@@ -55,7 +55,7 @@ public class ActivityAttachment : Attachment
 			//We have the exact point to connect to, determine if this can connect
 			else
 			{
-				return base.StandardCanAddCheck(otherAttachment, point);
+				return StandardCanAddCheck(otherAttachment, point);
 			}
 		}
 		return false;
