@@ -46,7 +46,7 @@ public class IslandFlow : PhaseFlowController {
 			round++;
 		}
 
-		MonoSingleton<AppController>.Instance.ArLayer.IntroScaling = 2.8f;
+		MonoSingleton<AppController>.Instance.ArLayer.IntroScaling = ARLayer.DefaultScale;
 		MonoSingleton<GameController>.Instance.IslandInitialised = true;
 	}
 
@@ -56,7 +56,7 @@ public class IslandFlow : PhaseFlowController {
         while (progress < 1) {
             progress += Time.deltaTime * 0.75f;
             progress = Mathf.Clamp01(progress);
-            MonoSingleton<AppController>.Instance.ArLayer.IntroScaling = Mathf.SmoothStep(15, 2.8f, progress);
+            MonoSingleton<AppController>.Instance.ArLayer.IntroScaling = Mathf.SmoothStep(ARLayer.IntroStartScale, ARLayer.DefaultScale, progress);
             yield return null;
         }
     }
