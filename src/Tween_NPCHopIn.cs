@@ -9,8 +9,8 @@ public class Tween_NPCHopIn : Tween_Base
 		Sequence seq = DOTween.Sequence();
 		seq.SetId(npc);
 		
-		Transform hat = npc.Attachment.AttachPointSelf.transform;
-		seq.Append(hat.DOLocalJump(Vector3.zero, 1.2f,1, 0.4f).SetEase(Ease.Linear));
+		Transform selfPoint = npc.Attachment.AttachPointSelf.transform;
+		seq.Append(selfPoint.DOLocalJump(Vector3.zero, 1.2f,1, 0.4f).SetEase(Ease.Linear));
 
 		return seq;
 	}
