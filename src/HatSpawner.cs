@@ -13,17 +13,15 @@ public class HatSpawner : MonoBehaviour
 
 	private void Awake()
 	{
-		float num = 2f;
+		float spread = 2f;
 		for (int i = 0; i < _hatTypeSettings.Length; i++)
 		{
-			Vector3 position = Vector3.zero;
-			Quaternion rotation = Quaternion.identity;
-			position = _tempSpawnPoint.position + new Vector3(Random.Range(0f - num, num), 0f, Random.Range(0f - num, num));
-			rotation = Quaternion.Euler(0f, Random.Range(0f, 360f), 0f);
-			GameObject obj = Object.Instantiate(_hatPrefab, position, rotation);
-			obj.transform.parent = base.transform;
-			obj.GetComponent<HatSystem>().HatTypeSettings = _hatTypeSettings[i];
-			obj.name = _hatTypeSettings[i].HatDefault.name;
+			Vector3 position = _tempSpawnPoint.position + new Vector3(Random.Range(-spread, spread), 0f, Random.Range(-spread, spread));
+			Quaternion rotation = Quaternion.Euler(0f, Random.Range(0f, 360f), 0f);
+			GameObject hat = Object.Instantiate(_hatPrefab, position, rotation);
+			hat.transform.parent = transform;
+			hat.GetComponent<HatSystem>().HatTypeSettings = _hatTypeSettings[i];
+			hat.name = _hatTypeSettings[i].HatDefault.name;
 		}
 	}
 }
