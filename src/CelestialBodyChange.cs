@@ -33,8 +33,7 @@ public class CelestialBodyChange : MonoBehaviour
 
 	private void Awake()
 	{
-		Interactable[] interactables = _interactables;
-		foreach (Interactable interactable in interactables)
+		foreach (Interactable interactable in _interactables)
 		{
 			interactable.OnClicked += Toggle;
 		}
@@ -55,8 +54,8 @@ public class CelestialBodyChange : MonoBehaviour
 
 	private void SetState(CelestialBodyState state)
 	{
-		Interactable interactable = _interactables[(int)state];
-		Interactable interactable2 = _interactables[1 - (int)state];
+		Interactable shownBody = _interactables[(int)state];
+		Interactable hiddenBody = _interactables[1 - (int)state];
 		if (_sequence != null)
 		{
 			return;
@@ -66,10 +65,10 @@ public class CelestialBodyChange : MonoBehaviour
 		{
 			_setGlobalShaderValues.SetNightValue01(value);
 		}));
-		_sequence.Insert(0f, interactable2.transform.DOMove(_hiddenPos.position, 0.75f).SetEase(Ease.InBack));
-		_sequence.Insert(0.1f, interactable2.transform.DOScale(0f, 0.65f));
-		_sequence.Insert(1f, interactable.transform.DOMove(_shownPos.position, 0.75f).SetEase(Ease.OutBack));
-		_sequence.Insert(1f, interactable.transform.DOScale(1f, 0.65f));
+		_sequence.Insert(0f, hiddenBody.transform.DOMove(_hiddenPos.position, 0.75f).SetEase(Ease.InBack));
+		_sequence.Insert(0.1f, hiddenBody.transform.DOScale(0f, 0.65f));
+		_sequence.Insert(1f, shownBody.transform.DOMove(_shownPos.position, 0.75f).SetEase(Ease.OutBack));
+		_sequence.Insert(1f, shownBody.transform.DOScale(1f, 0.65f));
 		_sequence.AppendCallback(delegate
 		{
 			_sequence = null;
@@ -84,12 +83,12 @@ public class CelestialBodyChange : MonoBehaviour
 			SetState(state);
 			return;
 		}
-		Interactable interactable = _interactables[(int)state];
-		Interactable interactable2 = _interactables[1 - (int)state];
-		interactable.transform.localScale = Vector3.one;
-		interactable.transform.position = _shownPos.position;
-		interactable2.transform.localScale = Vector3.zero;
-		interactable2.transform.position = _hiddenPos.position;
+		Interactable shownBody = _interactables[(int)state];
+		Interactable hiddenBody = _interactables[1 - (int)state];
+		shownBody.transform.localScale = Vector3.one;
+		shownBody.transform.position = _shownPos.position;
+		hiddenBody.transform.localScale = Vector3.zero;
+		hiddenBody.transform.position = _hiddenPos.position;
 		Shader.SetGlobalFloat("_GobalNightValue", (int)state);
 		_currentState = state;
 	}
