@@ -61,15 +61,13 @@ public class AmigoFaceSetter : MonoBehaviour
 		// sprites.
 		_animator.enabled = false;
 		_animator.runtimeAnimatorController = null;
-		SpriteRenderer eyes = _leftEye;
 		Sprite eyeSprite = f.LeftEyeSprite;
 		// Each eye mask takes the same sprite as its eye, so the masked area has the eye's shape.
 		_leftEyeMask.sprite = eyeSprite;
-		eyes.sprite = eyeSprite;
-		eyes = _rightEye;
+		_leftEye.sprite = eyeSprite;
 		eyeSprite = f.RightEyeSprite;
 		_rightEyeMask.sprite = eyeSprite;
-		eyes.sprite = eyeSprite;
+		_rightEye.sprite = eyeSprite;
 		_leftEye.transform.localPosition = f.EyePosition;
 		_rightEye.transform.localPosition = f.EyePosition.MirrorX();
 		_rightEye.enabled = _leftEye.enabled = f.EyesEnabled;
