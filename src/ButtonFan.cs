@@ -17,7 +17,7 @@ public class ButtonFan : MonoBehaviour
         for(int i = 0; i < _buttons.Length; i++)
         {
             float fullArc = Mathf.PI / 2.0f;
-            float arcIncr = Mathf.PI * ((float)i / (float)Mathf.Max(_buttons.Length - 1, 1));
+            float arcIncr = Mathf.PI * ((float)i / Mathf.Max(_buttons.Length - 1, 1));
             float x = Mathf.Cos(fullArc + arcIncr) * radius;
             float y = Mathf.Sin(fullArc + arcIncr) * radius;
             Vector2 buttonPos = new Vector2(x, y);
