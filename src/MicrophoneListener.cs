@@ -109,7 +109,7 @@ public class MicrophoneListener : MonoBehaviour
                 // Otherwise waits about as long as the device needs to reach the next boundary: at
                 // writePos 10000 in the first half, 12050 samples remain, about 0.27 s.
                 int remaining = bFirstBlock ? (midPoint - writePos) : (_recording.samples - writePos);
-                float timeRemaining = (float)remaining / (float)_recordingHZ;
+                float timeRemaining = (float)remaining / _recordingHZ;
 
                 yield return new WaitForSeconds(timeRemaining);
             }
