@@ -555,7 +555,7 @@ public class AmigoGameFlow : MonoBehaviour
         for (int i = 0; i < oldAmigos; i++)
         {
             Amigo reactingAmigo = transform.GetChild(i).GetComponent<Amigo>();
-            if (Vector3.Distance(newAmigo.transform.position, (Vector3)reactingAmigo.transform.position) > _amigoReactDistance)
+            if (Vector3.Distance(newAmigo.transform.position, reactingAmigo.transform.position) > _amigoReactDistance)
             {
                 continue;
             }
@@ -680,7 +680,7 @@ public class AmigoGameFlow : MonoBehaviour
         for (int i = 0; i < transform.childCount; i++)
         {
             Amigo reactingAmigo = transform.GetChild(i).GetComponent<Amigo>();
-            if (i != parrotingAmigo && Vector3.Distance(parrotAmigo.transform.position, (Vector3)reactingAmigo.transform.position) <= _amigoReactDistance)
+            if (i != parrotingAmigo && Vector3.Distance(parrotAmigo.transform.position, reactingAmigo.transform.position) <= _amigoReactDistance)
             {
                 float parrotChance;
 
