@@ -89,7 +89,7 @@ public class Achievement : ScriptableObject, IAchievementSerializable
 		if (_statisticConditions != null && _statisticConditions.Length > 0)
 		{
 			// achievements with statistic conditions are achieved by their statistics only
-			Debug.LogWarning( "not allowed to achieve an achievment if there are statistic conditions! (" +base.name+ ")");
+			Debug.LogWarning( "not allowed to achieve an achievment if there are statistic conditions! (" +name+ ")");
 			return;
 		}
 
