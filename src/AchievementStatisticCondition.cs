@@ -26,7 +26,7 @@ public struct AchievementStatisticCondition
 		get
 		{
 			if (Statistic != null)
-				return Mathf.Clamp01( (float)Statistic.Value / (float)TargetValue );
+				return Mathf.Clamp01( (float)Statistic.Value / TargetValue );
 
 			return 0.0f;
 		}
