@@ -34,10 +34,10 @@ public class QuickSceneLoadButton : MonoBehaviour
         {
             // GetComponentInChildren also searches this object, and the first Text found is the
             // one relabelled.
-            Text text = GetComponentInChildren<Text>();
-            if(text)
+            Text label = GetComponentInChildren<Text>();
+            if(label)
             {
-                text.text = _sceneLoader.name;
+                label.text = _sceneLoader.name;
             }
         }
     }
