@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 public abstract class UIEventListenerBase : MonoBehaviour
 {
@@ -8,7 +7,7 @@ public abstract class UIEventListenerBase : MonoBehaviour
 	private void Awake()
 	{
 		foreach (var e in _events)
-			e.AddAction(new Action<UIEventRaiseData>(OnEventRaised), this);
+			e.AddAction(OnEventRaised, this);
 	}
     
 	private void OnDestroy()
