@@ -223,10 +223,10 @@ public class CampGuideBook : MonoBehaviour
                 bookPage.gameObject.SetActive(false);
             });
 
-            var seq2 = DOTween.Sequence();
-            seq2.SetId(GetInstanceID());
-            seq2.AppendInterval(0.65f);
-            seq2.AppendCallback(() => {
+            var afterCloseSeq = DOTween.Sequence();
+            afterCloseSeq.SetId(GetInstanceID());
+            afterCloseSeq.AppendInterval(0.65f);
+            afterCloseSeq.AppendCallback(() => {
                 if (_autoOpenEnabled)
                 {
                     HideBook();
@@ -273,10 +273,10 @@ public class CampGuideBook : MonoBehaviour
         // This will only be caused at first time the Camp Guide Book is opened, automatically by code
         if (_autoOpenEnabled && (_onAutoOpen || _overrideOnAutoOpen))
         {
-            var seq2 = DOTween.Sequence();
-            seq2.SetId(seq.id);
-            seq2.AppendInterval(0.15f);
-            seq2.AppendCallback(() => {
+            var autoOpenSeq = DOTween.Sequence();
+            autoOpenSeq.SetId(seq.id);
+            autoOpenSeq.AppendInterval(0.15f);
+            autoOpenSeq.AppendCallback(() => {
                 SetBookInteractable(true);
                 if (_overrideOnAutoOpen)
                 {
