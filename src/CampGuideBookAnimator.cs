@@ -88,21 +88,21 @@ public class CampGuideBookAnimator : MonoBehaviour
             _bookSpread.SetActive(false);
             HideFlipFrames();
             var frameTime = GetFrameTime();
-            var openSequence = DOTween.Sequence();
-            openSequence.SetId(GetInstanceID());
+            var closeSequence = DOTween.Sequence();
+            closeSequence.SetId(GetInstanceID());
             ShowCoverFlipFrame(_coverFlipFrames.Length - 1);
-            openSequence.AppendInterval(frameTime);
+            closeSequence.AppendInterval(frameTime);
 
             // Walks the cover frames backward: with 4 frames it shows 3, then 2, 1 and 0, each
             // held for one frame time.
             for (var i = _coverFlipFrames.Length - 2; i >= 0; i--)
             {
                 var index = i;
-                openSequence.AppendCallback(() => ShowCoverFlipFrame(index));
-                openSequence.AppendInterval(frameTime);
+                closeSequence.AppendCallback(() => ShowCoverFlipFrame(index));
+                closeSequence.AppendInterval(frameTime);
             }
 
-            openSequence.AppendCallback(() => { gameObject.SetActive(false); onComplete?.Invoke(); });
+            closeSequence.AppendCallback(() => { gameObject.SetActive(false); onComplete?.Invoke(); });
         }, () => { _bookSpread.SetActive(true); onNewPageVisible?.Invoke(); });
     }
 
