@@ -53,10 +53,10 @@ public class UIHierarchyNode : MonoBehaviour
 		else
 		{
 			_dialogEvent.OpenListeners.Raise(dialogData, UIHierarchyDirection.Down);
-			UIHierarchyNode rootHierarchy = transform.parent.GetComponent<UIHierarchyNode>();
+			UIHierarchyNode parentHierarchy = transform.parent.GetComponent<UIHierarchyNode>();
 
-			if (rootHierarchy)
-				rootHierarchy.CloseDialog(dialogData, UIHierarchyDirection.Down);
+			if (parentHierarchy)
+				parentHierarchy.CloseDialog(dialogData, UIHierarchyDirection.Down);
 		}
 		
 		gameObject.SetActive(true);
