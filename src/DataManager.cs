@@ -55,11 +55,11 @@ public class DataManager : MonoSingleton<DataManager>
 	public AttachmentPoint GetClosestAttachmentPointInView(Attachment attachment)
 	{
 		AttachmentPoint result = null;
-		float num = 1E+09f;
-		float num2 = -1f;
-		float num3 = 4f;
-		float num4 = 40f;
-		float num5 = num4 - num3;
+		float closestSqrDistance = 1E+09f;
+		float bestViewDot = -1f;
+		float minDistance = 4f;
+		float maxDistance = 40f;
+		float distanceRange = maxDistance - minDistance;
 		for (int i = 0; i < Attachments.Count; i++)
 		{
 			if (Attachments[i] == attachment)
@@ -77,21 +77,21 @@ public class DataManager : MonoSingleton<DataManager>
 				{
 					continue;
 				}
-				Vector3 vector = attachmentPoint.transform.position - MonoSingleton<AppController>.Instance.ArLayer.UserCamera.transform.position;
-				float num6 = Vector3.Dot(MonoSingleton<AppController>.Instance.ArLayer.UserCamera.transform.forward, vector.normalized);
-				Vector3 vector2 = Vector3.Project(vector, MonoSingleton<AppController>.Instance.ArLayer.UserCamera.transform.forward);
-				Vector3 vector3 = MonoSingleton<AppController>.Instance.ArLayer.UserCamera.transform.position + vector2;
-				if (vector2.sqrMagnitude > num)
+				Vector3 toPoint = attachmentPoint.transform.position - MonoSingleton<AppController>.Instance.ArLayer.UserCamera.transform.position;
+				float viewDot = Vector3.Dot(MonoSingleton<AppController>.Instance.ArLayer.UserCamera.transform.forward, toPoint.normalized);
+				Vector3 alongView = Vector3.Project(toPoint, MonoSingleton<AppController>.Instance.ArLayer.UserCamera.transform.forward);
+				Vector3 pointOnView = MonoSingleton<AppController>.Instance.ArLayer.UserCamera.transform.position + alongView;
+				if (alongView.sqrMagnitude > closestSqrDistance)
 				{
 					continue;
 				}
-				if (num6 < num2)
+				if (viewDot < bestViewDot)
 				{
 					continue;
 				}
-				float num7 = (Mathf.Clamp(vector2.magnitude, num3, num4) - num3) / num5;
-				float num8 = Mathf.Lerp(0.4f, 1f, num7);
-				if (!PointInsideShpere(attachmentPoint.transform.position, attachmentPoint.Radius * num8, vector3))
+				float distanceFactor = (Mathf.Clamp(alongView.magnitude, minDistance, maxDistance) - minDistance) / distanceRange;
+				float radiusScale = Mathf.Lerp(0.4f, 1f, distanceFactor);
+				if (!PointInsideShpere(attachmentPoint.transform.position, attachmentPoint.Radius * radiusScale, pointOnView))
 				{
 					continue;
 				}
@@ -100,8 +100,8 @@ public class DataManager : MonoSingleton<DataManager>
 					continue;
 				}
 				result = attachmentPoint;
-				num = vector2.sqrMagnitude;
-				num2 = num6;
+				closestSqrDistance = alongView.sqrMagnitude;
+				bestViewDot = viewDot;
 			}
 		}
 		return result;
@@ -109,7 +109,7 @@ public class DataManager : MonoSingleton<DataManager>
 
 	public AttachmentPoint[] GetClosestAttachmentsAround(Attachment attachment, float maxRange = 10f)
 	{
-		List<AttachmentPoint> list = new List<AttachmentPoint>();
+		List<AttachmentPoint> inRange = new List<AttachmentPoint>();
 		for (int i = 0; i < Attachments.Count; i++)
 		{
 			if (Attachments[i] == attachment)
@@ -127,15 +127,15 @@ public class DataManager : MonoSingleton<DataManager>
 				{
 					continue;
 				}
-				float num = Vector3.Distance(attachment.transform.position, attachmentPoint.transform.position);
-				if (!(num > maxRange) && attachmentPoint.Attachment.CanAdd(attachment, attachmentPoint))
+				float distance = Vector3.Distance(attachment.transform.position, attachmentPoint.transform.position);
+				if (!(distance > maxRange) && attachmentPoint.Attachment.CanAdd(attachment, attachmentPoint))
 				{
-					list.Add(attachmentPoint);
+					inRange.Add(attachmentPoint);
 				}
 			}
 		}
-		list = list.OrderBy((AttachmentPoint x) => Vector3.Distance(attachment.transform.position, x.transform.position)).ToList();
-		return list.ToArray();
+		inRange = inRange.OrderBy((AttachmentPoint x) => Vector3.Distance(attachment.transform.position, x.transform.position)).ToList();
+		return inRange.ToArray();
 	}
 
 	private bool PointInsideShpere(Vector3 shpereCenter, float shpereRadius, Vector3 pointOnline)
@@ -145,55 +145,55 @@ public class DataManager : MonoSingleton<DataManager>
 
 	public Interactable[] GetInteractables(InteractableMode mode)
 	{
-		List<Interactable> list = new List<Interactable>();
+		List<Interactable> matching = new List<Interactable>();
 		for (int i = 0; i < Interactables.Count; i++)
 		{
 			if (CheckInteractableMode(Interactables[i], mode))
 			{
-				list.Add(Interactables[i]);
+				matching.Add(Interactables[i]);
 			}
 		}
-		return list.ToArray();
+		return matching.ToArray();
 	}
 
 	private bool CheckInteractableMode(Interactable i, InteractableMode mode)
 	{
-		bool flag = i.IsClickable();
-		bool flag2 = i.IsGrabbable();
+		bool clickable = i.IsClickable();
+		bool grabbable = i.IsGrabbable();
 		switch (mode)
 		{
 		case InteractableMode.Clickable:
-			return flag;
+			return clickable;
 		case InteractableMode.OnlyClickable:
-			if (flag)
+			if (clickable)
 			{
-				return !flag2;
+				return !grabbable;
 			}
 			return false;
 		case InteractableMode.Grabbable:
-			return flag2;
+			return grabbable;
 		case InteractableMode.OnlyGrabbable:
-			if (!flag)
+			if (!clickable)
 			{
-				return flag2;
+				return grabbable;
 			}
 			return false;
 		case InteractableMode.Both:
-			if (flag)
+			if (clickable)
 			{
-				return flag2;
+				return grabbable;
 			}
 			return false;
 		case InteractableMode.Either:
-			if (!flag)
+			if (!clickable)
 			{
-				return flag2;
+				return grabbable;
 			}
 			return true;
 		case InteractableMode.Neither:
-			if (!flag)
+			if (!clickable)
 			{
-				return !flag2;
+				return !grabbable;
 			}
 			return false;
 		default:
