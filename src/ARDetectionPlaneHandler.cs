@@ -23,7 +23,7 @@ public class ARDetectionPlaneHandler : MonoBehaviour
 
         if (AppController.Instance.ArLayer.PlacementPhase)
         {
-            Session.GetTrackables<TrackedPlane>(m_NewPlanes, TrackableQueryFilter.New);
+            Session.GetTrackables(m_NewPlanes, TrackableQueryFilter.New);
             for (int i = 0; i < m_NewPlanes.Count; i++)
             {
                 GameObject planeObject = Instantiate(_detectionPlanePrefabAndroid, Vector3.zero, Quaternion.identity,
@@ -35,7 +35,7 @@ public class ARDetectionPlaneHandler : MonoBehaviour
 
     public void StartPlaneTracking()
     {
-        Session.GetTrackables<TrackedPlane>(m_NewPlanes, TrackableQueryFilter.All);
+        Session.GetTrackables(m_NewPlanes, TrackableQueryFilter.All);
         for (int i = 0; i < m_NewPlanes.Count; i++)
         {
             GameObject planeObject = Instantiate(_detectionPlanePrefabAndroid, Vector3.zero, Quaternion.identity,

@@ -137,7 +137,7 @@ public class ARPlacement : MonoBehaviour
 		position = Vector3.zero;
 		float closest = float.MaxValue;
 
-		Session.GetTrackables<TrackedPlane>(_planes, TrackableQueryFilter.All);
+		Session.GetTrackables(_planes, TrackableQueryFilter.All);
 		for (int i = 0; i < _planes.Count; i++)
 		{
 			Pose pose = _planes[i].CenterPose;
