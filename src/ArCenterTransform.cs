@@ -131,8 +131,8 @@ public class ArCenterTransform : MonoBehaviour
 
         if (oneTouch && ValidateTouch(Input.GetTouch(0)))
         {
-            Vector2 screenpos = new Vector2(Input.GetTouch(0).position.x / (float)Screen.width,
-                                            Input.GetTouch(0).position.y / (float)Screen.height);
+            Vector2 screenpos = new Vector2(Input.GetTouch(0).position.x / Screen.width,
+                                            Input.GetTouch(0).position.y / Screen.height);
             _lastInputs.Add(screenpos);
             if (_lastInputs.Count > 4)
             {
