@@ -42,7 +42,7 @@ public class ARLayer : MonoBehaviour
     private Transform _anchorRef;
 
     private float _gameScaling = 1;
-    private float _introScaling = 15;
+    private float _introScaling = IntroStartScale;
 
     private Vector3 _userTranslate = Vector3.zero;
 
@@ -80,9 +80,7 @@ public class ARLayer : MonoBehaviour
         {
             Vector3 camForward = UserCamera.transform.forward;
             Vector3 originPos = -UserCamera.transform.position;
-            float yTemp;
-            originPos.y = yTemp = 0;
-            camForward.y = yTemp;
+            originPos.y = camForward.y = 0;
             float turnAmount = Vector3.Angle(camForward.normalized, originPos.normalized);
             if (Vector3.Cross(camForward.normalized, originPos.normalized).y > 0)
                 turnAmount = -turnAmount;
@@ -94,9 +92,7 @@ public class ARLayer : MonoBehaviour
         {
             Vector3 originPos = -Vector3.forward;
             Vector3 camForward = UserCamera.transform.forward;
-            float yTemp;
-            originPos.y = yTemp = 0;
-            camForward.y = yTemp;
+            originPos.y = camForward.y = 0;
             float turnAmount = Vector3.Angle(camForward.normalized, originPos.normalized);
             if (Vector3.Cross(camForward.normalized, originPos.normalized).y < 0)
                 turnAmount = -turnAmount;
