@@ -30,17 +30,16 @@ public class EffectsController : MonoBehaviour
 		}
 		if (_ambientPrefabs.Length > 0)
 		{
-			ParticleSystem[] ambientPrefabs = _ambientPrefabs;
-			foreach (ParticleSystem prefab in ambientPrefabs)
+			foreach (ParticleSystem prefab in _ambientPrefabs)
 			{
-				Object.Instantiate(prefab, base.transform);
+				Object.Instantiate(prefab, transform);
 			}
 		}
 	}
 
 	private void InstantiateParticleSystem(ParticleSystem prefab, Vector3 position, Quaternion rotation)
 	{
-		ParticleSystem particleSystem = Object.Instantiate(prefab, position, rotation, base.transform);
+		ParticleSystem particleSystem = Object.Instantiate(prefab, position, rotation, transform);
 		ParticleSystem.MainModule main = particleSystem.main;
 		main.stopAction = ParticleSystemStopAction.Destroy;
 		if (!particleSystem.isPlaying)
