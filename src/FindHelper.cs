@@ -4,38 +4,38 @@ public static class FindHelper
 {
 	public static T FindInstance<T>() where T : MonoBehaviour
 	{
-		T val = Object.FindObjectOfType<T>();
-		if ((bool)(Object)val)
+		T instance = Object.FindObjectOfType<T>();
+		if (instance)
 		{
-			return val;
+			return instance;
 		}
-		T[] array = Resources.FindObjectsOfTypeAll<T>();
-		if (array.Length != 0)
+		T[] instances = Resources.FindObjectsOfTypeAll<T>();
+		if (instances.Length != 0)
 		{
-			if (array.Length > 1)
+			if (instances.Length > 1)
 			{
-				Debug.LogError((object)("[MonoSingleton] Found multiple instances of singleton: " + typeof(T)));
+				Debug.LogError("[MonoSingleton] Found multiple instances of singleton: " + typeof(T));
 			}
-			return array[0];
+			return instances[0];
 		}
 		return default(T);
 	}
 
 	public static Object FindInstance(System.Type type)
 	{
-		Object @object = Object.FindObjectOfType(type);
-		if ((bool)@object)
+		Object instance = Object.FindObjectOfType(type);
+		if (instance)
 		{
-			return @object;
+			return instance;
 		}
-		UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(type);
-		if (array.Length != 0)
+		UnityEngine.Object[] instances = Resources.FindObjectsOfTypeAll(type);
+		if (instances.Length != 0)
 		{
-			if (array.Length > 1)
+			if (instances.Length > 1)
 			{
-				Debug.LogError((object)("[MonoSingleton] Found multiple instances of singleton: " + type));
+				Debug.LogError("[MonoSingleton] Found multiple instances of singleton: " + type);
 			}
-			return array[0];
+			return instances[0];
 		}
 		return null;
 	}
