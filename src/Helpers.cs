@@ -94,34 +94,34 @@ public static class Helpers
 	/// </summary>
 	public static bool RectContains(Rect mainRect, Rect checkRect)
 	{
-		float width = mainRect.width;
-		float height = mainRect.height;
-		float x = checkRect.x;
-		float y = checkRect.y;
-		float width2 = checkRect.width;
-		float height2 = checkRect.height;
+		float mainWidth = mainRect.width;
+		float mainHeight = mainRect.height;
+		float checkX = checkRect.x;
+		float checkY = checkRect.y;
+		float checkWidth = checkRect.width;
+		float checkHeight = checkRect.height;
 		// Any negative size rejects the check outright.
-		if (width < 0f || height < 0f || width2 < 0f || height2 < 0f)
+		if (mainWidth < 0f || mainHeight < 0f || checkWidth < 0f || checkHeight < 0f)
 			return false;
         
-		float x2 = mainRect.x;
-		float y2 = mainRect.y;
+		float mainX = mainRect.x;
+		float mainY = mainRect.y;
 		// The check rect must start at or beyond the main rect's x and y.
-		if (x < x2 || y < y2)
+		if (checkX < mainX || checkY < mainY)
 			return false;
         
-		// From here width and width2 hold right edges. With non-negative sizes this rejects a
+		// From here mainWidth and checkWidth hold right edges. With non-negative sizes this rejects a
 		// zero-width check rect or one whose right edge passes the main one; main (0,0,10,10) and
 		// check (2,2,8,3) give edges 10 and 10 and pass.
-		width += x2;
-		width2 += x;
-		if ((width2 <= x || width < x2 || width2 > width) && (width >= x2 || width2 > width))
+		mainWidth += mainX;
+		checkWidth += checkX;
+		if ((checkWidth <= checkX || mainWidth < mainX || checkWidth > mainWidth) && (mainWidth >= mainX || checkWidth > mainWidth))
 			return false;
         
 		// The same rule is applied on y with the y-max edges, and its result is returned directly.
-		height += y2;
-		height2 += y;
-		return !((height2 <= y || height < y2 || height2 > height) && (height >= y2 || height2 > height));
+		mainHeight += mainY;
+		checkHeight += checkY;
+		return !((checkHeight <= checkY || mainHeight < mainY || checkHeight > mainHeight) && (mainHeight >= mainY || checkHeight > mainHeight));
 	}
 
 	/// <summary>
