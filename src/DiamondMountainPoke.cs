@@ -139,15 +139,15 @@ public class DiamondMountainPoke : MonoBehaviour
     
     private void Update()
     {
-        float chargeProgress = (float)_charge / (float)_maxCharge;
+        float chargeProgress = (float)_charge / _maxCharge;
 
         float sineSpeed = _wiggleSpeed.Progress(chargeProgress);
         Vector3 wiggleScale = _wiggleScale * chargeProgress;
-        Vector3 position = _wiggleTransformStartScale + new Vector3(0.75f, -0.1f, 0.75f) * chargeProgress;
+        Vector3 chargedScale = _wiggleTransformStartScale + new Vector3(0.75f, -0.1f, 0.75f) * chargeProgress;
         
         _wiggleTransform.localScale = Vector3.Lerp(
             _wiggleTransform.localScale,
-            position + (Mathf.Sin(Time.time * sineSpeed) * wiggleScale) + (wiggleScale / 2), 3f * Time.deltaTime);
+            chargedScale + (Mathf.Sin(Time.time * sineSpeed) * wiggleScale) + (wiggleScale / 2), 3f * Time.deltaTime);
 
         if (Time.time > _randomlyTriggerTime)
         {
@@ -181,7 +181,7 @@ public class DiamondMountainPoke : MonoBehaviour
         if(_charge == 0) _charge = 1;
 
         var burst = _emission.GetBurst(0);
-        var chargeProgress = (float)_charge / (float)_maxCharge;
+        var chargeProgress = (float)_charge / _maxCharge;
         burst.count = _particleCountCurve.Evaluate(chargeProgress) * _particleCount;
         _emission.SetBurst(0, burst);
 
