@@ -108,7 +108,7 @@ public class HeatmapCamera : MonoBehaviour
                     if (dist > point.Range * point.Range) { continue; }
 
                     //Set hotness - the closer to the center the hotter
-                    val = 1 - (dist / ((float)point.Range * (float)point.Range));
+                    val = 1 - (dist / ((float)point.Range * point.Range));
 
                     //If outside screenspace bounds ignore
                     if (curx >= width || cury >= height || curx < 0 || cury < 0) { continue; }
