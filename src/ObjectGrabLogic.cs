@@ -140,7 +140,7 @@ public class ObjectGrabLogic : MonoBehaviour
 		{
 			if (_grabbedObject != null)
 			{
-				MoveGrabbedNPC();
+				MoveGrabbedObject();
 
 				if (_grabbedObject.Attachment != null)
 				{
@@ -284,7 +284,7 @@ public class ObjectGrabLogic : MonoBehaviour
 		}
 	}
 
-	private void MoveGrabbedNPC()
+	private void MoveGrabbedObject()
 	{
 		Vector3 targetPosition = _grabTargetPosition;
 
