@@ -60,7 +60,7 @@ public class ObjectGrabPreviews : MonoBehaviour
 
 		for (int i = 0; i < _maxPreviews; i++)
 		{
-			AttachmentPointPreview preview = (AttachmentPointPreview)Instantiate(_previewPrefab, _poolGroupTransform);
+			AttachmentPointPreview preview = Instantiate(_previewPrefab, _poolGroupTransform);
 			preview.gameObject.name = _previewPrefab.gameObject.name + "_" + i.ToString("D2");
 			preview.gameObject.SetActive(false);
 			preview.Setup(ringColors, arrowColors);
